@@ -1,0 +1,58 @@
+using System;
+
+
+namespace Mp3FileIO
+{
+	public class Mp3FileWriter : IDisposable
+	{
+
+		System.IO.BinaryWriter bw;
+		System.IO.FileStream fs;
+
+		/// <summary>
+		/// Closing this writer also closes the given stream.
+		/// </summary>
+		public Mp3FileWriter(System.IO.FileStream _fs)
+		{
+			bw = null;
+			fs = null;
+			System.IO.BinaryWriter bf = new System.IO.BinaryWriter(_fs);
+			bw = bf;
+			fs = (System.IO.FileStream)bf.BaseStream;
+		}
+		public Mp3FileWriter(string _filename)
+		{
+			bw = null;
+			fs = null;
+			// FileMode.Create truncates an existing file.
+			System.IO.BinaryWriter bf = new System.IO.BinaryWriter(System.IO.File.Open(_filename, System.IO.FileMode.Create, System.IO.FileAccess.Write));
+			bw = bf;
+			fs = (System.IO.FileStream)bf.BaseStream;
+		}
+		private void _Dispose()
+		{
+			// Flushes before closing so buffered bytes reach the file; closing the writer also
+			// closes fs.
+			if (bw != null) 
+			{
+				bw.Flush();
+				bw.Close();
+				bw.Dispose();
+				bw = null;
+			}
+
+		}
+		protected virtual void Dispose(bool disposing)
+		{
+			if (disposing)
+				_Dispose();
+		}
+		public void Dispose()
+		{
+			Dispose(true);
+			System.GC.SuppressFinalize(this);
+		}
+
+
+	}
+}
