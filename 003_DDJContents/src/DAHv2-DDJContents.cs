@@ -4,7 +4,6 @@ using Microsoft.VisualC;
 using DDJUtility;
 using DDJSound;
 using DDJString;
-using xmpLib=WMPLib;
 namespace DDJContents {
     /// <summary>
     /// Values 0 to 3 match the ID3v2 text-encoding byte written in a frame, so renumbering them

@@ -246,21 +246,21 @@ namespace DDJContents
 			case 1:
 				switch (tv)
 				{
-				case TagValue.TV_TITLE:
+				case TagValue.TAG_TITLE:
 					return Encoding.ASCII.GetBytes("NAME");
-				case TagValue.TV_ARTIST:
+				case TagValue.TAG_ARTIST:
 					return Encoding.ASCII.GetBytes("ARTIST");
-				case TagValue.TV_ALBUM:
+				case TagValue.TAG_ALBUM:
 					return Encoding.ASCII.GetBytes("ALBUM");
-				case TagValue.TV_GENRE:
+				case TagValue.TAG_GENRE:
 					return Encoding.ASCII.GetBytes("GENRE");
-				case TagValue.TV_RELEASE_YEAR:
+				case TagValue.TAG_YEAR:
 					return Encoding.ASCII.GetBytes("YEAR");
-				case TagValue.TV_BPM:
+				case TagValue.TAG_BPM:
 					return null;
-				case TagValue.TV_TRACK:
+				case TagValue.TAG_TRACK:
 					return Encoding.ASCII.GetBytes("TRACK");
-				case TagValue.TV_COMMENT:
+				case TagValue.TAG_COMMENT:
 					return Encoding.ASCII.GetBytes("COMMENT");
 				}
 				break;
@@ -277,27 +277,27 @@ namespace DDJContents
 						{
 							switch (tv)
 							{
-							case TagValue.TV_TITLE:
+							case TagValue.TAG_TITLE:
 								return Encoding.ASCII.GetBytes("TIT2");
-							case TagValue.TV_ARTIST:
+							case TagValue.TAG_ARTIST:
 								return Encoding.ASCII.GetBytes("TPE1");
-							case TagValue.TV_ALBUM:
+							case TagValue.TAG_ALBUM:
 								return Encoding.ASCII.GetBytes("TALB");
-							case TagValue.TV_GENRE:
+							case TagValue.TAG_GENRE:
 								return Encoding.ASCII.GetBytes("TCON");
-							case TagValue.TV_RECORDING_TIME:
+							case TagValue.TAG_RECYEAR:
 								return Encoding.ASCII.GetBytes("TDRC");
-							case TagValue.TV_BPM:
+							case TagValue.TAG_BPM:
 								return Encoding.ASCII.GetBytes("TBPM");
-							case TagValue.TV_TRACK:
+							case TagValue.TAG_TRACK:
 								return Encoding.ASCII.GetBytes("TRCK");
-							case TagValue.TV_COMMENT:
+							case TagValue.TAG_COMMENT:
 								return Encoding.ASCII.GetBytes("COMM");
-							case TagValue.TV_PRIVATE:
+							case TagValue.TAG_AENC:
 								return Encoding.ASCII.GetBytes("AENC");
-							case TagValue.TV_TXXX:
+							case TagValue.TAG_EXTEND:
 								return Encoding.ASCII.GetBytes("TXXX");
-							case TagValue.TV_TLEN:
+							case TagValue.TAG_TLEN:
 								return Encoding.ASCII.GetBytes("TLEN");
 							}
 						}
@@ -306,27 +306,27 @@ namespace DDJContents
 					{
 						switch (tv)
 						{
-						case TagValue.TV_TITLE:
+						case TagValue.TAG_TITLE:
 							return Encoding.ASCII.GetBytes("TIT2");
-						case TagValue.TV_ARTIST:
+						case TagValue.TAG_ARTIST:
 							return Encoding.ASCII.GetBytes("TPE1");
-						case TagValue.TV_ALBUM:
+						case TagValue.TAG_ALBUM:
 							return Encoding.ASCII.GetBytes("TALB");
-						case TagValue.TV_GENRE:
+						case TagValue.TAG_GENRE:
 							return Encoding.ASCII.GetBytes("TCON");
-						case TagValue.TV_RELEASE_YEAR:
+						case TagValue.TAG_YEAR:
 							return Encoding.ASCII.GetBytes("TYER");
-						case TagValue.TV_BPM:
+						case TagValue.TAG_BPM:
 							return Encoding.ASCII.GetBytes("TBPM");
-						case TagValue.TV_TRACK:
+						case TagValue.TAG_TRACK:
 							return Encoding.ASCII.GetBytes("TRCK");
-						case TagValue.TV_COMMENT:
+						case TagValue.TAG_COMMENT:
 							return Encoding.ASCII.GetBytes("COMM");
-						case TagValue.TV_PRIVATE:
+						case TagValue.TAG_AENC:
 							return Encoding.ASCII.GetBytes("AENC");
-						case TagValue.TV_TXXX:
+						case TagValue.TAG_EXTEND:
 							return Encoding.ASCII.GetBytes("TXXX");
-						case TagValue.TV_TLEN:
+						case TagValue.TAG_TLEN:
 							return Encoding.ASCII.GetBytes("TLEN");
 						}
 					}
@@ -335,25 +335,25 @@ namespace DDJContents
 				{
 					switch (tv)
 					{
-					case TagValue.TV_TITLE:
+					case TagValue.TAG_TITLE:
 						return Encoding.ASCII.GetBytes("TT2");
-					case TagValue.TV_ARTIST:
+					case TagValue.TAG_ARTIST:
 						return Encoding.ASCII.GetBytes("TP1");
-					case TagValue.TV_ALBUM:
+					case TagValue.TAG_ALBUM:
 						return Encoding.ASCII.GetBytes("TAL");
-					case TagValue.TV_GENRE:
+					case TagValue.TAG_GENRE:
 						return Encoding.ASCII.GetBytes("TCO");
-					case TagValue.TV_RELEASE_YEAR:
+					case TagValue.TAG_YEAR:
 						return Encoding.ASCII.GetBytes("TYE");
-					case TagValue.TV_BPM:
+					case TagValue.TAG_BPM:
 						return Encoding.ASCII.GetBytes("TBP");
-					case TagValue.TV_TRACK:
+					case TagValue.TAG_TRACK:
 						return Encoding.ASCII.GetBytes("TRC");
-					case TagValue.TV_COMMENT:
+					case TagValue.TAG_COMMENT:
 						return Encoding.ASCII.GetBytes("COM");
-					case TagValue.TV_PRIVATE:
+					case TagValue.TAG_AENC:
 						return Encoding.ASCII.GetBytes("CRA");
-					case TagValue.TV_TXXX:
+					case TagValue.TAG_EXTEND:
 						return Encoding.ASCII.GetBytes("TXX");
 					}
 				}
@@ -395,7 +395,7 @@ namespace DDJContents
 			}
 			switch (tv)
 			{
-			case TagValue.TAG_STUDIO_PRODUCER:
+			case TagValue.TAG_VERINFO:
 				return new byte[]
 				{
 					68,
@@ -407,23 +407,23 @@ namespace DDJContents
 					82,
 					0
 				};
-			case TagValue.TAG_VERSION:
+			case TagValue.TAG_DURATION:
 				break;
-			case TagValue.TAG_MERGE_MASTER:
+			case TagValue.TAG_A1TIME:
 				return Encoding.ASCII.GetBytes("DDJ/L1AT");
-			case TagValue.TAG_MERGE_POINT:
+			case TagValue.TAG_A2TIME:
 				return Encoding.ASCII.GetBytes("DDJ/L2AT");
-			case TagValue.TAG_MAIN_EDIT:
+			case TagValue.TAG_B1TIME:
 				return Encoding.ASCII.GetBytes("DDJ/L1BT");
-			case TagValue.TAG_COPYRIGHT:
+			case TagValue.TAG_B2TIME:
 				return Encoding.ASCII.GetBytes("DDJ/L2BT");
-			case TagValue.TAG_COMMENT:
+			case TagValue.TAG_CUETIME:
 				return Encoding.ASCII.GetBytes("DDJ/CUET");
-			case TagValue.TAG_BGM:
+			case TagValue.TAG_PBPMA1:
 				return Encoding.ASCII.GetBytes("DDJ/L1AP");
-			case TagValue.TAG_PHOTO:
+			case TagValue.TAG_PBPMA2:
 				return Encoding.ASCII.GetBytes("DDJ/L2AP");
-			case TagValue.TAG_STM_PLAYER:
+			case TagValue.TAG_SETUPINFO:
 				return Encoding.ASCII.GetBytes("DDJ/STUP");
 			}
 			return null;

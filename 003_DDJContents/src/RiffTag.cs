@@ -86,7 +86,7 @@ namespace DDJContents {
                             return true;
                         }
                         else {
-                            br.BaseStream.Position += dataSize;       // データ部を読み飛ばす
+                            br.BaseStream.Position += dataSize + (dataSize & 1);       // データ部を読み飛ばす
                         }
                     }
                     else {

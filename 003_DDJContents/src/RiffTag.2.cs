@@ -1,0 +1,9 @@
+using System;
+
+namespace DDJContents {
+    public partial class RiffTag {
+        private void WriteErrorLog(Exception ex, string msg) {
+            Module1.dn(ex, msg);
+        }
+    }
+}

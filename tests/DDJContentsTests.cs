@@ -1,0 +1,172 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Windows.Forms;
+using DDJContents;
+using DDJUtility;
+using Xunit;
+
+// Marks in the file's tag through DDJContents.Content, as the player's save and Form1.LoadMarkPoint use it.
+public class DDJContentsTests : IDisposable
+{
+    readonly string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+
+    public DDJContentsTests() { Directory.CreateDirectory(dir); }
+    public void Dispose() { Directory.Delete(dir, true); }
+
+    // tests/data/tone440.mp3: 0.5 s of 440 Hz, 22050 Hz mono, no tag, made with
+    //   sox -n -r 22050 -c 1 -b 16 tone.wav synth 0.5 sine 440 && lame --silent -b 32 tone.wav tone440.mp3
+    static byte[] Mp3Fixture([CallerFilePath] string src = "") {
+        return File.ReadAllBytes(Path.Combine(Path.GetDirectoryName(src), "data", "tone440.mp3"));
+    }
+
+    // 16-bit mono 8000 Hz WAV with 1001 samples of a ramp and a LIST chunk after the data.
+    static byte[] Wave(out byte[] samples) {
+        samples = Enumerable.Range(0, 2002).Select(i => (byte)(i * 7)).ToArray();
+        var ms = new MemoryStream();
+        var w = new BinaryWriter(ms);
+        w.Write(Encoding.ASCII.GetBytes("RIFF")); w.Write(0); w.Write(Encoding.ASCII.GetBytes("WAVE"));
+        w.Write(Encoding.ASCII.GetBytes("fmt ")); w.Write(16); w.Write((short)1); w.Write((short)1);
+        w.Write(8000); w.Write(16000); w.Write((short)2); w.Write((short)16);
+        w.Write(Encoding.ASCII.GetBytes("data")); w.Write(samples.Length); w.Write(samples);
+        w.Write(Encoding.ASCII.GetBytes("LIST")); w.Write(5); w.Write(Encoding.ASCII.GetBytes("INFOx")); w.Write((byte)0);
+        w.Seek(4, SeekOrigin.Begin); w.Write((int)ms.Length - 8);
+        return ms.ToArray();
+    }
+
+    // The bytes of the first chunk with this id, or null.
+    static byte[] Chunk(byte[] file, string id) {
+        for (int pos = 12; pos + 8 <= file.Length; ) {
+            int size = BitConverter.ToInt32(file, pos + 4);
+            if (Encoding.ASCII.GetString(file, pos, 4) == id) return file.Skip(pos + 8).Take(size).ToArray();
+            pos += 8 + size + (size & 1);
+        }
+        return null;
+    }
+
+    static int Count(byte[] file, string text) {
+        string s = Encoding.ASCII.GetString(file);
+        int n = 0;
+        for (int i = s.IndexOf(text); i >= 0; i = s.IndexOf(text, i + 1)) n++;
+        return n;
+    }
+
+    static long[] Marks(string path) {
+        var c = new Content();
+        Assert.True(c.LoadByFullPath(path));
+        return Enumerable.Range(0, c.GetMarkNum()).Select(i => c[i]).ToArray();
+    }
+
+    static void SaveMarks(string path, params long[] marks) {
+        var c = new Content();
+        Assert.True(c.LoadByFullPath(path));
+        c.ClearMark();
+        foreach (long m in marks) c.AddMark(m);
+        Assert.True(c.SaveByFullPath(path));
+    }
+
+    [Fact]
+    public void WaveMarksGoIntoOneID32ChunkAndTheAudioStays() {
+        string path = Path.Combine(dir, "a.wav");
+        byte[] samples;
+        File.WriteAllBytes(path, Wave(out samples));
+
+        SaveMarks(path, 100, 2000, 35000);
+        Assert.Equal(new long[] { 100, 2000, 35000 }, Marks(path));
+
+        // a second save replaces the tag; the removed last mark's frame is not written
+        SaveMarks(path, 100, 2000);
+        Assert.Equal(new long[] { 100, 2000 }, Marks(path));
+
+        byte[] file = File.ReadAllBytes(path);
+        Assert.Equal(file.Length - 8, BitConverter.ToInt32(file, 4));
+        Assert.Equal(samples, Chunk(file, "data"));
+        Assert.NotNull(Chunk(file, "LIST"));
+        Assert.Equal(1, Count(file, "ID32"));
+        Assert.Equal(0, Count(file, "DDJ/MK03"));
+    }
+
+    [Fact]
+    public void Mp3MarksGoIntoAnID3v2TagBeforeTheUnchangedAudio() {
+        string path = Path.Combine(dir, "a.mp3");
+        byte[] audio = Mp3Fixture();
+        File.WriteAllBytes(path, audio);
+
+        SaveMarks(path, 7, 80, 900);
+        Assert.Equal(new long[] { 7, 80, 900 }, Marks(path));
+
+        byte[] file = File.ReadAllBytes(path);
+        Assert.Equal("ID3", Encoding.ASCII.GetString(file, 0, 3));
+        int tagEnd = 10 + ((file[6] << 21) | (file[7] << 14) | (file[8] << 7) | file[9]);
+        Assert.Equal(audio, file.Skip(tagEnd).ToArray());
+    }
+
+    [Fact]
+    public void AnMp3WithOnlyAnID3v1TagKeepsItsValuesInTheNewID3v2Tag() {
+        string path = Path.Combine(dir, "v1.mp3");
+        byte[] v1 = new byte[128];
+        Encoding.ASCII.GetBytes("TAGTone").CopyTo(v1, 0);
+        Encoding.ASCII.GetBytes("2011").CopyTo(v1, 93);
+        v1[127] = 13;                                    // genre 13: Pop
+        byte[] original = Mp3Fixture().Concat(v1).ToArray();
+        File.WriteAllBytes(path, original);
+
+        var c = new Content();
+        Assert.True(c.LoadByFullPath(path));
+        Assert.Equal("Tone", Content.GetString(c.MusicName));
+        Assert.Equal("Pop", Content.GetString(c.MusicGenre));
+        Assert.Equal(2011, c.RecYearN);
+        Assert.Equal(0, c.GetMarkNum());
+
+        c.AddMark(42);
+        Assert.True(c.SaveByFullPath(path));
+
+        byte[] file = File.ReadAllBytes(path);
+        Assert.Equal("ID3", Encoding.ASCII.GetString(file, 0, 3));
+        Assert.Equal(original, file.Skip(file.Length - original.Length).ToArray());
+        c = new Content();
+        Assert.True(c.LoadByFullPath(path));
+        Assert.Equal(new long[] { 42 }, Enumerable.Range(0, c.GetMarkNum()).Select(i => c[i]));
+        Assert.Equal("Tone", Content.GetString(c.MusicName));
+    }
+
+    [Fact]
+    public void ASaveThatFailsReturnsFalseAndWritesTheErrorLog() {
+        var c = new Content();
+        c.AddMark(1);
+        Assert.False(c.SaveByFullPath(Path.Combine(dir, "missing.mp3")));
+        Assert.Contains("[Content::SaveByFullPath]", File.ReadAllText(Path.Combine(Path.GetTempPath(), "DDJContents.log")));
+    }
+
+    public class Settings
+    {
+        public FormWindowState State { get; set; }
+        public Point Location { get; set; }
+        public Size Size { get; set; }
+        public float Volume { get; set; } = 0.5f;
+        public string DirectoryName { get; set; } = string.Empty;
+    }
+
+    [Fact]
+    public void ConfigSavesItsParamsAndLoadsThemBack() {
+        string path = Path.Combine(dir, "Params.conf");
+        Assert.ThrowsAny<Exception>(() => new Config(path).Load(typeof(Settings)));   // no file yet: Form1 catches it
+
+        var config = new Config(path);
+        config.configParams = new Settings { State = FormWindowState.Minimized, Location = new Point(12, 34), Size = new Size(875, 596), Volume = 0.25f, DirectoryName = "/music" };
+        config.Save();
+
+        config = new Config(path);
+        config.configParams = new Settings();
+        config.Load(config.configParams.GetType());
+        var s = (Settings)config.configParams;
+        Assert.Equal(FormWindowState.Minimized, s.State);
+        Assert.Equal(new Point(12, 34), s.Location);
+        Assert.Equal(new Size(875, 596), s.Size);
+        Assert.Equal(0.25f, s.Volume);
+        Assert.Equal("/music", s.DirectoryName);
+    }
+}
