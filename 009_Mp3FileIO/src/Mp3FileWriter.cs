@@ -29,6 +29,13 @@ namespace Mp3FileIO
 			bw = bf;
 			fs = (System.IO.FileStream)bf.BaseStream;
 		}
+		/// <summary>
+		/// Appends the bytes (frames from Mp3FileReader.ReadFrame, tags) at the end.
+		/// </summary>
+		public void Write(byte[] _data)
+		{
+			bw.Write(_data);
+		}
 		private void _Dispose()
 		{
 			// Flushes before closing so buffered bytes reach the file; closing the writer also

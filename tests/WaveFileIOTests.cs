@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Text;
+using WaveFileIO;
+using Xunit;
+
+public class WaveFileIOTests
+{
+    static byte[] Chunk(string _id, byte[] _data) {
+        var m = new MemoryStream();
+        using (var w = new BinaryWriter(m)) {
+            w.Write(Encoding.ASCII.GetBytes(_id)); w.Write(_data.Length); w.Write(_data);
+            if ((_data.Length & 1) != 0) w.Write((byte)0);
+        }
+        return m.ToArray();
+    }
+
+    static string Temp(byte[] _bytes) {
+        string path = Path.GetTempFileName();
+        File.WriteAllBytes(path, _bytes);
+        return path;
+    }
+
+    static unsafe float[][] ToFloats(WaveFileReader _r, byte[] _src, float _volume) {
+        int n = _src.Length / _r.GetBlockAlign();
+        float[][] dest = { new float[n], new float[n] };
+        fixed (float* l = dest[0]) fixed (float* r = dest[1]) {
+            float** p = stackalloc float*[2];
+            p[0] = l; p[1] = r;
+            Assert.True(_r.ToFloatBuffer(p, _src, _volume));
+        }
+        return dest;
+    }
+
+    // A WAV built here byte by byte, with a chunk after the data that Read must not return.
+    [Theory]
+    [InlineData(1, 8)]
+    [InlineData(2, 16)]
+    public void ReadsFormatAndSamplesOfAWaveMadeByHand(int _channels, int _bits) {
+        int align = _channels * _bits / 8;
+        byte[] samples = (_bits == 8)
+            ? new byte[] { 128, 255, 0, 192 }                                   // 0, ~1, -1, 0.5
+            : new byte[] { 0, 0x40, 0, 0xC0, 0xFF, 0x7F, 0x00, 0x80 };          // L 0.5 R -0.5, L ~1 R -1
+        var m = new MemoryStream();
+        using (var w = new BinaryWriter(m)) {
+            w.Write(Encoding.ASCII.GetBytes("RIFF")); w.Write(0); w.Write(Encoding.ASCII.GetBytes("WAVE"));
+            var fmt = new MemoryStream();
+            using (var f = new BinaryWriter(fmt)) {
+                f.Write((short)1); f.Write((short)_channels); f.Write(8000); f.Write(8000 * align);
+                f.Write((short)align); f.Write((short)_bits);
+            }
+            w.Write(Chunk("fmt ", fmt.ToArray())); w.Write(Chunk("data", samples)); w.Write(Chunk("junk", new byte[6]));
+        }
+        string path = Temp(m.ToArray());
+        try {
+            using (var r = new WaveFileReader(path)) {
+                Assert.True(r.IsWaveFile());
+                Assert.Equal(_channels, r.GetChannels());
+                Assert.Equal(8000u, r.GetSamplesPerSec());
+                Assert.Equal(_bits, r.GetBitsPerSample());
+                Assert.Equal(44u, r.GetHeaderLength());
+                Assert.Equal((uint)samples.Length, r.GetDataLength());
+                Assert.Equal(8000 / 75.0 / 12, r.GetSamplesPerSubFrame());
+
+                byte[] data = r.Read(1000);
+                Assert.Equal(samples, data);
+                float[][] f = ToFloats(r, data, 0.5f);
+                float[] expected = (_bits == 8) ? new[] { 0f, 0.4961f, -0.5f, 0.25f } : new[] { 0.25f, -0.25f, 0.5f, -0.5f };
+                for (int i = 0; i < expected.Length; i++)
+                    Assert.Equal(expected[i], f[i % _channels][i / _channels], 3);
+            }
+        } finally { File.Delete(path); }
+    }
+
+    // The writer keeps fmt extra data and unused chunks before the data, the ID32 chunk after it,
+    // and fixes the RIFF and data lengths when it is closed.
+    [Fact]
+    public void WriterKeepsExtraDataUnusedChunksAndID32() {
+        byte[] list = Chunk("LIST", Encoding.ASCII.GetBytes("INFOISFT\x03\0\0\0ab\0"));
+        byte[] id32 = Chunk("ID32", Encoding.ASCII.GetBytes("ID3\x03\0\0\0\0\0\0"));
+        byte[] samples = { 1, 0, 2, 0, 3, 0, 4, 0 };
+        string path = Path.GetTempFileName();
+        try {
+            using (var w = new WaveFileWriter(path, 18, 2, 44100, 16, new byte[] { 0, 0 }, new[] { list }, id32)) {
+                Assert.True(w.GetWritableDataLength() > 0);
+                w.Write(samples);
+                w.WriteID32Data(id32);
+            }
+            byte[] file = File.ReadAllBytes(path);
+            Assert.Equal(file.Length - 8, BitConverter.ToInt32(file, 4));
+
+            using (var r = new WaveFileReader(path)) {
+                Assert.True(r.IsWaveFile());
+                Assert.Equal(2, r.GetChannels());
+                Assert.Equal(4u, r.GetBlockAlign());
+                Assert.Equal(176400u, r.GetBytesPerSec());
+                Assert.Equal(new byte[] { 0, 0 }, r.GetFmtExData());
+                Assert.Equal(new[] { list, id32 }, r.GetUnusedData());
+                Assert.Equal(samples, r.Read(100));
+            }
+        } finally { File.Delete(path); }
+    }
+
+    [Fact]
+    public void IsWaveFileIsFalseForOtherFiles() {
+        byte[] avi = new byte[64];
+        Encoding.ASCII.GetBytes("RIFF\0\0\0\0AVI ").CopyTo(avi, 0);
+        foreach (byte[] bytes in new[] { Encoding.ASCII.GetBytes("not a wave file"), avi }) {
+            string path = Temp(bytes);
+            try {
+                using (var r = new WaveFileReader(path))
+                    Assert.False(r.IsWaveFile());
+            } finally { File.Delete(path); }
+        }
+    }
+}
