@@ -4,9 +4,7 @@ using System.Threading;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
 
-using BELVELIOSound;
 using Graphic;
-using BELVELIOUtility;
 using WaveFileIO;
 using Mp3FileIO;
 using AudioDecoder;
@@ -519,10 +517,10 @@ namespace AudioPlayer
 			var status = false;
 			switch (type) {
 			case MediaType.WAVE:
-				status = wavePlayer.SetPos(_pos);
+				status = wavePlayer.SetPos(ToSamples(_pos));
 				break;
 			case MediaType.MP3:
-				status = mp3Player.SetPos(_pos);
+				status = mp3Player.SetPos(ToSamples(_pos));
 				break;
 			case MediaType.NONE:
 				break;
@@ -535,10 +533,10 @@ namespace AudioPlayer
 			long pos = 0;
 			switch (type) {
 			case MediaType.WAVE:
-				pos = wavePlayer.GetPos();
+				pos = ToMs(wavePlayer.GetPos());
 				break;
 			case MediaType.MP3:
-				pos = mp3Player.GetPos();
+				pos = ToMs(mp3Player.GetPos());
 				break;
 			case MediaType.NONE:
 				break;
@@ -551,10 +549,10 @@ namespace AudioPlayer
 			var status = false;
 			switch (type) {
 			case MediaType.WAVE:
-				status = wavePlayer.Jump(_distance);
+				status = wavePlayer.Jump(ToSamples(_distance));
 				break;
 			case MediaType.MP3:
-				status = mp3Player.Jump(_distance);
+				status = mp3Player.Jump(ToSamples(_distance));
 				break;
 			case MediaType.NONE:
 				break;

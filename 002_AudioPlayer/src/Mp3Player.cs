@@ -9,7 +9,7 @@ namespace AudioPlayer
     /// Playback of an MP3 file through the base player's device; owns a file reader, a decoder and
     /// a two-entry native pointer table.
     /// </summary>
-    public class Mp3Player : Player
+    public partial class Mp3Player : Player
     {
         private Mp3FileReader reader;               
         private Mp3Decoder decoder;               
@@ -91,17 +91,20 @@ namespace AudioPlayer
         /// <summary>
         /// Releases the reader and decoder without stopping or closing the device.
         /// </summary>
-        public virtual bool PeculiarClose()
+        public override bool PeculiarClose()
         {
-            if (decoder != null)
+            lock (syncObj)
             {
-                decoder.Dispose();
-                decoder = null;
-            }
-            if (reader != null)
-            {
-                reader.Dispose();
-                reader = null;
+                if (decoder != null)
+                {
+                    decoder.Dispose();
+                    decoder = null;
+                }
+                if (reader != null)
+                {
+                    reader.Dispose();
+                    reader = null;
+                }
             }
             return true;
         }

@@ -54,7 +54,7 @@ namespace AudioPlayer
 		/// 変則的な場合に使用します
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
-		public virtual bool PeculiarOpen() {
+		public virtual bool PeculiarOpen(string _filename) {
 			return false;
 		}
 
@@ -62,7 +62,7 @@ namespace AudioPlayer
 		/// 変則的な場合に使用します
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
-		public virtual bool PeculiarClose(string _filename) {
+		public virtual bool PeculiarClose() {
 			return false;
 		}
 

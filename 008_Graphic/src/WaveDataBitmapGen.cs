@@ -470,6 +470,59 @@ namespace Graphic {
             return result;
         }
 
+        /***********************************************************************
+        機能    ：波形データを追加し、追加分を全体表示(1倍)で描き足す
+
+        引数    ：
+        _left   ：Lのサンプル(-1～1)
+        _right  ：Rのサンプル(モノラルならLと同じもの)
+        _numSamples ：サンプル数
+
+        戻り値  ：
+        true ：正常終了
+        false ：エラー終了
+         ***********************************************************************/
+        public unsafe bool AddData( float* _left, float* _right, int _numSamples ) {
+            bool result = false;
+            try {
+                for ( int i = 0; i < _numSamples; i++ ) {
+                    for ( ; ; ) {
+                        // The last entry of each list is the one being filled. It holds
+                        // samplesPerPixel samples, one more whenever the carried fraction reaches
+                        // 1. An entry whose length is 0 (fewer samples than entries) repeats the
+                        // next sample and is closed at once.
+                        int last = left[0].Count - 1;
+                        left[0][last] = Max( left[0][last], _left[i] );
+                        left[1][last] = Min( left[1][last], _left[i] );
+                        right[0][last] = Max( right[0][last], _right[i] );
+                        right[1][last] = Min( right[1][last], _right[i] );
+
+                        uint length = samplesPerPixel + (uint)padding;
+                        if ( length > 0 ) {
+                            count++;
+                            if ( count < length ) break;
+                        }
+                        padding = padding - (uint)padding + paddingPerSamplesPerPixel;
+                        count = 0;
+                        for ( int ch = 0; ch < 2; ch++ ) {
+                            left[ch].Add( 0f );
+                            right[ch].Add( 0f );
+                        }
+                        if ( length > 0 ) break;
+                    }
+                }
+
+                // The entries since the last call (from the one that was still open) are drawn
+                // over the whole width, m entries per pixel column.
+                int end = left[0].Count - 1;
+                result = InternalDrawBitmap( oldBufCount, end, 1, (int)( WaveDataBitmapType.LEFT | WaveDataBitmapType.RIGHT | WaveDataBitmapType.MIXED_LR ), false );
+                oldBufCount = end;
+            } catch ( Exception ) {
+                result = false;
+            }
+            return result;
+        }
+
         ulong count;
         double padding;
         int oldBufCount;

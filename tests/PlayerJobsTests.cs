@@ -1,0 +1,139 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Threading;
+using AudioPlayer;
+using DDJContents;
+using Graphic;
+using Xunit;
+
+// EVTARELPlayer's background jobs as Form1 runs them: open a WAV made here, start a job with a
+// callback, wait for the final call.
+public class PlayerJobsTests : IDisposable
+{
+    const int RATE = 44100;     // 49 samples per WAV sub-frame, so whole ms marks round-trip exactly
+    readonly string dir = Path.Combine(Path.GetTempPath(), "PlayerJobsTests_" + Guid.NewGuid().ToString("N"));
+    readonly EVTARELPlayer player = new EVTARELPlayer(0);
+
+    public PlayerJobsTests() { Directory.CreateDirectory(dir); }
+
+    public void Dispose() {
+        player.Close();
+        Directory.Delete(dir, true);
+    }
+
+    // 16-bit mono PCM; amplitude 0 is silence, otherwise a 441 Hz tone.
+    string MakeWav(string _name, int _ms, double _amplitude) {
+        string path = Path.Combine(dir, _name);
+        int samples = RATE * _ms / 1000;
+        using (var bw = new BinaryWriter(File.Create(path))) {
+            bw.Write("RIFF".ToCharArray()); bw.Write(36 + samples * 2); bw.Write("WAVEfmt ".ToCharArray());
+            bw.Write(16); bw.Write((short)1); bw.Write((short)1); bw.Write(RATE); bw.Write(RATE * 2);
+            bw.Write((short)2); bw.Write((short)16); bw.Write("data".ToCharArray()); bw.Write(samples * 2);
+            for (int i = 0; i < samples; i++)
+                bw.Write((short)(_amplitude * 32767 * Math.Sin(2 * Math.PI * 441 * i / RATE)));
+        }
+        return path;
+    }
+
+    // Runs a progress job; returns the final code (100 on success, a negative code on failure).
+    static int Run(Func<PlayerProgressCallback, bool> _start, Action<int> _onProgress = null) {
+        int final = int.MinValue;
+        var done = new ManualResetEvent(false);
+        Assert.True(_start((p, finish) => {
+            if (finish) { final = p; done.Set(); }
+            else if (_onProgress != null) _onProgress(p);
+        }));
+        Assert.True(done.WaitOne(30000));
+        return final;
+    }
+
+    // Marks of a file in ms, as Form1.LoadMarkPoint converts them.
+    long[] MarksMs(string _path) {
+        var content = new Content();
+        Assert.True(content.LoadByFullPath(_path));
+        var marks = new long[content.GetMarkNum()];
+        for (int i = 0; i < marks.Length; i++)
+            marks[i] = (long)(player.GetWavesSamplesPerSubFrame() * content[i] * 1000 / RATE + 0.5);
+        return marks;
+    }
+
+    static long DataBytes(string _path) {
+        using (var reader = new WaveFileIO.WaveFileReader(_path))
+            return reader.GetDataLength();
+    }
+
+    [Fact]
+    public void SaveWritesTheMarksIntoTheOpenFile() {
+        string path = MakeWav("a.wav", 3000, 0.5);
+        Assert.True(player.Open(path));
+        Assert.Equal(100, Run(cb => player.Save(null, new long[] { 1000, 2500 }, cb)));
+        Assert.Equal(new long[] { 1000, 2500 }, MarksMs(path));
+        Assert.True(player.IsOpened());
+    }
+
+    [Fact]
+    public void SaveAbortedLeavesTheFileAsItWas() {
+        string path = MakeWav("a.wav", 3000, 0.5);
+        byte[] before = File.ReadAllBytes(path);
+        Assert.True(player.Open(path));
+        // The cancel button of the progress dialog sets the flag while the job runs.
+        Assert.Equal((int)EVTARELPlayerSpOperationType.ABORTED,
+            Run(cb => player.Save(null, new long[] { 1000 }, cb), p => player.SetSaveAbort(true)));
+        Assert.Equal(before, File.ReadAllBytes(path));
+    }
+
+    [Fact]
+    public void SplitWritesEachPieceWithItsMarks() {
+        string path = MakeWav("a.wav", 3000, 0.5);
+        Assert.True(player.Open(path));
+        string[] dst = { Path.Combine(dir, "a_001.wav"), Path.Combine(dir, "a_002.wav"), Path.Combine(dir, "a_003.wav") };
+        long[][] marks = { new long[] { 0, 500 }, new long[] { 0, 200 }, new long[] { 300 } };
+        Assert.Equal(100, Run(cb => player.Split(new long[] { 1000, 1800 }, marks, dst, cb)));
+
+        long[] lengthMs = { 1000, 800, 1200 };
+        for (int i = 0; i < 3; i++) {
+            Assert.Equal(RATE * lengthMs[i] / 1000 * 2, DataBytes(dst[i]));
+            Assert.Equal(marks[i], MarksMs(dst[i]));
+        }
+    }
+
+    [Fact]
+    public void CombineJoinsTheFilesWithBothFilesMarks() {
+        string other = MakeWav("b.wav", 2000, 0.5);
+        Assert.True(player.Open(other));
+        Assert.Equal(100, Run(cb => player.Save(null, new long[] { 1000 }, cb)));
+        player.Close();
+
+        string path = MakeWav("a.wav", 1000, 0.5);
+        Assert.True(player.Open(path));
+        string dst = Path.Combine(dir, "a_b.wav");
+        Assert.Equal(100, Run(cb => player.Combine(other, new long[] { 500 }, dst, cb)));
+        Assert.Equal(RATE * 3 * 2, DataBytes(dst));
+        Assert.Equal(new long[] { 500, 2000 }, MarksMs(dst));
+    }
+
+    // Rows of column _x that are lit (not transparent) in the LEFT bitmap after CreateBitmap.
+    int[] LitRows(string _path, int _x) {
+        Assert.True(player.Open(_path));
+        WaveDataBitmapGen finished = null;
+        var done = new ManualResetEvent(false);
+        Assert.True(player.CreateBitmap(200, 100, (gen, finish) => { if (finish) { finished = gen; done.Set(); } }));
+        Assert.True(done.WaitOne(30000));
+        Bitmap bmp = finished.GetBitmap(WaveDataBitmapType.LEFT);
+        var rows = new System.Collections.Generic.List<int>();
+        for (int y = 0; y < bmp.Height; y++)
+            if (bmp.GetPixel(_x, y).A != 0) rows.Add(y);
+        player.Close();
+        return rows.ToArray();
+    }
+
+    [Fact]
+    public void CreateBitmapDrawsTheEnvelopeOfATone() {
+        // A 0.8 tone reaches 10 and 90 of a 100-pixel bitmap; silence stays on the centre line.
+        int[] tone = LitRows(MakeWav("tone.wav", 2000, 0.8), 100);
+        Assert.Contains(tone, y => y <= 15);
+        Assert.Contains(tone, y => y >= 85);
+        Assert.Equal(new[] { 50 }, LitRows(MakeWav("silence.wav", 2000, 0), 100));
+    }
+}
