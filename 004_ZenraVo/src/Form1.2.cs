@@ -517,7 +517,7 @@ namespace ZenraVo
                     }
                     break;
 
-                case ControlType.DivideOnPlayingPosition:
+                case ControlType.DivideOnCursor:
                     divideByPlayingPositionToolStripMenuItem.Enabled = _enabled;
                     label_divide.Enabled = _enabled;
                     if (_enabled == true) {
@@ -532,11 +532,11 @@ namespace ZenraVo
                     saveToolStripMenuItem.Enabled = _enabled;
                     label_save.Enabled = _enabled;
                     break;
-                case ControlType.SaveOnlySave:
+                case ControlType.SaveMenu:
                     saveToolStripMenuItem.Enabled = _enabled;
                     break;
 
-                case ControlType.SaveOnlyLabel:
+                case ControlType.SaveButton:
                     label_save.Enabled = _enabled;
                     break;
 
@@ -544,10 +544,10 @@ namespace ZenraVo
                     label_combine.Enabled = _enabled;
                     combineToolStripMenuItem.Enabled = _enabled;
                     break;
-                case ControlType.CombineOnlyCombine:
+                case ControlType.CombineMenu:
                     combineToolStripMenuItem.Enabled = _enabled;
                     break;
-                case ControlType.CombineOnlyLabel:
+                case ControlType.CombineButton:
                     label_combine.Enabled = _enabled;
                     break;
             }
@@ -703,15 +703,15 @@ namespace ZenraVo
                     int idx = 0;
                     if (0 < numOfMark) {
                         do {
-                            if (playerType == AudioPlayer.MediaType.TYPE_MP3) {
+                            if (playerType == AudioPlayer.MediaType.MP3) {
                                 // Milliseconds = samplesPerSubFrame * mark * 1000 / sampleRate,
                                 // rounded. For example, 1152 * 100 * 1000 / 44100 gives 2612 ms.
                                 // For other media types posNew keeps its previous value.
-                                double positionNew = (double)player.GetMp3sSamplesPerSubFrame() * contents.get_Mark(idx) * 1000;
+                                double positionNew = (double)player.GetMp3sSamplesPerSubFrame() * contents[idx] * 1000;
                                 posNew = (long)((positionNew / player.GetSamplesPerSec()) + 0.5);
                             }
-                            else if (playerType == AudioPlayer.MediaType.TYPE_WAVE) {
-                                double positionNew = (double)player.GetWavesSamplesPerSubFrame() * contents.get_Mark(idx) * 1000;
+                            else if (playerType == AudioPlayer.MediaType.WAVE) {
+                                double positionNew = (double)player.GetWavesSamplesPerSubFrame() * contents[idx] * 1000;
                                 posNew = (long)((positionNew / player.GetSamplesPerSec()) + 0.5);
                             }
 

@@ -97,13 +97,13 @@ namespace ZenraVo
                             AudioPlayer.PlayerStatus status = player.GetStatus();
                             switch (status)
                             {
-                                case AudioPlayer.PlayerStatus.PLAYER_STATUS_STOP:
-                                case AudioPlayer.PlayerStatus.PLAYER_STATUS_PAUSE:
+                                case AudioPlayer.PlayerStatus.STOPPED:
+                                case AudioPlayer.PlayerStatus.PAUSED:
                                     Play();
                                     break;
-                                case AudioPlayer.PlayerStatus.PLAYER_STATUS_PLAY:
-                                case AudioPlayer.PlayerStatus.PLAYER_STATUS_FORWARD:
-                                case AudioPlayer.PlayerStatus.PLAYER_STATUS_REWIND:
+                                case AudioPlayer.PlayerStatus.RUNNING:
+                                case AudioPlayer.PlayerStatus.FORWARD:
+                                case AudioPlayer.PlayerStatus.REWIND:
                                     Pause();
                                     break;
                             }
@@ -168,7 +168,7 @@ namespace ZenraVo
                 int index = -1;
                 // When stopped, Tab picks the earliest marker and Shift+Tab the latest, whatever
                 // the position. Negative entries in markPoint are never treated as markers.
-                if (player.GetStatus() == AudioPlayer.PlayerStatus.PLAYER_STATUS_STOP)
+                if (player.GetStatus() == AudioPlayer.PlayerStatus.STOPPED)
                 {
                     if (_ascending)
                     {
@@ -457,7 +457,7 @@ namespace ZenraVo
 
             switch (player.GetStatus())
             {
-                case AudioPlayer.PlayerStatus.PLAYER_STATUS_STOP:
+                case AudioPlayer.PlayerStatus.STOPPED:
                     // ストップの場合スキップは前しか無かろう(0未満に移動させない)
                     if (_distance < 0)
                     {
@@ -465,12 +465,12 @@ namespace ZenraVo
                     }
                     Pause();
                     break;
-                case AudioPlayer.PlayerStatus.PLAYER_STATUS_FORWARD:
-                case AudioPlayer.PlayerStatus.PLAYER_STATUS_REWIND:
+                case AudioPlayer.PlayerStatus.FORWARD:
+                case AudioPlayer.PlayerStatus.REWIND:
                     // 早送り、早送り戻し中は移動しない
                     return b;
 
-                case AudioPlayer.PlayerStatus.PLAYER_STATUS_PLAY:
+                case AudioPlayer.PlayerStatus.RUNNING:
                     // 再生状態ならば500ミリ秒分進めても再生から抜けない場合は一時停止、抜けるならばフレームを指定
 
                     if (_distance >= 0)

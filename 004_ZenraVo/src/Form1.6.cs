@@ -7,7 +7,7 @@ using AudioDeviceIO;
 using AudioPlayer;
 using Graphic;
 using Utility;
-using EDLMark;
+using EDLMarkEditor;
 using DDJUtility;
 using DDJString;
 using FileSearcher;
@@ -236,7 +236,7 @@ namespace ZenraVo
 						// Rewind runs only from PAUSED or PLAYED, while forward also accepts
 						// STOPPED.
 						if (ps == PlayerStatus.PAUSED ||
-							ps == PlayerStatus.PLAYED)
+							ps == PlayerStatus.RUNNING)
 						{
 							// The status is recorded before Rewind runs, so it is the state from
 							// before the seek.
@@ -265,7 +265,7 @@ namespace ZenraVo
 					{
 						case PlayerStatus.STOPPED:
 						case PlayerStatus.PAUSED:
-						case PlayerStatus.PLAYED:
+						case PlayerStatus.RUNNING:
 							previousStatusOnRewind = prev;
 							Forward();
 							break;

@@ -11,8 +11,7 @@ using AudioPlayer;
 using AudioDecoder;
 using Graphic;
 using Utility;
-using WMPLib;
-using EDLMark;
+using EDLMarkEditor;
 
 namespace ZenraVo
 {
@@ -391,7 +390,7 @@ namespace ZenraVo
                 }
 
                 Bitmap bitmap = _gen.GetBitmap(
-                                    WaveDataBitmapType.MIXED_L_R);
+                                    WaveDataBitmapType.MIXED_LR);
                 Rectangle rect = new Rectangle(
                                     0, 0, bitmap.Width, bitmap.Height);
                 // A clone is kept so the displayed image does not depend on the generator's own
@@ -412,7 +411,7 @@ namespace ZenraVo
                 }
 
                 Bitmap bitmap =
-                    _gen.GetBitmap(WaveDataBitmapType.L);
+                    _gen.GetBitmap(WaveDataBitmapType.LEFT);
                 Rectangle rect = new Rectangle(
                                     0, 0, bitmap.Width, bitmap.Height);
                 Bitmap tempBitmap =
@@ -431,7 +430,7 @@ namespace ZenraVo
                 }
 
                 Bitmap bitmap = 
-                    _gen.GetBitmap(WaveDataBitmapType.R);
+                    _gen.GetBitmap(WaveDataBitmapType.RIGHT);
                 // The R image may be null, and then the R bar is left without a background. L and
                 // mixed are used without this check.
                 if ( bitmap != null ) {
@@ -488,8 +487,7 @@ namespace ZenraVo
                 // Save is re-enabled only when no track is open, playing or paused, and then only
                 // if the marks loaded successfully.
                 switch ( player.GetStatus() ) {
-                case PlayerStatus.OPENED:
-                case PlayerStatus.PLAYING:
+                case PlayerStatus.RUNNING:
                 case PlayerStatus.PAUSED:
                     break;
                 default:
@@ -618,7 +616,7 @@ namespace ZenraVo
                 bitmap_L = null;
             }
             Bitmap bitmap = _gen.GetBitmap(
-                                WaveDataBitmapType.L);
+                                WaveDataBitmapType.LEFT);
             Rectangle rect = new Rectangle(
                                 0, 0, bitmap.Width, bitmap.Height);
             Bitmap tempBitmap =
@@ -633,7 +631,7 @@ namespace ZenraVo
                 bitmap_R.Dispose();
                 bitmap_R = null;
             }
-            bitmap = _gen.GetBitmap(WaveDataBitmapType.R);
+            bitmap = _gen.GetBitmap(WaveDataBitmapType.RIGHT);
             if ( bitmap != null ) {
                 rect = new Rectangle(
                             0, 0, bitmap.Width, bitmap.Height);
@@ -775,8 +773,7 @@ namespace ZenraVo
             // The background is painted only when no track is open, playing or paused. Otherwise
             // the box is left for the meter timer.
             switch ( player.GetStatus() ) {
-            case PlayerStatus.OPENED:
-            case PlayerStatus.PLAYING:
+            case PlayerStatus.RUNNING:
             case PlayerStatus.PAUSED:
                 break;
             default:
