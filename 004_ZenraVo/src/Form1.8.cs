@@ -674,6 +674,26 @@ namespace ZenraVo
             string text = (string)view.Row["Time(H:M:S.F)"];
             long pos = player.ToMarkPointPos((long)ImprovedTimeSpanParse(text).TotalMilliseconds);
 
+            if (view.Row["ID"] is DBNull)
+            {
+                // 新しい行に入力された時刻にマークを追加する(編集が終わってから)
+                BeginInvoke(new MethodInvoker(delegate
+                {
+                    if (view.IsNew)
+                    {
+                        view.CancelEdit();
+                    }
+                    else
+                    {
+                        view.Delete();
+                    }
+                    player.SetPos(pos);
+                    UserAddMark();
+                    UpdateCursorUI(player.GetPos());
+                }));
+                return;
+            }
+
             // 表示中の時刻と変わらなければ(プログラムからの更新)何もしない
             int idx = (int)view.Row["ID"] - 1;
             if (text == TimeSpanToHMSF(TimeSpan.FromMilliseconds(markPoint[idx])))
