@@ -12,6 +12,8 @@ namespace AudioPlayer
 		public bool Open(string _filename)
 		{
 			Close();
+			// 保護されたファイルなら Form1 が開いた後に SetProtection で付け直す
+			isEnc = false;
 
 			bool isWave;
 			using (WaveFileReader reader = new WaveFileReader(_filename)) {
@@ -40,7 +42,7 @@ namespace AudioPlayer
 			bitRate = player.GetBitRate();
 			bitsPerSample = player.GetBitsPerSample();
 			totalSamples = player.GetTotalSamples();
-			duration = totalSamples * 1000 / samplesPerSec;
+			duration = ToMs(totalSamples);		// 終わりまで再生した GetPos と同じ値
 			if (isWave) {
 				wavesSamplesPerSubFrame = wavePlayer.GetFileReader().GetSamplesPerSubFrame();
 			} else {

@@ -179,11 +179,20 @@ namespace AudioPlayer
 					if (saveAbort) {
 						result = (int)EVTARELPlayerSpOperationType.ABORTED;
 					} else if (saveDstFile == null) {
-						// The player lets go of the file while it is replaced and then reads it again.
+						// The player lets go of the file while it is replaced and then reads it again,
+						// also when the copy fails (the file may be open in another program). A file it
+						// cannot read any more stays closed, as after a failed Open.
 						if (PeculiarClose()) {
-							File.Copy(saveTmpFile, filename, true);
-							if (PeculiarOpen(filename))
-								result = 100;
+							bool copied = false;
+							try {
+								File.Copy(saveTmpFile, filename, true);
+								copied = true;
+							} finally {
+								if (PeculiarOpen(filename) == false)
+									PeculiarClose();
+								else if (copied)
+									result = 100;
+							}
 						}
 					} else if (WriteResult(saveTmpFile, saveDstFile, callback, 85)) {
 						result = 100;

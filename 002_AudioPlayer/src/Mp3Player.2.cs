@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 using Mp3FileIO;
 using AudioDecoder;
 
@@ -54,11 +53,12 @@ namespace AudioPlayer
             lock (syncObj)
             {
                 int read = 0;
+                PlayerStatus current = status;
                 if (decoder != null)
                 {
                     fixed (float* peak = peakLevel)
                     {
-                        switch (status)
+                        switch (current)
                         {
                             case PlayerStatus.RUNNING:
                                 read = decoder.Read(_buf, _len, volume, peak);
@@ -73,7 +73,7 @@ namespace AudioPlayer
                     }
                     pos = decoder.GetPos();
                 }
-                FinishBuffer(_buf, _len, read);
+                FinishBuffer(_buf, _len, read, current);
             }
         }
     }

@@ -95,11 +95,13 @@ namespace AudioPlayer
 
 		/// <summary>
 		/// コールバックの仕上げ: 読めなかった残りを無音にし、モノラルは右へ写し、メータへピークを渡す。
-		/// 再生中に読めたのが _len に足りなければ曲の端なので停止にする
+		/// 再生中に読めたのが _len に足りなければ曲の端なので停止にする。_status はバッファを読んだときの状態
+		/// (読んでいる間に Play 等で変わった status で判断すると、読まなかったバッファで停止にしてしまう)。
+		/// _read が負 (デコーダが使えない) なら何も読めなかったものとする
 		/// </summary>
-		protected unsafe void FinishBuffer( float** _buf, int _len, int _read ) {
-			bool playing = status == PlayerStatus.RUNNING || status == PlayerStatus.FORWARD || status == PlayerStatus.REWIND;
-			if ( !playing ) _read = 0;
+		protected unsafe void FinishBuffer( float** _buf, int _len, int _read, PlayerStatus _status ) {
+			bool playing = _status == PlayerStatus.RUNNING || _status == PlayerStatus.FORWARD || _status == PlayerStatus.REWIND;
+			if ( !playing || _read < 0 ) _read = 0;
 			for ( int ch = 0; ch < 2; ch++ ) {
 				for ( int i = ( ch < GetChannels() ? _read : 0 ); i < _len; i++ ) {
 					_buf[ ch ][ i ] = ( ch == 1 && GetChannels() == 1 ) ? _buf[ 0 ][ i ] : 0;

@@ -134,11 +134,12 @@ namespace AudioPlayer
             lock (syncObj)
             {
                 int read = 0;
+                PlayerStatus current = status;
                 if (reader != null)
                 {
                     int blockAlign = reader.GetBlockAlign();
                     byte[] data;
-                    switch (status)
+                    switch (current)
                     {
                         case PlayerStatus.RUNNING:
                             data = reader.Read(_len * blockAlign);
@@ -165,7 +166,7 @@ namespace AudioPlayer
                     }
                     MeasurePeakLevel(_buf, read);
                 }
-                FinishBuffer(_buf, _len, read);
+                FinishBuffer(_buf, _len, read, current);
             }
         }
 

@@ -273,7 +273,14 @@ internal class MpegSource : IMpegFrame
 
 	private void Decode( int _f, float[] _dest ) {
 		LoadFrame( offsets[ _f ] );
-		int decoded = decoder.DecodeFrame( this, _dest, 0 );
+		int decoded;
+		try {
+			decoded = decoder.DecodeFrame( this, _dest, 0 );
+		} catch ( Exception ) {
+			// NLayer は壊れたフレームで例外を投げる (IndexOutOfRange 等)。デコーダの状態を捨てて続ける
+			decoder.Reset();
+			decoded = 0;
+		}
 		// 壊れたフレームは無音にして長さを保つ
 		Array.Clear( _dest, Math.Max( 0, decoded ), _dest.Length - Math.Max( 0, decoded ) );
 	}
