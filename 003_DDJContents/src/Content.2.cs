@@ -187,12 +187,12 @@ namespace DDJContents {
             return loadFromV1 ? value.TrimEnd(0).TrimEnd((byte)' ') : value;
         }
 
-        // 空でなければテキストをその文字コードでフレームに設定する
+        // 空でなければテキストをフレームに設定する。フレームの文字コードは変えない（値は同じフレームか
+        // ID3v1 から読んだバイト列のままで、新しいフレームは 0）。Mono では Encoding.Default が UTF8 と
+        // 同じ物なので、エンコーディングから文字コードを決めると Latin-1 のフレームが UTF-8 になってしまう
         private void SetTagText(TagValue tv, DDJString.ByteString value) {
             if(!value.IsNullOrEmpty()) {
-                ID3Tag tag = CurrentTag();
-                tag.SetData(tv, value);
-                tag.SetCharCode(tv, ID3FrameItem.GetCharCodeByCharEnc(value.Encoding));
+                CurrentTag().SetData(tv, value);
             }
         }
 

@@ -82,18 +82,23 @@ namespace EDLMarkEditor
             else callback(ok ? 100 : -1, true);
         }
 
+        // 読み手はマークを書く (ファイルを置き換える) 前に閉じる
         bool WaveImport(String _filename, List<EDLMark> _mark, Int32 _percentage){
+            double samplesPerSec, samplesPerSubFrame;
             using(WaveFileReader reader = new WaveFileReader(_filename)){
                 if(!reader.IsWaveFile()) return false;
-                return WriteMark(_filename, _mark, reader.GetSamplesPerSec(), reader.GetSamplesPerSubFrame(), _percentage);
+                samplesPerSec = reader.GetSamplesPerSec(); samplesPerSubFrame = reader.GetSamplesPerSubFrame();
             }
+            return WriteMark(_filename, _mark, samplesPerSec, samplesPerSubFrame, _percentage);
         }
 
         bool Mp3Import(String _filename, List<EDLMark> _mark, Int32 _percentage){
+            double samplesPerSec, samplesPerSubFrame;
             using(Mp3FileReader reader = new Mp3FileReader(_filename)){
                 if(!reader.IsMp3File()) return false;
-                return WriteMark(_filename, _mark, reader.GetSamplesPerSec(), reader.GetSamplesPerSubFrame(), _percentage);
+                samplesPerSec = reader.GetSamplesPerSec(); samplesPerSubFrame = reader.GetSamplesPerSubFrame();
             }
+            return WriteMark(_filename, _mark, samplesPerSec, samplesPerSubFrame, _percentage);
         }
 
         /// <summary>

@@ -7,16 +7,14 @@ namespace Mp3FileIO
 	public partial class Mp3FileReader
 	{
 		/// <summary>
-		/// Layer III bit rates in kbps by the header's bit-rate index: row 0 MPEG-1, row 1 MPEG-2 and 2.5.
+		/// MPEG-1 Layer III bit rates in kbps by the header's bit-rate index (IsMpegAudioHeader lets
+		/// only MPEG-1 Layer III through).
 		/// </summary>
-		private static int[,] bitRateTable = {
-			{ 0, 32, 40, 48, 56, 64, 80, 96, 112, 128, 160, 192, 224, 256, 320, 0 },
-			{ 0, 8, 16, 24, 32, 40, 48, 56, 64, 80, 96, 112, 128, 144, 160, 0 } };
+		private static int[] bitRateTable = { 0, 32, 40, 48, 56, 64, 80, 96, 112, 128, 160, 192, 224, 256, 320, 0 };
 		/// <summary>
-		/// Sample rates by the header's version bits (0 MPEG-2.5, 1 reserved, 2 MPEG-2, 3 MPEG-1) and rate index.
+		/// MPEG-1 sample rates by the header's rate index.
 		/// </summary>
-		private static int[,] sampleRateTable = {
-			{ 11025, 12000, 8000, 0 }, { 0, 0, 0, 0 }, { 22050, 24000, 16000, 0 }, { 44100, 48000, 32000, 0 } };
+		private static int[] sampleRateTable = { 44100, 48000, 32000, 0 };
 		private long streamStartPos;	// end of the ID3v2 tags
 		private bool isSyncAtStart;		// the first frame header sits right at streamStartPos
 		private bool isXingTag;			// LAME writes "Xing" for VBR and "Info" for CBR
@@ -69,7 +67,7 @@ namespace Mp3FileIO
 			samplesPerSec = (uint)headerInfo.samplesPerSec;
 			bitRate = (uint)headerInfo.bitRate;
 			bitsPerSample = 16;
-			samplesPerFrame = (headerInfo.version == 3) ? 1152 : 576;
+			samplesPerFrame = 1152;
 			frameLen = samplesPerFrame / 8 * bitRate / samplesPerSec;
 
 			if (xing != null && (xing.flag & XingHeaderInfo.FRAMES_FLAG) != 0)
@@ -98,49 +96,21 @@ namespace Mp3FileIO
 		/// </summary>
 		private bool ReadVbrHeader(byte[] _frame)
 		{
-			int pos;
-			if (headerInfo.version == 3)
-				pos = (headerInfo.channelMode == 3) ? 21 : 36;
-			else
-				pos = (headerInfo.channelMode == 3) ? 13 : 21;
+			int pos = (headerInfo.channelMode == 3) ? 21 : 36;
 
 			if (_frame.Length >= pos + 8 && (Encoding.ASCII.GetString(_frame, pos, 4) == "Xing" || Encoding.ASCII.GetString(_frame, pos, 4) == "Info"))
 			{
 				isXingTag = (Encoding.ASCII.GetString(_frame, pos, 4) == "Xing");
 				xing = new XingHeaderInfo();
 				xing.flag = (int)BigEndianBytesToUInt(_frame, pos + 4, 4);
-				pos += 8;
 				if ((xing.flag & XingHeaderInfo.FRAMES_FLAG) != 0)
-				{
-					xing.frames = BigEndianBytesToUInt(_frame, pos, 4);
-					pos += 4;
-				}
-				if ((xing.flag & XingHeaderInfo.BYTES_FLAG) != 0)
-				{
-					xing.bytes = BigEndianBytesToUInt(_frame, pos, 4);
-					pos += 4;
-				}
-				if ((xing.flag & XingHeaderInfo.TOC_FLAG) != 0)
-				{
-					Array.Copy(_frame, pos, xing.toc, 0, Math.Min(100, _frame.Length - pos));
-					pos += 100;
-				}
-				if ((xing.flag & XingHeaderInfo.SCALE_FLAG) != 0)
-					xing.scale = BigEndianBytesToUInt(_frame, pos, 4);
+					xing.frames = BigEndianBytesToUInt(_frame, pos + 8, 4);
 				return true;
 			}
-			if (_frame.Length >= 62 && Encoding.ASCII.GetString(_frame, 36, 4) == "VBRI")
+			if (_frame.Length >= 54 && Encoding.ASCII.GetString(_frame, 36, 4) == "VBRI")
 			{
 				vbri = new VbriHeaderInfo();
-				vbri.version = (ushort)BigEndianBytesToUInt(_frame, 40, 2);
-				vbri.delay = (ushort)BigEndianBytesToUInt(_frame, 42, 2);
-				vbri.quality = (ushort)BigEndianBytesToUInt(_frame, 44, 2);
-				vbri.streamBytes = BigEndianBytesToUInt(_frame, 46, 4);
 				vbri.streamFrames = BigEndianBytesToUInt(_frame, 50, 4);
-				vbri.tableLen = (ushort)BigEndianBytesToUInt(_frame, 54, 2);
-				vbri.tableScale = (ushort)BigEndianBytesToUInt(_frame, 56, 2);
-				vbri.entryBytes = (ushort)BigEndianBytesToUInt(_frame, 58, 2);
-				vbri.entryFrames = (ushort)BigEndianBytesToUInt(_frame, 60, 2);
 				return true;
 			}
 			return false;
@@ -190,8 +160,7 @@ namespace Mp3FileIO
 		}
 
 		/// <summary>
-		/// True if a header with the same version and sample rate as headerInfo starts at the
-		/// current position.
+		/// True if a header with the same sample rate as headerInfo starts at the current position.
 		/// </summary>
 		unsafe private bool IsNextFrameHeader()
 		{
@@ -203,8 +172,7 @@ namespace Mp3FileIO
 				if (!IsSync(CharsToLong((sbyte*)p)) || !IsMpegAudioHeader(header))
 					return false;
 			}
-			int version = (header[1] >> 3) & 3;
-			return version == headerInfo.version && sampleRateTable[version, (header[2] >> 2) & 3] == headerInfo.samplesPerSec;
+			return sampleRateTable[(header[2] >> 2) & 3] == headerInfo.samplesPerSec;
 		}
 
 		/// <summary>
@@ -229,8 +197,8 @@ namespace Mp3FileIO
 			headerInfo.version = (header[1] >> 3) & 3;
 			headerInfo.layer = (header[1] >> 1) & 3;
 			headerInfo.errorProtection = ((header[1] & 1) == 0) ? 1 : 0;	// the bit is set when there is no CRC
-			headerInfo.bitRate = bitRateTable[(headerInfo.version == 3) ? 0 : 1, header[2] >> 4] * 1000;
-			headerInfo.samplesPerSec = sampleRateTable[headerInfo.version, (header[2] >> 2) & 3];
+			headerInfo.bitRate = bitRateTable[header[2] >> 4] * 1000;
+			headerInfo.samplesPerSec = sampleRateTable[(header[2] >> 2) & 3];
 			headerInfo.padding = (header[2] >> 1) & 1;
 			headerInfo.extension = header[2] & 1;
 			headerInfo.channelMode = header[3] >> 6;
@@ -239,8 +207,8 @@ namespace Mp3FileIO
 			headerInfo.original = (header[3] >> 2) & 1;
 			headerInfo.emphasis = header[3] & 3;
 
-			// 144 * bit rate / sample rate for MPEG-1, 72 for MPEG-2 and 2.5, plus the padding byte.
-			lastReadedFrameLen = ((headerInfo.version == 3) ? 144 : 72) * headerInfo.bitRate / headerInfo.samplesPerSec + headerInfo.padding;
+			// 144 * bit rate / sample rate (MPEG-1 Layer III), plus the padding byte.
+			lastReadedFrameLen = 144 * headerInfo.bitRate / headerInfo.samplesPerSec + headerInfo.padding;
 			fs.Position = pos;
 			byte[] frame = br.ReadBytes((int)lastReadedFrameLen);
 			lastFrameEndPos = fs.Position;

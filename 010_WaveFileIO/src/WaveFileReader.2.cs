@@ -87,7 +87,8 @@ public partial class WaveFileReader : WaveFile
 		return br.ReadBytes((int)Math.Max(0, Math.Min(_length, rest)));
 	}
 
-	// PCM のサンプルをチャンネル毎の float バッファ (_dest[ch][_offset + i]) に音量を掛けて入れる
+	// PCM のサンプルをチャンネル毎の float バッファ (_dest[ch][_offset + i]) に音量を掛けて入れる。
+	// バッファはプレイヤーと同じく 2 チャンネル分なので、3 チャンネル目からは入れない
 	[return: MarshalAs(UnmanagedType.U1)]
 	public unsafe bool		ToFloatBuffer			( float** _dest, byte[] _src, float _volume, int _offset )
 	{
@@ -101,7 +102,7 @@ public partial class WaveFileReader : WaveFile
 			{
 				byte* p	= src + (long)i * blockAlign;
 
-				for(int ch=0; ch<channels; ch++, p+=bytesPerSample)
+				for(int ch=0; ch<channels && ch<2; ch++, p+=bytesPerSample)
 				{
 					float value;
 					switch(bytesPerSample)
