@@ -95,11 +95,9 @@ namespace ZenraVo
             label_recordedTime2.Text = GetRecordedTimeString(info);
             label_fileLength2.Text = GetFileLengthString(info.Length) + " MB";
 
-            if (textBox_directoryName.Text != info.DirectoryName)
-            {
-                textBox_directoryName.Text = info.DirectoryName;
-                UpdateDataViewFileList(info.DirectoryName, SearcherCallbackOperationType.NORMAL);
-            }
+            // 保存・分割の後に開いたとき(OPENAS)も、できたファイルが一覧に出るように毎回読み直す
+            textBox_directoryName.Text = info.DirectoryName;
+            UpdateDataViewFileList(info.DirectoryName, SearcherCallbackOperationType.NORMAL);
 
             // シークバー(L/Rは等倍で全体を表示する)
             long duration = player.GetDuration();
@@ -165,6 +163,9 @@ namespace ZenraVo
             oldMarkPoint = null;
             seekBar_mixedLR.SetMarkPoint(markPoint.ToArray());
             seekBar_mixedLR.SetMarkerSelected(markerSelected.ToArray());
+            // 新しい行は最初(デザイナ)と同じく閉じている間は出さない。出したまま消すと、Monoでは
+            // 次に読んだ最後のマークが新しい行に隠れる
+            dataGridView_markPoint.AllowUserToAddRows = false;
             dataViewMarkPoint.Table.Rows.Clear();
 
             seekBar_mixedLR.SetBg(null);
