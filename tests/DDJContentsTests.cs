@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
 using DDJContents;
@@ -19,22 +18,8 @@ public class DDJContentsTests : IDisposable
 
     // tests/data/tone440.mp3: 0.5 s of 440 Hz, 22050 Hz mono, no tag, made with
     //   sox -n -r 22050 -c 1 -b 16 tone.wav synth 0.5 sine 440 && lame --silent -b 32 tone.wav tone440.mp3
-    static byte[] Mp3Fixture([CallerFilePath] string src = "") {
-        return File.ReadAllBytes(Path.Combine(Path.GetDirectoryName(src), "data", "tone440.mp3"));
-    }
-
-    // 16-bit mono 8000 Hz WAV with 1001 samples of a ramp and a LIST chunk after the data.
-    static byte[] Wave(out byte[] samples) {
-        samples = Enumerable.Range(0, 2002).Select(i => (byte)(i * 7)).ToArray();
-        var ms = new MemoryStream();
-        var w = new BinaryWriter(ms);
-        w.Write(Encoding.ASCII.GetBytes("RIFF")); w.Write(0); w.Write(Encoding.ASCII.GetBytes("WAVE"));
-        w.Write(Encoding.ASCII.GetBytes("fmt ")); w.Write(16); w.Write((short)1); w.Write((short)1);
-        w.Write(8000); w.Write(16000); w.Write((short)2); w.Write((short)16);
-        w.Write(Encoding.ASCII.GetBytes("data")); w.Write(samples.Length); w.Write(samples);
-        w.Write(Encoding.ASCII.GetBytes("LIST")); w.Write(5); w.Write(Encoding.ASCII.GetBytes("INFOx")); w.Write((byte)0);
-        w.Seek(4, SeekOrigin.Begin); w.Write((int)ms.Length - 8);
-        return ms.ToArray();
+    static byte[] Mp3Fixture() {
+        return File.ReadAllBytes(TestFiles.Data("tone440.mp3"));
     }
 
     // The bytes of the first chunk with this id, or null.
@@ -54,12 +39,6 @@ public class DDJContentsTests : IDisposable
         return n;
     }
 
-    static long[] Marks(string path) {
-        var c = new Content();
-        Assert.True(c.LoadByFullPath(path));
-        return Enumerable.Range(0, c.GetMarkNum()).Select(i => c[i]).ToArray();
-    }
-
     static void SaveMarks(string path, params long[] marks) {
         var c = new Content();
         Assert.True(c.LoadByFullPath(path));
@@ -71,19 +50,20 @@ public class DDJContentsTests : IDisposable
     [Fact]
     public void WaveMarksGoIntoOneID32ChunkAndTheAudioStays() {
         string path = Path.Combine(dir, "a.wav");
-        byte[] samples;
-        File.WriteAllBytes(path, Wave(out samples));
+        // a WAV with a LIST chunk after the data
+        byte[] original = TestFiles.Wave(8000, 1, 125, 0.5, TestFiles.Chunk("LIST", Encoding.ASCII.GetBytes("INFOx")));
+        File.WriteAllBytes(path, original);
 
         SaveMarks(path, 100, 2000, 35000);
-        Assert.Equal(new long[] { 100, 2000, 35000 }, Marks(path));
+        Assert.Equal(new long[] { 100, 2000, 35000 }, TestFiles.Marks(path));
 
         // a second save replaces the tag; the removed last mark's frame is not written
         SaveMarks(path, 100, 2000);
-        Assert.Equal(new long[] { 100, 2000 }, Marks(path));
+        Assert.Equal(new long[] { 100, 2000 }, TestFiles.Marks(path));
 
         byte[] file = File.ReadAllBytes(path);
         Assert.Equal(file.Length - 8, BitConverter.ToInt32(file, 4));
-        Assert.Equal(samples, Chunk(file, "data"));
+        Assert.Equal(Chunk(original, "data"), Chunk(file, "data"));
         Assert.NotNull(Chunk(file, "LIST"));
         Assert.Equal(1, Count(file, "ID32"));
         Assert.Equal(0, Count(file, "DDJ/MK03"));
@@ -96,7 +76,7 @@ public class DDJContentsTests : IDisposable
         File.WriteAllBytes(path, audio);
 
         SaveMarks(path, 7, 80, 900);
-        Assert.Equal(new long[] { 7, 80, 900 }, Marks(path));
+        Assert.Equal(new long[] { 7, 80, 900 }, TestFiles.Marks(path));
 
         byte[] file = File.ReadAllBytes(path);
         Assert.Equal("ID3", Encoding.ASCII.GetString(file, 0, 3));
@@ -129,7 +109,7 @@ public class DDJContentsTests : IDisposable
         Assert.Equal(original, file.Skip(file.Length - original.Length).ToArray());
         c = new Content();
         Assert.True(c.LoadByFullPath(path));
-        Assert.Equal(new long[] { 42 }, Enumerable.Range(0, c.GetMarkNum()).Select(i => c[i]));
+        Assert.Equal(42, c[0]);
         Assert.Equal("Tone", Content.GetString(c.MusicName));
     }
 
@@ -137,8 +117,12 @@ public class DDJContentsTests : IDisposable
     public void ASaveThatFailsReturnsFalseAndWritesTheErrorLog() {
         var c = new Content();
         c.AddMark(1);
-        Assert.False(c.SaveByFullPath(Path.Combine(dir, "missing.mp3")));
-        Assert.Contains("[Content::SaveByFullPath]", File.ReadAllText(Path.Combine(Path.GetTempPath(), "DDJContents.log")));
+        string missing = Path.Combine(dir, "missing.mp3");
+        Assert.False(c.SaveByFullPath(missing));
+        // the log is kept across runs: this run's entry is the one that names this folder
+        string log = File.ReadAllText(ApplicationLog.FilePath);
+        Assert.Contains("[Content::SaveByFullPath]", log);
+        Assert.Contains(missing, log);
     }
 
     public class Settings

@@ -1,34 +1,15 @@
 using System;
 using System.IO;
 using System.Threading;
-using DDJContents;
 using EDLMarkEditor;
 using Xunit;
 
 public class EDLMarkTests
 {
-    // A plain RIFF/WAVE file: 44100 Hz mono 16-bit, one second of silence.
-    static void MakeWave(string _path) {
-        using (var w = new BinaryWriter(File.Create(_path))) {
-            w.Write("RIFF".ToCharArray()); w.Write(36 + 88200); w.Write("WAVE".ToCharArray());
-            w.Write("fmt ".ToCharArray()); w.Write(16); w.Write((short)1); w.Write((short)1);
-            w.Write(44100); w.Write(88200); w.Write((short)2); w.Write((short)16);
-            w.Write("data".ToCharArray()); w.Write(88200); w.Write(new byte[88200]);
-        }
-    }
-
     // One .EDL record: big-endian track number and elapsed time (ms), attribute, reserved.
     static byte[] Record(ushort _track, uint _ms) {
         return new byte[] { (byte)(_track >> 8), (byte)_track,
             (byte)(_ms >> 24), (byte)(_ms >> 16), (byte)(_ms >> 8), (byte)_ms, 1, 0 };
-    }
-
-    static long[] Marks(string _path) {
-        Content c = new Content();
-        Assert.True(c.LoadByFullPath(_path));
-        long[] m = new long[c.GetMarkNum()];
-        for (int i = 0; i < m.Length; i++) m[i] = c[i];
-        return m;
     }
 
     [Fact]
@@ -36,8 +17,8 @@ public class EDLMarkTests
         string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         Directory.CreateDirectory(dir);
         try {
-            MakeWave(Path.Combine(dir, "REC001.wav"));
-            MakeWave(Path.Combine(dir, "REC002.wav"));
+            TestFiles.WriteWave(Path.Combine(dir, "REC001.wav"), 44100, 1, 1000, 0);
+            TestFiles.WriteWave(Path.Combine(dir, "REC002.wav"), 44100, 1, 1000, 0);
             using (var fs = File.Create(Path.Combine(dir, "EVTAREL660.EDL"))) {
                 foreach (byte[] r in new[] { Record(1, 1000), Record(2, 500), Record(1, 2500) })
                     fs.Write(r, 0, r.Length);
@@ -49,8 +30,8 @@ public class EDLMarkTests
             Assert.True(finished.WaitOne(30000));
             Assert.Equal(100, last);
             // ms -> WAV sub-frames (1/900 s: a frame is 1/75 s, twelve sub-frames), the inverse of Form1.LoadMarkPoint
-            Assert.Equal(new long[] { 900, 2250 }, Marks(Path.Combine(dir, "REC001.wav")));
-            Assert.Equal(new long[] { 450 }, Marks(Path.Combine(dir, "REC002.wav")));
+            Assert.Equal(new long[] { 900, 2250 }, TestFiles.Marks(Path.Combine(dir, "REC001.wav")));
+            Assert.Equal(new long[] { 450 }, TestFiles.Marks(Path.Combine(dir, "REC002.wav")));
         }
         finally {
             Directory.Delete(dir, true);

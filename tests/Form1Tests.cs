@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using AudioPlayer;
 using Xunit;
 using ZenraVo;
 
@@ -17,14 +19,32 @@ public class Form1Fixture : IDisposable
 		return m.Invoke(Form, _args);
 	}
 
+	public T Field<T>(string _name)
+	{
+		return (T)typeof(Form1).GetField(_name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Form);
+	}
+
 	public void Dispose() { Form.Dispose(); }
 }
 
+// The tests of the one window do not run in parallel (two windows built at once on two threads
+// crash fontconfig under Mono).
+[CollectionDefinition("Form1")]
+public class Form1Collection : ICollectionFixture<Form1Fixture> { }
+
 [Collection("Form1")]
-public class Form1Tests
+public class Form1Tests : IDisposable
 {
 	readonly Form1Fixture f;
-	public Form1Tests(Form1Fixture _f) { f = _f; }
+	readonly string dir = Path.Combine(Path.GetTempPath(), "form1test_" + Guid.NewGuid().ToString("N"));
+
+	public Form1Tests(Form1Fixture _f) { f = _f; Directory.CreateDirectory(dir); }
+
+	public void Dispose()
+	{
+		f.Call("CloseFile");
+		Directory.Delete(dir, true);
+	}
 
 	string Hmsf(TimeSpan _t) { return (string)f.Call("TimeSpanToHMSF", _t); }
 	TimeSpan Parse(string _s) { return (TimeSpan)f.Call("ImprovedTimeSpanParse", _s); }
@@ -38,60 +58,58 @@ public class Form1Tests
 		// 24 hours or more go through a day part and come back as hours.
 		Assert.Equal(new TimeSpan(1, 6, 15, 0, 133), Parse("30:15:00.10"));
 		Assert.Equal("030:15:00.10", Hmsf(Parse("30:15:00.10")));
+		// 995 ms rounds to frame 75, so the text shows the next whole second.
+		Assert.Equal("000:00:01.00", Hmsf(TimeSpan.FromMilliseconds(995)));
 	}
 
 	[Fact]
 	public void MalformedTimeTextIsZero()
 	{
 		Assert.Equal(TimeSpan.Zero, Parse("0:00:01.75"));   // frame 75 is out of range
-		Assert.Equal(TimeSpan.Zero, Parse("0:00:01.123"));  // three frame digits
+		Assert.Equal(TimeSpan.Zero, Parse("0:00:01.010"));  // three frame digits
 		Assert.Equal(TimeSpan.Zero, Parse("12345"));        // no ':' and '.'
-	}
-
-	[Fact]
-	public void FrameRoundingUpToSeventyFiveCarriesIntoTheSecond()
-	{
-		// 995 ms rounds to frame 75, so the text shows the next whole second.
-		Assert.Equal("000:00:01.00", Hmsf(TimeSpan.FromMilliseconds(995)));
-	}
-
-	// A 1 s 16-bit stereo 44.1 kHz WAV of silence, without tags or marks.
-	static string MakeWave()
-	{
-		string path = Path.Combine(Path.GetTempPath(), "form1test_" + Guid.NewGuid().ToString("N") + ".wav");
-		int dataLength = 44100 * 4;
-		using (BinaryWriter w = new BinaryWriter(File.Create(path)))
-		{
-			w.Write(new[] { 'R', 'I', 'F', 'F' }); w.Write(36 + dataLength);
-			w.Write(new[] { 'W', 'A', 'V', 'E', 'f', 'm', 't', ' ' }); w.Write(16);
-			w.Write((short)1); w.Write((short)2); w.Write(44100); w.Write(44100 * 4);
-			w.Write((short)4); w.Write((short)16);
-			w.Write(new[] { 'd', 'a', 't', 'a' }); w.Write(dataLength);
-			w.Write(new byte[dataLength]);
-		}
-		return path;
 	}
 
 	[Fact]
 	public void AddingAMarkNeedsASaveAndDeletingItAgainDoesNot()
 	{
-		string path = MakeWave();
-		try
-		{
-			f.Call("Open", path);
-			Assert.False((bool)f.Call("IsSaveNeeded"));
+		f.Call("Open", TestFiles.WriteWave(Path.Combine(dir, "a.wav"), 44100, 2, 1000, 0));
+		Assert.False((bool)f.Call("IsSaveNeeded"));
 
-			f.Call("UserAddMark");
-			Assert.True((bool)f.Call("IsSaveNeeded"));
+		f.Call("UserAddMark");
+		Assert.True((bool)f.Call("IsSaveNeeded"));
 
-			// Delete works on the selected marker, as after a click on it.
-			f.Call("UpdateMarkerSelected", true, 0);
-			f.Call("UserDeleteMark");
-			Assert.False((bool)f.Call("IsSaveNeeded"));
-		}
-		finally
+		// Delete works on the selected marker, as after a click on it.
+		f.Call("UpdateMarkerSelected", true, 0);
+		f.Call("UserDeleteMark");
+		Assert.False((bool)f.Call("IsSaveNeeded"));
+	}
+
+	[Fact]
+	public void DivideByMarksCutsAtTheInnerMarksAndGivesEachPieceItsMarksFromItsStart()
+	{
+		f.Call("Open", TestFiles.WriteWave(Path.Combine(dir, "rec.wav"), 44100, 1, 3000, 0));
+		// Marks at the start and the end cut nothing, nor does a deleted mark (-1); the marks
+		// need not be in order.
+		foreach (long ms in new long[] { 1800, 0, -1, 1000, 3000 })
+			f.Call("AddMarkPoint", ms);
+
+		// Returns when the player has written the pieces and closed the progress dialog.
+		Assert.True((bool)f.Call("DivideOnMarkPoint"));
+		f.Call("CloseFile");
+
+		long[] durations = { 1000, 800, 1200 };
+		for (int i = 0; i < 3; i++)
 		{
-			File.Delete(path);
+			f.Call("Open", Path.Combine(dir, "rec_00" + (i + 1) + ".wav"));
+			Assert.InRange(f.Field<EVTARELPlayer>("player").GetDuration(), durations[i] - 3, durations[i] + 3);
+			// Each piece has a mark at its start and its end.
+			List<long> loaded = f.Field<List<long>>("markPoint");
+			Assert.Equal(2, loaded.Count);
+			Assert.InRange(loaded[0], 0, 3);
+			Assert.InRange(loaded[1], durations[i] - 3, durations[i] + 3);
+			f.Call("CloseFile");
 		}
+		Assert.False(File.Exists(Path.Combine(dir, "rec_004.wav")));
 	}
 }

@@ -11,13 +11,9 @@ using Xunit;
 //                     lame -t -V 9 --resample 44.1 t.wav tone_vbr.mp3   (-t: no Xing header)
 public class Mp3FileIOTests
 {
-    static string Data(string _name) {
-        return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", _name);
-    }
-
     [Fact]
     public void CbrFileWithID3v2TagAndInfoFrame() {
-        using (var r = new Mp3FileReader(Data("tone_cbr_id3.mp3"))) {
+        using (var r = new Mp3FileReader(TestFiles.Data("tone_cbr_id3.mp3"))) {
             Assert.True(r.IsMp3File());
             Assert.True(r.isDecodeSuccess());
             Assert.False(r.IsVbr());
@@ -36,13 +32,13 @@ public class Mp3FileIOTests
                 frames++;
             }
             Assert.Equal(17, frames);
-            Assert.Equal(new FileInfo(Data("tone_cbr_id3.mp3")).Length, r.GetLastFrameEndPos());
+            Assert.Equal(new FileInfo(TestFiles.Data("tone_cbr_id3.mp3")).Length, r.GetLastFrameEndPos());
         }
     }
 
     [Fact]
     public void VbrFileWithoutXingHeaderIsFoundByItsBitRates() {
-        using (var r = new Mp3FileReader(Data("tone_vbr.mp3"))) {
+        using (var r = new Mp3FileReader(TestFiles.Data("tone_vbr.mp3"))) {
             Assert.True(r.IsMp3File());
             Assert.True(r.IsVbr());
             Assert.Equal(0, r.GetFirstFramePos());
@@ -56,7 +52,7 @@ public class Mp3FileIOTests
     public void IsDecodeSuccessIsFalseForBytesThatAreNotAnMp3Stream() {
         byte[] random = new byte[20000];
         new Random(1).NextBytes(random);
-        byte[] wrong = File.ReadAllBytes(Data("tone_cbr_id3.mp3"));
+        byte[] wrong = File.ReadAllBytes(TestFiles.Data("tone_cbr_id3.mp3"));
         for (int i = 1; i < wrong.Length; i += 2)
             wrong[i] ^= 1;
         foreach (byte[] bytes in new[] { random, wrong }) {

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.IO;
 using System.Threading;
 using AudioPlayer;
-using DDJContents;
 using Graphic;
 using Xunit;
 
@@ -24,16 +23,7 @@ public class PlayerJobsTests : IDisposable
 
     // 16-bit mono PCM; amplitude 0 is silence, otherwise a 441 Hz tone.
     string MakeWav(string _name, int _ms, double _amplitude) {
-        string path = Path.Combine(dir, _name);
-        int samples = RATE * _ms / 1000;
-        using (var bw = new BinaryWriter(File.Create(path))) {
-            bw.Write("RIFF".ToCharArray()); bw.Write(36 + samples * 2); bw.Write("WAVEfmt ".ToCharArray());
-            bw.Write(16); bw.Write((short)1); bw.Write((short)1); bw.Write(RATE); bw.Write(RATE * 2);
-            bw.Write((short)2); bw.Write((short)16); bw.Write("data".ToCharArray()); bw.Write(samples * 2);
-            for (int i = 0; i < samples; i++)
-                bw.Write((short)(_amplitude * 32767 * Math.Sin(2 * Math.PI * 441 * i / RATE)));
-        }
-        return path;
+        return TestFiles.WriteWave(Path.Combine(dir, _name), RATE, 1, _ms, _amplitude);
     }
 
     // Runs a progress job; returns the final code (100 on success, a negative code on failure).
@@ -50,12 +40,7 @@ public class PlayerJobsTests : IDisposable
 
     // Marks of a file in ms, as Form1.LoadMarkPoint converts them.
     long[] MarksMs(string _path) {
-        var content = new Content();
-        Assert.True(content.LoadByFullPath(_path));
-        var marks = new long[content.GetMarkNum()];
-        for (int i = 0; i < marks.Length; i++)
-            marks[i] = (long)(player.GetWavesSamplesPerSubFrame() * content[i] * 1000 / RATE + 0.5);
-        return marks;
+        return Array.ConvertAll(TestFiles.Marks(_path), m => (long)(player.GetWavesSamplesPerSubFrame() * m * 1000 / RATE + 0.5));
     }
 
     static long DataBytes(string _path) {

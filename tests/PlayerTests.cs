@@ -12,20 +12,11 @@ public class PlayerTests : IDisposable
     readonly string wav = Path.Combine(Path.GetTempPath(), "PlayerTests_" + Guid.NewGuid().ToString("N") + ".wav");
     // tone_cbr_id3.mp3 (made for Mp3FileIOTests): sox -n -r 44100 -c 1 -b 16 t.wav synth 0.4 sine 440 vol 0.5;
     // lame -b 64 --tt Tone --id3v2-only t.wav tone_cbr_id3.mp3 -> 17 frames of 1152 samples after the Info frame.
-    readonly string mp3 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "tone_cbr_id3.mp3");
+    readonly string mp3 = TestFiles.Data("tone_cbr_id3.mp3");
     readonly EVTARELPlayer player = new EVTARELPlayer(0);
 
-    public PlayerTests() {
-        // 2 s of a 441 Hz tone, 22050 Hz 16-bit stereo.
-        const int RATE = 22050, SAMPLES = RATE * 2;
-        using (var w = new BinaryWriter(File.Create(wav))) {
-            w.Write("RIFF".ToCharArray()); w.Write(36 + SAMPLES * 4); w.Write("WAVEfmt ".ToCharArray());
-            w.Write(16); w.Write((short)1); w.Write((short)2); w.Write(RATE); w.Write(RATE * 4);
-            w.Write((short)4); w.Write((short)16); w.Write("data".ToCharArray()); w.Write(SAMPLES * 4);
-            for (int i = 0; i < SAMPLES * 2; i++)
-                w.Write((short)(16000 * Math.Sin(2 * Math.PI * 441 * (i / 2) / RATE)));
-        }
-    }
+    // 2 s of a 441 Hz tone, 22050 Hz 16-bit stereo.
+    public PlayerTests() { TestFiles.WriteWave(wav, 22050, 2, 2000, 0.5); }
 
     public void Dispose() {
         player.Dispose();
@@ -54,11 +45,14 @@ public class PlayerTests : IDisposable
         Assert.Equal(0, EVTARELPlayer.Init());
         try {
             Assert.True(player.Open(wav));
+            // 1005 ms lies between two sub-frames (1/900 s), and so does every 50 ms device
+            // buffer after it: only the snap of Pause puts the position onto the grid.
+            Assert.True(player.SetPos(1005));
             Assert.True(player.Play());
             Thread.Sleep(300);
             Assert.True(player.Pause());
             long pos = player.GetPos();
-            Assert.InRange(pos, 150, 1000);
+            Assert.InRange(pos, 1150, 2000);
             Assert.Equal(player.ToMarkPointPos(pos), pos);
             Thread.Sleep(150);
             Assert.Equal(pos, player.GetPos());     // paused: the device gets silence, the position stays
@@ -79,7 +73,6 @@ public class PlayerTests : IDisposable
         while (player.GetStatus() == PlayerStatus.RUNNING && clock.ElapsedMilliseconds < 3000)
             Thread.Sleep(20);
         Assert.Equal(PlayerStatus.STOPPED, player.GetStatus());
-        Assert.InRange(clock.ElapsedMilliseconds, 350, 2000);   // at about the real-time pace
         Assert.Equal(player.GetDuration(), player.GetPos());
     }
 

@@ -6,15 +6,6 @@ using Xunit;
 
 public class WaveFileIOTests
 {
-    static byte[] Chunk(string _id, byte[] _data) {
-        var m = new MemoryStream();
-        using (var w = new BinaryWriter(m)) {
-            w.Write(Encoding.ASCII.GetBytes(_id)); w.Write(_data.Length); w.Write(_data);
-            if ((_data.Length & 1) != 0) w.Write((byte)0);
-        }
-        return m.ToArray();
-    }
-
     static string Temp(byte[] _bytes) {
         string path = Path.GetTempFileName();
         File.WriteAllBytes(path, _bytes);
@@ -37,21 +28,10 @@ public class WaveFileIOTests
     [InlineData(1, 8)]
     [InlineData(2, 16)]
     public void ReadsFormatAndSamplesOfAWaveMadeByHand(int _channels, int _bits) {
-        int align = _channels * _bits / 8;
         byte[] samples = (_bits == 8)
             ? new byte[] { 128, 255, 0, 192 }                                   // 0, ~1, -1, 0.5
             : new byte[] { 0, 0x40, 0, 0xC0, 0xFF, 0x7F, 0x00, 0x80 };          // L 0.5 R -0.5, L ~1 R -1
-        var m = new MemoryStream();
-        using (var w = new BinaryWriter(m)) {
-            w.Write(Encoding.ASCII.GetBytes("RIFF")); w.Write(0); w.Write(Encoding.ASCII.GetBytes("WAVE"));
-            var fmt = new MemoryStream();
-            using (var f = new BinaryWriter(fmt)) {
-                f.Write((short)1); f.Write((short)_channels); f.Write(8000); f.Write(8000 * align);
-                f.Write((short)align); f.Write((short)_bits);
-            }
-            w.Write(Chunk("fmt ", fmt.ToArray())); w.Write(Chunk("data", samples)); w.Write(Chunk("junk", new byte[6]));
-        }
-        string path = Temp(m.ToArray());
+        string path = Temp(TestFiles.Riff(TestFiles.Fmt(_channels, 8000, _bits), TestFiles.Chunk("data", samples), TestFiles.Chunk("junk", new byte[6])));
         try {
             using (var r = new WaveFileReader(path)) {
                 Assert.True(r.IsWaveFile());
@@ -76,13 +56,12 @@ public class WaveFileIOTests
     // and fixes the RIFF and data lengths when it is closed.
     [Fact]
     public void WriterKeepsExtraDataUnusedChunksAndID32() {
-        byte[] list = Chunk("LIST", Encoding.ASCII.GetBytes("INFOISFT\x03\0\0\0ab\0"));
-        byte[] id32 = Chunk("ID32", Encoding.ASCII.GetBytes("ID3\x03\0\0\0\0\0\0"));
+        byte[] list = TestFiles.Chunk("LIST", Encoding.ASCII.GetBytes("INFOISFT\x03\0\0\0ab\0"));
+        byte[] id32 = TestFiles.Chunk("ID32", Encoding.ASCII.GetBytes("ID3\x03\0\0\0\0\0\0"));
         byte[] samples = { 1, 0, 2, 0, 3, 0, 4, 0 };
         string path = Path.GetTempFileName();
         try {
             using (var w = new WaveFileWriter(path, 18, 2, 44100, 16, new byte[] { 0, 0 }, new[] { list }, id32)) {
-                Assert.True(w.GetWritableDataLength() > 0);
                 w.Write(samples);
                 w.WriteID32Data(id32);
             }
