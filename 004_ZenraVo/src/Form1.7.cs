@@ -175,7 +175,7 @@ namespace ZenraVo
 		}
 		#endregion
 
-		// fields added by the operations helper
+		// 保存・分割・結合で書き戻す保護ファイル
 		/// <summary>開いている保護ファイル(.was/.mps)の名前。保護されていなければnull</summary>
 		private string protectedFilename;
 	}
