@@ -114,6 +114,24 @@ public class PlayerJobsTests : IDisposable
     }
 
     [Fact]
+    public void Mp3PieceWhoseFirstFrameReachesBackDecodesAfterItsFirstFrames() {
+        // tone_cbr_id3.mp3 (see PlayerTests): from its 9th audio frame on, each frame's main data
+        // begins 297 to 491 bytes back, more than one frame (188 bytes) carries.
+        string path = Path.Combine(dir, "tone.mp3");
+        File.Copy(TestFiles.Data("tone_cbr_id3.mp3"), path);
+        Assert.True(player.Open(path));
+        string[] dst = { Path.Combine(dir, "tone_001.mp3"), Path.Combine(dir, "tone_002.mp3") };
+        Assert.Equal(100, Run(cb => player.Split(new long[] { 209 }, new[] { new long[0], new long[0] }, dst, cb)));
+        player.Close();
+        // The second piece (9 frames, 10368 samples over 200 pixels) is silent for its first three
+        // frames, whose main data lies in the first piece, then shows the 0.5 tone up to the end
+        // of the tone (column 180; lame pads the last frame).
+        Assert.Equal(new[] { 50 }, LitRows(dst[1], 50));
+        Assert.Contains(LitRows(dst[1], 80), y => y <= 30);
+        Assert.Contains(LitRows(dst[1], 170), y => y <= 30);
+    }
+
+    [Fact]
     public void CreateBitmapDrawsTheEnvelopeOfATone() {
         // A 0.8 tone reaches 10 and 90 of a 100-pixel bitmap; silence stays on the centre line.
         int[] tone = LitRows(MakeWav("tone.wav", 2000, 0.8), 100);

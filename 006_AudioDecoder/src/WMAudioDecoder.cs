@@ -134,13 +134,8 @@ internal class MpegSource : IMpegFrame
 {
 	private const int CACHE = 32;		// デコード済みフレームを持つ数 (逆再生は 1 ブロックずつ前からデコードする)
 
-	private static readonly int[,] BITRATES = {
-		{ 32, 64, 96, 128, 160, 192, 224, 256, 288, 320, 352, 384, 416, 448 },	// MPEG1 Layer I
-		{ 32, 48, 56, 64, 80, 96, 112, 128, 160, 192, 224, 256, 320, 384 },		// MPEG1 Layer II
-		{ 32, 40, 48, 56, 64, 80, 96, 112, 128, 160, 192, 224, 256, 320 },		// MPEG1 Layer III
-		{ 32, 48, 56, 64, 80, 96, 112, 128, 144, 160, 176, 192, 224, 256 },		// MPEG2/2.5 Layer I
-		{ 8, 16, 24, 32, 40, 48, 56, 64, 80, 96, 112, 128, 144, 160 },			// MPEG2/2.5 Layer II, III
-	};
+	// MPEG1 Layer III (Mp3FileReader はこれしか開かない)
+	private static readonly int[] BITRATES = { 32, 40, 48, 56, 64, 80, 96, 112, 128, 160, 192, 224, 256, 320 };
 	private static readonly int[] SAMPLERATES = { 44100, 48000, 32000 };
 
 	public int channels;
@@ -152,6 +147,7 @@ internal class MpegSource : IMpegFrame
 	private List<long> offsets = new List<long>();
 	private MpegFrameDecoder decoder = new MpegFrameDecoder();
 	private int nextFrame = -1;			// デコーダがリセットなしで続けられるフレーム
+	private bool filled;				// リザーバが次のフレームの主データを頭から持っている
 	private float[][] cache = new float[ CACHE ][];
 	private int[] cacheFrame = new int[ CACHE ];
 
@@ -188,8 +184,7 @@ internal class MpegSource : IMpegFrame
 			if ( first == 0 ) {
 				first = h;
 				LoadFrame( p );
-				int version = ( h >> 19 ) & 3;
-				sampleRate = SAMPLERATES[ ( h >> 10 ) & 3 ] >> ( version == 3 ? 0 : version == 2 ? 1 : 2 );
+				sampleRate = SampleRate;
 				channels = ( ( h >> 6 ) & 3 ) == 3 ? 1 : 2;
 				samplesPerFrame = SampleCount;
 				// Xing/Info/VBRI のフレームは音ではない
@@ -231,12 +226,10 @@ internal class MpegSource : IMpegFrame
 		if ( _f != nextFrame ) {
 			// 後ろへ戻るときは _f で終わる 1 ブロックをまとめてデコードしておく
 			if ( _f < nextFrame ) first = Math.Max( 0, _f - CACHE + 1 );
-			decoder.Reset();
+			filled = false;
 			if ( first > 0 ) {
 				// 1 つ前のフレームで合成フィルタを満たす (その出力は捨てる)
-				float[] skip = new float[ samplesPerFrame * channels ];
-				FillReservoir( first - 1 );
-				Decode( first - 1, skip );
+				Decode( first - 1, new float[ samplesPerFrame * channels ] );
 			}
 		}
 		for ( int i = first; i <= _f; i++ ) {
@@ -248,17 +241,20 @@ internal class MpegSource : IMpegFrame
 	}
 
 	/// <summary>
-	/// リセットしたデコーダのビットリザーバに、フレーム _f より前の主データを入れる。NLayer はリセット直後のリザーバが
+	/// デコーダをリセットし、ビットリザーバにフレーム _f より前の主データを入れる。NLayer はリセット直後のリザーバが
 	/// main_data_begin に足りないと、足りるようになるまでフレームを捨て続けるので、前のフレームの主データを
-	/// 511 バイト以上まとめた 1 フレームを作って渡す (main_data_begin を 0 でなくしておくと、このフレームはデコードされない)。
+	/// 511 バイト以上 (ファイルの先頭近くではそこまでの全部) まとめた 1 フレームを作って渡す
+	/// (main_data_begin を 0 でなくしておくと、このフレームはデコードされない)。
+	/// _f の主データがそろった (ファイルの先頭より前から始まらない) とき true。
 	/// </summary>
-	private void FillReservoir( int _f ) {
-		if ( Layer != MpegLayer.LayerIII || _f == 0 ) return;
+	private bool FillReservoir( int _f ) {
+		decoder.Reset();
+		LoadFrame( offsets[ _f ] );
+		int begin = ReadBits( 9 );
+		int side = ( HasCrc ? 6 : 4 ) + ( channels == 1 ? 17 : 32 );
 		List<byte> main = new List<byte>();
-		int side = 0;
 		for ( int i = _f - 1; i >= 0 && main.Count < 511; i-- ) {
 			LoadFrame( offsets[ i ] );
-			side = ( HasCrc ? 6 : 4 ) + ( Version == MpegVersion.Version1 ? ( channels == 1 ? 17 : 32 ) : ( channels == 1 ? 9 : 17 ) );
 			main.InsertRange( 0, new ArraySegment<byte>( data, side, length - side ) );
 		}
 		byte[] frame = new byte[ side + main.Count ];
@@ -269,19 +265,24 @@ internal class MpegSource : IMpegFrame
 		length = frame.Length;
 		Reset();
 		decoder.DecodeFrame( this, new float[ samplesPerFrame * channels ], 0 );
+		return main.Count >= begin;
 	}
 
+	/// <summary>
+	/// フレーム _f をデコードする。リセットの後は先にリザーバを満たす。
+	/// </summary>
 	private void Decode( int _f, float[] _dest ) {
-		LoadFrame( offsets[ _f ] );
-		int decoded;
-		try {
-			decoded = decoder.DecodeFrame( this, _dest, 0 );
-		} catch ( Exception ) {
-			// NLayer は壊れたフレームで例外を投げる (IndexOutOfRange 等)。デコーダの状態を捨てて続ける
-			decoder.Reset();
-			decoded = 0;
+		int decoded = 0;
+		if ( filled || ( filled = FillReservoir( _f ) ) ) {
+			LoadFrame( offsets[ _f ] );
+			try {
+				decoded = decoder.DecodeFrame( this, _dest, 0 );
+			} catch ( Exception ) {
+				// NLayer は壊れたフレームで例外を投げる (IndexOutOfRange 等)。次のフレームはリザーバを満たし直して続ける
+				filled = false;
+			}
 		}
-		// 壊れたフレームは無音にして長さを保つ
+		// 主データがファイルの先頭より前から始まるフレームと壊れたフレームは無音にして長さを保つ
 		Array.Clear( _dest, Math.Max( 0, decoded ), _dest.Length - Math.Max( 0, decoded ) );
 	}
 
@@ -306,29 +307,25 @@ internal class MpegSource : IMpegFrame
 	}
 
 	/// <summary>
-	/// ヘッダーからフレームの長さを求める。MPEG オーディオのヘッダーでなければ 0。
+	/// ヘッダーからフレームの長さを求める。MPEG1 Layer III のヘッダーでなければ 0。
 	/// </summary>
 	private static int LengthOf( int _h ) {
-		int version = ( _h >> 19 ) & 3, layer = ( _h >> 17 ) & 3, bri = ( _h >> 12 ) & 15, sri = ( _h >> 10 ) & 3;
-		if ( ( _h & 0xFFE00000 ) != 0xFFE00000 || version == 1 || layer == 0 || bri == 0 || bri == 15 || sri == 3 ) return 0;
-		int sr = SAMPLERATES[ sri ] >> ( version == 3 ? 0 : version == 2 ? 1 : 2 );
-		int br = BITRATES[ version == 3 ? 3 - layer : ( layer == 3 ? 3 : 4 ), bri - 1 ] * 1000;
-		int padding = ( _h >> 9 ) & 1;
-		if ( layer == 3 ) return ( 12 * br / sr + padding ) * 4;
-		return ( ( layer == 1 && version != 3 ) ? 72 : 144 ) * br / sr + padding;
+		int bri = ( _h >> 12 ) & 15, sri = ( _h >> 10 ) & 3;
+		if ( ( _h & 0xFFFE0000 ) != 0xFFFA0000 || bri == 0 || bri == 15 || sri == 3 ) return 0;
+		return 144 * BITRATES[ bri - 1 ] * 1000 / SAMPLERATES[ sri ] + ( ( _h >> 9 ) & 1 );
 	}
 
 	// IMpegFrame
 
-	public int SampleRate { get { return SAMPLERATES[ SampleRateIndex ] >> ( Version == MpegVersion.Version1 ? 0 : Version == MpegVersion.Version2 ? 1 : 2 ); } }
+	public int SampleRate { get { return SAMPLERATES[ SampleRateIndex ]; } }
 	public int SampleRateIndex { get { return ( header >> 10 ) & 3; } }
 	public int FrameLength { get { return length; } }
-	public int BitRate { get { return BITRATES[ Version == MpegVersion.Version1 ? (int)Layer - 1 : ( Layer == MpegLayer.LayerI ? 3 : 4 ), BitRateIndex - 1 ] * 1000; } }
-	public MpegVersion Version { get { int v = ( header >> 19 ) & 3; return v == 3 ? MpegVersion.Version1 : v == 2 ? MpegVersion.Version2 : MpegVersion.Version25; } }
-	public MpegLayer Layer { get { return (MpegLayer)( 4 - ( ( header >> 17 ) & 3 ) ); } }
+	public int BitRate { get { return BITRATES[ BitRateIndex - 1 ] * 1000; } }
+	public MpegVersion Version { get { return MpegVersion.Version1; } }
+	public MpegLayer Layer { get { return MpegLayer.LayerIII; } }
 	public MpegChannelMode ChannelMode { get { return (MpegChannelMode)( ( header >> 6 ) & 3 ); } }
 	public int ChannelModeExtension { get { return ( header >> 4 ) & 3; } }
-	public int SampleCount { get { return Layer == MpegLayer.LayerI ? 384 : ( Layer == MpegLayer.LayerIII && Version != MpegVersion.Version1 ) ? 576 : 1152; } }
+	public int SampleCount { get { return 1152; } }
 	public int BitRateIndex { get { return ( header >> 12 ) & 15; } }
 	public bool IsCopyrighted { get { return ( ( header >> 3 ) & 1 ) != 0; } }
 	public bool HasCrc { get { return ( ( header >> 16 ) & 1 ) == 0; } }
