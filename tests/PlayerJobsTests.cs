@@ -1,8 +1,11 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
+using System.Text;
 using System.Threading;
 using AudioPlayer;
+using DDJContents;
 using Graphic;
 using Xunit;
 
@@ -80,6 +83,35 @@ public class PlayerJobsTests : IDisposable
         for (int i = 0; i < 3; i++) {
             Assert.Equal(RATE * lengthMs[i] / 1000 * 2, DataBytes(dst[i]));
             Assert.Equal(marks[i], MarksMs(dst[i]));
+        }
+    }
+
+    [Fact]
+    public void SplitKeepsTheWavesOtherChunksAndTagInEachPiece() {
+        // A WAV with a LIST/INFO chunk and a title in its tag.
+        byte[] list = TestFiles.Chunk("LIST", Encoding.ASCII.GetBytes("INFOISFT\x03\0\0\0ab\0"));
+        string path = Path.Combine(dir, "a.wav");
+        File.WriteAllBytes(path, TestFiles.Wave(RATE, 1, 3000, 0.5, list));
+        var tag = new Content();
+        Assert.True(tag.LoadByFullPath(path));
+        tag.MusicName = Content.GetBytes("Title");
+        Assert.True(tag.SaveByFullPath(path));
+        byte[] data;
+        using (var reader = new WaveFileIO.WaveFileReader(path))
+            data = reader.Read(int.MaxValue);
+
+        Assert.True(player.Open(path));
+        string[] dst = { Path.Combine(dir, "a_001.wav"), Path.Combine(dir, "a_002.wav") };
+        long[][] marks = { new long[] { 500 }, new long[] { 200 } };
+        Assert.Equal(100, Run(cb => player.Split(new long[] { 1000 }, marks, dst, cb)));
+        for (int i = 0; i < 2; i++) {
+            Assert.Equal(marks[i], MarksMs(dst[i]));
+            Assert.True(tag.LoadByFullPath(dst[i]));
+            Assert.Equal("Title", Content.GetString(tag.MusicName));
+            using (var reader = new WaveFileIO.WaveFileReader(dst[i])) {
+                Assert.Equal(list, reader.GetUnusedData()[0]);
+                Assert.Equal(i == 0 ? data.Take(RATE * 2) : data.Skip(RATE * 2), reader.Read(int.MaxValue));
+            }
         }
     }
 

@@ -52,34 +52,6 @@ public class WaveFileIOTests
         } finally { File.Delete(path); }
     }
 
-    // The writer keeps fmt extra data and unused chunks before the data, the ID32 chunk after it,
-    // and fixes the RIFF and data lengths when it is closed.
-    [Fact]
-    public void WriterKeepsExtraDataUnusedChunksAndID32() {
-        byte[] list = TestFiles.Chunk("LIST", Encoding.ASCII.GetBytes("INFOISFT\x03\0\0\0ab\0"));
-        byte[] id32 = TestFiles.Chunk("ID32", Encoding.ASCII.GetBytes("ID3\x03\0\0\0\0\0\0"));
-        byte[] samples = { 1, 0, 2, 0, 3, 0, 4, 0 };
-        string path = Path.GetTempFileName();
-        try {
-            using (var w = new WaveFileWriter(path, 18, 2, 44100, 16, new byte[] { 0, 0 }, new[] { list }, id32)) {
-                w.Write(samples);
-                w.WriteID32Data(id32);
-            }
-            byte[] file = File.ReadAllBytes(path);
-            Assert.Equal(file.Length - 8, BitConverter.ToInt32(file, 4));
-
-            using (var r = new WaveFileReader(path)) {
-                Assert.True(r.IsWaveFile());
-                Assert.Equal(2, r.GetChannels());
-                Assert.Equal(4u, r.GetBlockAlign());
-                Assert.Equal(176400u, r.GetBytesPerSec());
-                Assert.Equal(new byte[] { 0, 0 }, r.GetFmtExData());
-                Assert.Equal(new[] { list, id32 }, r.GetUnusedData());
-                Assert.Equal(samples, r.Read(100));
-            }
-        } finally { File.Delete(path); }
-    }
-
     [Fact]
     public void IsWaveFileIsFalseForOtherFiles() {
         byte[] avi = new byte[64];

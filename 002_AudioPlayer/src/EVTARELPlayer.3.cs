@@ -240,8 +240,11 @@ namespace AudioPlayer
 					tmpFile = Path.GetTempFileName();
 					bool copied;
 					if (type == MediaType.WAVE) {
-						using (WaveFileWriter writer = NewWaveFileWriter(tmpFile, waveReader)) {
+						byte[] id32;
+						using (WaveFileWriter writer = NewWaveFileWriter(tmpFile, waveReader, out id32)) {
 							copied = CopyWaveData(waveReader, end - start, writer, delegate { return splitAbort; }, callback, start, total);
+							if (id32 != null)
+								writer.WriteID32Data(id32);
 						}
 					} else {
 						using (Mp3FileWriter writer = new Mp3FileWriter(tmpFile)) {
@@ -285,13 +288,16 @@ namespace AudioPlayer
 			try {
 				callback(0, false);
 				if (type == MediaType.WAVE) {
+					byte[] id32;
 					using (WaveFileReader reader = new WaveFileReader(filename))
-					using (WaveFileWriter writer = NewWaveFileWriter(combineTmpFile, reader)) {
+					using (WaveFileWriter writer = NewWaveFileWriter(combineTmpFile, reader, out id32)) {
 						long length = reader.GetDataLength() / reader.GetBlockAlign();
 						long otherLength = combineWaveFileReader.GetDataLength() / combineWaveFileReader.GetBlockAlign();
 						openSamples = length;
 						copied = CopyWaveData(reader, length, writer, delegate { return combineAbort; }, callback, 0, length + otherLength) &&
 							CopyWaveData(combineWaveFileReader, otherLength, writer, delegate { return combineAbort; }, callback, length, length + otherLength);
+						if (id32 != null)
+							writer.WriteID32Data(id32);
 					}
 				} else {
 					using (Mp3FileReader reader = new Mp3FileReader(filename))
@@ -498,9 +504,16 @@ namespace AudioPlayer
 			return false;
 		}
 
-		private static WaveFileWriter NewWaveFileWriter(string _filename, WaveFileReader _reader)
+		/// <summary>
+		/// A writer of _reader's format and other chunks. The file's tag (its ID32 chunk) is given
+		/// back in _id32, for WriteID32Data after the data, as a saved file holds it.
+		/// </summary>
+		private static WaveFileWriter NewWaveFileWriter(string _filename, WaveFileReader _reader, out byte[] _id32)
 		{
-			return new WaveFileWriter(_filename, _reader.GetFmtLength(), _reader.GetChannels(), _reader.GetSamplesPerSec(), _reader.GetBitsPerSample(), _reader.GetFmtExData(), null, null);
+			List<byte[]> unused = new List<byte[]>(_reader.GetUnusedData());
+			_id32 = unused.Find(chunk => chunk != null && System.Text.Encoding.ASCII.GetString(chunk, 0, 4) == "ID32");
+			unused.Remove(_id32);
+			return new WaveFileWriter(_filename, _reader.GetFmtLength(), _reader.GetChannels(), _reader.GetSamplesPerSec(), _reader.GetBitsPerSample(), _reader.GetFmtExData(), unused.ToArray(), _id32);
 		}
 
 		/// <summary>
