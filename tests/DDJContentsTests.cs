@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using DDJContents;
 using DDJUtility;
 using Xunit;
+using ZenraVo;
 
 // Marks in the file's tag through DDJContents.Content, as the player's save and Form1.LoadMarkPoint use it.
 public class DDJContentsTests : IDisposable
@@ -125,32 +126,24 @@ public class DDJContentsTests : IDisposable
         Assert.Contains(missing, log);
     }
 
-    public class Settings
-    {
-        public FormWindowState State { get; set; }
-        public Point Location { get; set; }
-        public Size Size { get; set; }
-        public float Volume { get; set; } = 0.5f;
-        public string DirectoryName { get; set; } = string.Empty;
-    }
-
     [Fact]
-    public void ConfigSavesItsParamsAndLoadsThemBack() {
+    public void ConfigSavesTheWindowsSettingsAndLoadsThemBack() {
         string path = Path.Combine(dir, "Params.conf");
-        Assert.ThrowsAny<Exception>(() => new Config(path).Load(typeof(Settings)));   // no file yet: Form1 catches it
+        Assert.ThrowsAny<Exception>(() => new Config(path).Load(typeof(ConfigData)));   // no file yet: Form1 catches it
 
+        // As Form1.ReleaseResources saves them and InitControlLayout loads them.
         var config = new Config(path);
-        config.configParams = new Settings { State = FormWindowState.Minimized, Location = new Point(12, 34), Size = new Size(875, 596), Volume = 0.25f, DirectoryName = "/music" };
+        config.configParams = new ConfigData { MainWndState = FormWindowState.Minimized, MainWndLocation = new Point(12, 34), SplitterDistance3 = 0.25f, Volume = 0.75f, DirectoryName = "/music" };
         config.Save();
 
         config = new Config(path);
-        config.configParams = new Settings();
+        config.configParams = new ConfigData();
         config.Load(config.configParams.GetType());
-        var s = (Settings)config.configParams;
-        Assert.Equal(FormWindowState.Minimized, s.State);
-        Assert.Equal(new Point(12, 34), s.Location);
-        Assert.Equal(new Size(875, 596), s.Size);
-        Assert.Equal(0.25f, s.Volume);
-        Assert.Equal("/music", s.DirectoryName);
+        var data = (ConfigData)config.configParams;
+        Assert.Equal(FormWindowState.Normal, data.MainWndState);    // the window never starts minimized
+        Assert.Equal(new Point(12, 34), data.MainWndLocation);
+        Assert.Equal(0.25f, data.SplitterDistance3);
+        Assert.Equal(0.75f, data.Volume);
+        Assert.Equal("/music", data.DirectoryName);
     }
 }

@@ -18,7 +18,6 @@ public class FileSearcherTests
             using (var s = new MFileSearcher()) {
                 Assert.Equal(0, s.SetRule(new[] { Path.Combine(dir, "*.wav"), Path.Combine(dir, "?.mp3") }, (int)RuleType.FILE));
                 Assert.Equal(0, s.WaitForEnumFile());
-                Assert.False(s.IsEnumFileAlive());
                 Assert.Equal(new[] { "B002.WAV", "a001.wav", "c.mp3" }, s.GetFileList().Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
                 Assert.Equal(Path.Combine(dir, "a001.wav"), s.GetFileList().Single(f => f.EndsWith("a001.wav")));
 

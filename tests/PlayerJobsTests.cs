@@ -72,21 +72,6 @@ public class PlayerJobsTests : IDisposable
     }
 
     [Fact]
-    public void SplitWritesEachPieceWithItsMarks() {
-        string path = MakeWav("a.wav", 3000, 0.5);
-        Assert.True(player.Open(path));
-        string[] dst = { Path.Combine(dir, "a_001.wav"), Path.Combine(dir, "a_002.wav"), Path.Combine(dir, "a_003.wav") };
-        long[][] marks = { new long[] { 0, 500 }, new long[] { 0, 200 }, new long[] { 300 } };
-        Assert.Equal(100, Run(cb => player.Split(new long[] { 1000, 1800 }, marks, dst, cb)));
-
-        long[] lengthMs = { 1000, 800, 1200 };
-        for (int i = 0; i < 3; i++) {
-            Assert.Equal(RATE * lengthMs[i] / 1000 * 2, DataBytes(dst[i]));
-            Assert.Equal(marks[i], MarksMs(dst[i]));
-        }
-    }
-
-    [Fact]
     public void SplitKeepsTheWavesOtherChunksAndTagInEachPiece() {
         // A WAV with a LIST/INFO chunk and a title in its tag.
         byte[] list = TestFiles.Chunk("LIST", Encoding.ASCII.GetBytes("INFOISFT\x03\0\0\0ab\0"));

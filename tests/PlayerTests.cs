@@ -66,6 +66,23 @@ public class PlayerTests : IDisposable
     }
 
     [Fact]
+    public void ForwardMovesAheadAndRewindGoesBackOnAWaveOfThreeChannels() {
+        // The player's buffers hold two channels: the third is left out.
+        TestFiles.WriteWave(wav, 22050, 3, 2000, 0.5);
+        Assert.True(player.Open(wav));
+        Assert.True(player.SetPos(1000));
+        Assert.True(player.Forward());
+        Thread.Sleep(200);
+        Assert.True(player.Pause());
+        long ahead = player.GetPos();
+        Assert.InRange(ahead, 1200, 2000);      // double speed
+        Assert.True(player.Rewind());
+        Thread.Sleep(200);
+        Assert.True(player.Pause());
+        Assert.InRange(player.GetPos(), 0, ahead - 200);
+    }
+
+    [Fact]
     public void PlayingToTheEndStops() {
         Assert.True(player.Open(mp3));       // 444 ms
         Assert.True(player.Play());

@@ -37,7 +37,6 @@ public class ZenraVoControlsTests
 			Assert.Equal(199, CursorColumn(bar, 200, 20));
 
 			bar.OnMouseDown(host, new MouseEventArgs(MouseButtons.Left, 1, 150, 5, 0));
-			Assert.Equal(7500, bar.GetPos());
 			Assert.Equal(150, CursorColumn(bar, 200, 20));
 
 			// A hidden cursor is not drawn.

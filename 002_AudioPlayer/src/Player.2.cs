@@ -69,11 +69,12 @@ namespace AudioPlayer
 		}
 
 		/// <summary>
-		/// 倍速: _src の _count サンプルを 1 つおきに _dest へ移す (_reverse なら後ろから)。移した数を返す
+		/// 倍速: _src の _count サンプルを 1 つおきに _dest へ移す (_reverse なら後ろから)。移した数を返す。
+		/// バッファは 2 チャンネル分なので 3 チャンネル目からは移さない
 		/// </summary>
 		protected unsafe int Decimate( float** _dest, float** _src, int _count, bool _reverse ) {
 			int n = _count / 2;
-			for ( int ch = 0; ch < GetChannels(); ch++ ) {
+			for ( int ch = 0; ch < GetChannels() && ch < 2; ch++ ) {
 				for ( int i = 0; i < n; i++ ) {
 					_dest[ ch ][ i ] = _src[ ch ][ _reverse ? _count - 1 - 2 * i : 2 * i ];
 				}
@@ -95,8 +96,7 @@ namespace AudioPlayer
 
 		/// <summary>
 		/// コールバックの仕上げ: 読めなかった残りを無音にし、モノラルは右へ写し、メータへピークを渡す。
-		/// 再生中に読めたのが _len に足りなければ曲の端なので停止にする。_status はバッファを読んだときの状態
-		/// (読んでいる間に Play 等で変わった status で判断すると、読まなかったバッファで停止にしてしまう)。
+		/// 再生中に読めたのが _len に足りなければ曲の端なので停止にする。_status はバッファを読んだときの状態。
 		/// _read が負 (デコーダが使えない) なら何も読めなかったものとする
 		/// </summary>
 		protected unsafe void FinishBuffer( float** _buf, int _len, int _read, PlayerStatus _status ) {

@@ -188,8 +188,7 @@ namespace DDJContents {
         }
 
         // 空でなければテキストをフレームに設定する。フレームの文字コードは変えない（値は同じフレームか
-        // ID3v1 から読んだバイト列のままで、新しいフレームは 0）。Mono では Encoding.Default が UTF8 と
-        // 同じ物なので、エンコーディングから文字コードを決めると Latin-1 のフレームが UTF-8 になってしまう
+        // ID3v1 から読んだバイト列のままで、新しいフレームは 0）
         private void SetTagText(TagValue tv, DDJString.ByteString value) {
             if(!value.IsNullOrEmpty()) {
                 CurrentTag().SetData(tv, value);

@@ -92,11 +92,6 @@ namespace Utility
 			duration = _duration;
 		}
 
-		public long GetPos()
-		{
-			return pos;
-		}
-
 		// 位置 -> ピクセル(0..幅-1)
 		protected int ToPixel( long _pos )
 		{

@@ -94,38 +94,29 @@ namespace Mp3FileIO
 		/// Reads a Xing/Info header (after the side information) or a VBRI header (32 bytes after
 		/// the frame header) from the frame; true if there is one.
 		/// </summary>
-		private bool ReadVbrHeader(byte[] _frame)
+		unsafe private bool ReadVbrHeader(byte[] _frame)
 		{
 			int pos = (headerInfo.channelMode == 3) ? 21 : 36;
 
-			if (_frame.Length >= pos + 8 && (Encoding.ASCII.GetString(_frame, pos, 4) == "Xing" || Encoding.ASCII.GetString(_frame, pos, 4) == "Info"))
+			fixed (byte* frame = _frame)
 			{
-				isXingTag = (Encoding.ASCII.GetString(_frame, pos, 4) == "Xing");
-				xing = new XingHeaderInfo();
-				xing.flag = (int)BigEndianBytesToUInt(_frame, pos + 4, 4);
-				if ((xing.flag & XingHeaderInfo.FRAMES_FLAG) != 0)
-					xing.frames = BigEndianBytesToUInt(_frame, pos + 8, 4);
-				return true;
-			}
-			if (_frame.Length >= 54 && Encoding.ASCII.GetString(_frame, 36, 4) == "VBRI")
-			{
-				vbri = new VbriHeaderInfo();
-				vbri.streamFrames = BigEndianBytesToUInt(_frame, 50, 4);
-				return true;
+				if (_frame.Length >= pos + 8 && (Encoding.ASCII.GetString(_frame, pos, 4) == "Xing" || Encoding.ASCII.GetString(_frame, pos, 4) == "Info"))
+				{
+					isXingTag = (Encoding.ASCII.GetString(_frame, pos, 4) == "Xing");
+					xing = new XingHeaderInfo();
+					xing.flag = BigEndianCharsToLong((sbyte*)frame + pos + 4);
+					if ((xing.flag & XingHeaderInfo.FRAMES_FLAG) != 0 && _frame.Length >= pos + 12)
+						xing.frames = (uint)BigEndianCharsToLong((sbyte*)frame + pos + 8);
+					return true;
+				}
+				if (_frame.Length >= 54 && Encoding.ASCII.GetString(_frame, 36, 4) == "VBRI")
+				{
+					vbri = new VbriHeaderInfo();
+					vbri.streamFrames = (uint)BigEndianCharsToLong((sbyte*)frame + 50);
+					return true;
+				}
 			}
 			return false;
-		}
-
-		/// <summary>
-		/// Unsigned big-endian value of _count bytes (0 where the frame ends first). BigEndianCharsToLong
-		/// takes signed chars, so bytes of 0x80 and above would spread their sign bits.
-		/// </summary>
-		private static uint BigEndianBytesToUInt(byte[] _data, int _pos, int _count)
-		{
-			uint result = 0;
-			for (int i = 0; i < _count; i++)
-				result = (result << 8) | ((_pos + i < _data.Length) ? _data[_pos + i] : (uint)0);
-			return result;
 		}
 
 		/// <summary>

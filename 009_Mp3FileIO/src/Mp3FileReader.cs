@@ -211,16 +211,16 @@ namespace Mp3FileIO
 		/// </summary>
 		unsafe private int BigEndianCharsToLong(sbyte* _chars)
 		{
-			int result = _chars[0];
-			result = (result << 8) | _chars[1];
-			result = (result << 8) | _chars[2];
-			result = (result << 8) | _chars[3];
+			int result = (byte)_chars[0];
+			result = (result << 8) | (byte)_chars[1];
+			result = (result << 8) | (byte)_chars[2];
+			result = (result << 8) | (byte)_chars[3];
 			return result;
 		}
 		unsafe private short BigEndianCharsToShort(sbyte* _chars)
 		{
-			short result = _chars[0];
-			result = (short)((uint)(result << 8) | (uint)_chars[1]);
+			short result = (byte)_chars[0];
+			result = (short)((uint)(result << 8) | (byte)_chars[1]);
 			return result;
 		}
 		#endregion
