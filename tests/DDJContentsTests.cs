@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using DDJContents;
 using DDJUtility;
@@ -112,6 +113,35 @@ public class DDJContentsTests : IDisposable
         Assert.True(c.LoadByFullPath(path));
         Assert.Equal(42, c[0]);
         Assert.Equal("Tone", Content.GetString(c.MusicName));
+    }
+
+    [Fact]
+    public void AContentMadeFromAFullPathLoadsFromItsOwnFolder() {
+        string sub = Path.Combine(dir, "sub");
+        Directory.CreateDirectory(sub);
+        string path = TestFiles.WriteWave(Path.Combine(sub, "a.wav"), 8000, 1, 125, 0.5);
+        SaveMarks(path, 100, 2000);
+
+        var c = new Content(path);
+        Assert.Equal(2, c.GetMarkNum());
+        // The stand-in of GetShortPathName gives back the long path, as Windows does where a
+        // volume has no short names.
+        string shortPath = null, shortName = null;
+        Assert.Equal(Path.GetPathRoot(path), Content.GetShortPath(path, ref shortPath, ref shortName));
+        Assert.Equal(new[] { sub, "a.wav" }, new[] { shortPath, shortName });
+
+        // A load on its own thread counts as loading from the call on, so a caller that waits
+        // while IsLoding gets the result of the load.
+        c.LoadAsync(Path.GetPathRoot(path));
+        while (c.IsLoding()) Thread.Sleep(1);
+        Assert.True(c.IsLodingResult());
+    }
+
+    [Fact]
+    public void TagTextKeepsItsLastCharacterAndANonNumberGivesTheDefault() {
+        Assert.Equal("abcd", Content.GetStringMultiLine(new DDJString.ByteString(Encoding.ASCII.GetBytes("ab\0cd"))));
+        Assert.Equal(7, Content.GetUInt16(Content.GetBytes("x"), 7));
+        Assert.Equal(-1, Content.GetDouble(Content.GetBytes("x"), -1));
     }
 
     [Fact]

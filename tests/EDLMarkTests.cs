@@ -32,6 +32,12 @@ public class EDLMarkTests
             // ms -> WAV sub-frames (1/900 s: a frame is 1/75 s, twelve sub-frames), the inverse of Form1.LoadMarkPoint
             Assert.Equal(new long[] { 900, 2250 }, TestFiles.Marks(Path.Combine(dir, "REC001.wav")));
             Assert.Equal(new long[] { 450 }, TestFiles.Marks(Path.Combine(dir, "REC002.wav")));
+            // A second Read of the same open file gives the marks again.
+            using (var reader = new EDLMarkReader()) {
+                Assert.True(reader.Open(Path.Combine(dir, "EVTAREL660.EDL")));
+                reader.Read();
+                Assert.Equal(3, reader.Read().Count);
+            }
         }
         finally {
             Directory.Delete(dir, true);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using AudioPlayer;
 using Xunit;
 using ZenraVo;
@@ -83,6 +84,33 @@ public class Form1Tests : IDisposable
 		f.Call("UpdateMarkerSelected", true, 0);
 		f.Call("UserDeleteMark");
 		Assert.False((bool)f.Call("IsSaveNeeded"));
+	}
+
+	[Fact]
+	public void AnAutoOpenOrCloseAskedAgainWhileTheFormerWaitsForASaveReturns()
+	{
+		f.Call("Open", TestFiles.WriteWave(Path.Combine(dir, "a.wav"), 44100, 1, 1000, 0));
+		// A save held at its first progress report.
+		var release = new ManualResetEvent(false);
+		EVTARELPlayer player = f.Field<EVTARELPlayer>("player");
+		Assert.True(player.Save(null, new long[] { 500 }, (p, finish) => release.WaitOne()));
+		try
+		{
+			// Each second call stops the waiting worker before it starts its own; the last
+			// workers are stopped too, so none opens or closes after the save.
+			foreach (string[] names in new[] { new[] { "AutoOpen", "AbortAutoOpen" }, new[] { "AutoClose", "AbortAutoClose" } })
+			{
+				f.Call(names[0]);
+				var again = new Thread(() => { f.Call(names[0]); f.Call(names[1]); });
+				again.Start();
+				Assert.True(again.Join(10000), names[0]);
+			}
+		}
+		finally
+		{
+			release.Set();
+			while (player.IsSaving()) Thread.Sleep(1);
+		}
 	}
 
 	[Fact]

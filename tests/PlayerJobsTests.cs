@@ -149,6 +149,30 @@ public class PlayerJobsTests : IDisposable
     }
 
     [Fact]
+    public void SuspendedBitmapJobsEndOnCloseAndFinishedOnesAreNotSuspended() {
+        Assert.True(player.Open(MakeWav("tone.wav", 4000, 0.5)));      // three reads of 65536 samples
+        var created = new ManualResetEvent(false);
+        var drawn = new ManualResetEvent(false);
+        // Each job suspends itself from its own callback: create at its first progress, draw at its end.
+        Assert.True(player.CreateBitmap(200, 100, (gen, finish) => { created.Set(); player.SuspendCreateBitmap(); }));
+        Assert.True(created.WaitOne(30000));
+        Assert.True(player.DrawBitmap(0, 1000, 1, (gen, finish) => { drawn.Set(); player.SuspendDrawBitmap(); }));
+        Assert.True(drawn.WaitOne(30000));
+        var close = new Thread(() => player.Close());
+        close.Start();
+        bool closed = close.Join(10000);
+        if (!closed) { player.ResumeDrawBitmap(); player.ResumeCreateBitmap(); }
+        Assert.True(closed);
+
+        Assert.True(player.Open(MakeWav("short.wav", 500, 0.5)));
+        Assert.True(player.CreateBitmap(200, 100, (gen, finish) => { }));
+        Assert.True(player.DrawBitmap(0, 500, 1, (gen, finish) => { }));
+        while (player.IsCreatingBitmap() || player.IsDrawingBitmap()) Thread.Sleep(1);
+        Assert.False(player.SuspendCreateBitmap());
+        Assert.False(player.SuspendDrawBitmap());
+    }
+
+    [Fact]
     public void CreateBitmapDrawsTheEnvelopeOfATone() {
         // A 0.8 tone reaches 10 and 90 of a 100-pixel bitmap; silence stays on the centre line.
         int[] tone = LitRows(MakeWav("tone.wav", 2000, 0.8), 100);

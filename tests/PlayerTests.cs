@@ -94,6 +94,18 @@ public class PlayerTests : IDisposable
     }
 
     [Fact]
+    public void PeakMeterBitmapsExistOnlyWhileAFileIsOpen() {
+        using (var wave = new WavePlayer(0)) {
+            Assert.Null(wave.GetPeakLevelMeterBitmap(0));
+            Assert.True(wave.Open(wav));
+            Assert.NotNull(wave.GetPeakLevelMeterBitmap(1));
+            Assert.Null(wave.GetPeakLevelMeterBitmap(2));
+            Assert.True(wave.Close());
+            Assert.Null(wave.GetPeakLevelMeterBitmap(0));
+        }
+    }
+
+    [Fact]
     public void DecibelIndexRoundTripsThroughTheVolumeTable() {
         // 46 steps: silence, -60..-45 dB by 5, -40..0 dB by 1. 0.5 picks step 23, -22 dB.
         Assert.True(player.SetDecibelIndex(0.5f));

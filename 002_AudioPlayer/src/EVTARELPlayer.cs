@@ -704,6 +704,9 @@ namespace AudioPlayer
 			cbAbort = true;
 			if (createBitmapProc != null) {
 				if (createBitmapProc.IsAlive) {
+					// A suspended job is resumed, so that it sees the abort flag and ends.
+					if ((createBitmapProc.ThreadState & (ThreadState.Suspended | ThreadState.SuspendRequested)) != 0)
+						createBitmapProc.Resume();
 					do {
 						Thread.Sleep(1);
 					} while (createBitmapProc.IsAlive);
@@ -720,12 +723,12 @@ namespace AudioPlayer
 		}
 		
 		/// <summary>
-		/// Returns false only when no job was ever started or it has been aborted. A finished
-		/// thread is still held here.
+		/// Returns false when no job is running: none was started, it has been aborted or it has
+		/// finished.
 		/// </summary>
 		public bool SuspendCreateBitmap()
 		{
-			if (createBitmapProc == null)
+			if (createBitmapProc == null || !createBitmapProc.IsAlive)
 				return false;
 			createBitmapProc.Suspend();
 			return true;
@@ -749,6 +752,8 @@ namespace AudioPlayer
 			dbAbort = true;
 			if (drawBitmapProc != null) {
 				if (drawBitmapProc.IsAlive) {
+					if ((drawBitmapProc.ThreadState & (ThreadState.Suspended | ThreadState.SuspendRequested)) != 0)
+						drawBitmapProc.Resume();
 					do {
 						Thread.Sleep(1);
 					} while (drawBitmapProc.IsAlive);
@@ -763,7 +768,7 @@ namespace AudioPlayer
 
 		public bool SuspendDrawBitmap()
 		{
-			if (drawBitmapProc == null)
+			if (drawBitmapProc == null || !drawBitmapProc.IsAlive)
 				return false;
 			drawBitmapProc.Suspend();
 			return true;

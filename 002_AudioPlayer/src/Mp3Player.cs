@@ -174,8 +174,8 @@ namespace AudioPlayer
             }
             if (!reader.IsVbr())
             {
-                // Each frame holds 1152 samples, so 100 frames give 115200 samples.
-                return reader.GetFrameCount() * 1152L;
+                // Each frame holds the reader's samples per frame: 100 frames of 1152 give 115200.
+                return (long)(reader.GetFrameCount() * reader.GetSamplesPerFrame());
             }
             else
             {

@@ -280,8 +280,9 @@ namespace AudioPlayer
 		public Bitmap GetPeakLevelMeterBitmap(
 			int _idx
 		) {
-			// An out-of-range index or a failed DrawBitmap yields null, so callers must check the
-			// result.
+			// No meters (before CreateMeterGen or after DeleteMeterGen), an out-of-range index or a
+			// failed DrawBitmap yields null, so callers must check the result.
+			if ( meterGen == null ) return null;
 			if ( _idx >= meterGen.Length ) return null;
 			if ( _idx < 0 ) return null;
 			if ( !meterGen[ _idx ].DrawBitmap() ) return null;

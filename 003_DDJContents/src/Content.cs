@@ -203,6 +203,7 @@ namespace DDJContents {
             loadingResult = false;
 
             loadingDrvLetter = drvLetter;
+            loading = true;
             Thread thread = new Thread(new ParameterizedThreadStart(LoadAsyncDoWork));
             thread.Start();
         }
@@ -239,6 +240,7 @@ namespace DDJContents {
             savingResult = false;
 
             savingDrvLetter = drvLetter;
+            saving = true;
             Thread thread = new Thread(new ParameterizedThreadStart(SaveAsyncDoWork));
             thread.Start();
         }
@@ -283,7 +285,7 @@ namespace DDJContents {
                 errorCode = 109;
                 Content.GetShortPathName(tmpPath, shorterPathName, (uint)shorterPathName.Capacity);
                 errorCode = 110;
-                shortPath = null;
+                shortPath = shorterPathName.ToString();
                 errorCode = 111;
                 return path;
             }
@@ -309,6 +311,7 @@ namespace DDJContents {
 
                     shorterPathName = new StringBuilder(1024);
                     Content.GetShortPathName(Path.GetDirectoryName(filePath), shorterPathName, (uint)shorterPathName.Capacity);
+                    pathName = shorterPathName.ToString();
                 }
             }
         }
@@ -451,6 +454,8 @@ namespace DDJContents {
             n = inBuffp.Length;
 
             while(jj < n) {
+                // A last byte that is not zero belongs to the text.
+                if(inBuffp[jj] != 0 && jj == n - 1) len++;
                 if((inBuffp[jj] == 0 || jj == n - 1) && len > 0) {
                     // 末尾のカットが失敗していたので修正 22.12.2011
                     byte[] wk = new byte[len];
@@ -485,7 +490,7 @@ namespace DDJContents {
             UInt16 ret = defValue;
 
             if(!value.IsNullOrEmpty()) {
-                UInt16.TryParse(value.GetString(), out ret);
+                if(!UInt16.TryParse(value.GetString(), out ret)) ret = defValue;
             }
 
             return ret;
@@ -495,7 +500,7 @@ namespace DDJContents {
             double ret = defValue;
 
             if(!value.IsNullOrEmpty()) {
-                double.TryParse(value.GetString(), out ret);
+                if(!double.TryParse(value.GetString(), out ret)) ret = defValue;
             }
 
             return ret;

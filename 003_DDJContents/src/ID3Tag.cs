@@ -792,15 +792,16 @@ namespace DDJContents
 				}
 				if ((flag & 64) != 0)
 				{
-					// The extended header is skipped using its own size field, read as plain
-					// big-endian bytes.
+					// The extended header is skipped using its own size field: plain big-endian bytes
+					// that leave out the field itself, or in version 4 a synchsafe size that counts it.
 					byte[] extHeaderSize = new byte[fieldLengths[version]];
 					for (uint sizeIndex = 0u; sizeIndex < fieldLengths[version]; sizeIndex++)
 					{
 						extHeaderSize[sizeIndex] = buffer[position];
 						position++;
 					}
-					position += BytesToUInt32(extHeaderSize, (int)fieldLengths[version]);
+					position += (version != 4) ? BytesToUInt32(extHeaderSize, (int)fieldLengths[version])
+						: SynchsafeToUInt32(extHeaderSize, (int)fieldLengths[version]) - fieldLengths[version];
 				}
 				// A zero byte where a frame ID should start marks padding, so parsing stops there.
 				// Frames parsed before an exception stay in the list.
@@ -870,7 +871,7 @@ namespace DDJContents
 					// Each frame's stored size counts its leading character-code byte, which has
 					// already been consumed, so only size minus one bytes of data remain. A zero
 					// size throws because that subtraction would wrap around.
-					if (frameDataSize - 1u > (uint)buffer.Length - position)
+					if (frameDataSize - 1u > bufferLength - position)
 					{
 						throw new Exception("Frame size exceeds tag size.");
 					}

@@ -216,6 +216,8 @@ namespace ZenraVo
 				Debug.WriteLine(e.Message);
 				m_resultFileName = string.Empty;
 				m_errorCode = ErrorCode.FILEPROC;
+				// 失敗でもダイアログは 100 で閉じる
+				BeginInvoke(new DisplayItDelegate(this.DisplayIt), new Object[] { 100 });
 				return;
 			}
 
@@ -224,6 +226,7 @@ namespace ZenraVo
 			if(normalExt == string.Empty) {
 				m_resultFileName = string.Empty;
 				m_errorCode = ErrorCode.FILEPROC;
+				BeginInvoke(new DisplayItDelegate(this.DisplayIt), new Object[] { 100 });
 				return;
 			}
 
@@ -263,6 +266,9 @@ namespace ZenraVo
 						paramList[0] = (int)Math.Min(100, (fstrInProtected.Position*100)/fposLastReadest);
 						BeginInvoke(new DisplayItDelegate(this.DisplayIt), paramList);
 					}
+					// 1 バイト以下のファイルはループを通らないので、ここで 100 にする
+					if(fposLastReadest < 1)
+						BeginInvoke(new DisplayItDelegate(this.DisplayIt), new Object[] { 100 });
 					fstrInProtected.Close();
 					fstrOutNormal.Close();
 				}
@@ -297,6 +303,7 @@ namespace ZenraVo
 			catch(Exception e) {
 				Debug.WriteLine(e.Message);
 				m_errorCode = ErrorCode.FILEPROC;
+				BeginInvoke(new DisplayItDelegate(this.DisplayIt), new Object[] { 100 });
 				return;
 			}
 		}

@@ -886,9 +886,8 @@ namespace ZenraVo
         private void AbortAutoOpen() {
             Thread _proc = autoOpenProc;
             if (_proc != null) {
-                // The abort flag is set and then the caller busy-waits until the thread ends.
-                // Calling this on the UI thread while the worker is blocked in Invoke would never
-                // return.
+                // The abort flag is set and then the caller busy-waits until the thread ends. A
+                // worker still waiting for a save sees the flag and ends without opening.
                 this.autoOpenAbort = true;
                 if (_proc.IsAlive == true) {
                     do {
@@ -903,13 +902,14 @@ namespace ZenraVo
         private static void AutoOpenProc(object _param) {
             Form1 f1 = (Form1)_param;
 
-            // Waits for any save in progress to finish before opening.
+            // Waits for any save in progress to finish before opening, unless aborted meanwhile.
             if (f1.player.IsSaving() == true) {
                 do {
                     Thread.Sleep(1);
                 }
-                while (f1.player.IsSaving() == true);
+                while (f1.player.IsSaving() == true && f1.autoOpenAbort == false);
             }
+            if (f1.autoOpenAbort == true) return;
 
             {
                 int _operation = f1.progressCallbackOperationType;
@@ -956,13 +956,15 @@ namespace ZenraVo
         private static void AutoCloseProc(object _param) {
             Form1 f1 = (Form1)_param;
 
-            // Waits for any save in progress to finish before closing on the UI thread.
+            // Waits for any save in progress to finish before closing on the UI thread, unless
+            // aborted meanwhile.
             if (f1.player.IsSaving() == true) {
                 do {
                     Thread.Sleep(1);
                 }
-                while (f1.player.IsSaving() == true);
+                while (f1.player.IsSaving() == true && f1.autoCloseAbort == false);
             }
+            if (f1.autoCloseAbort == true) return;
 
             CloseDelegate new_proc = new CloseDelegate(f1.Close);
             f1.Invoke(new_proc);

@@ -343,6 +343,7 @@ namespace ZenraVo
 
 			Graphics g = this.CreateGraphics();
 			float dpiX = g.DpiX;
+			g.Dispose();
 
 			this.Font = new Font( "Arial", (float)( BASE_DPI * 9.0 / dpiX ) );
 			menuStrip.Font = new Font( "Arial", (float)( BASE_DPI * 9.0 / dpiX ) );

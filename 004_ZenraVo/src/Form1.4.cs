@@ -599,7 +599,8 @@ namespace ZenraVo
 
         string AdjustDirectory(string _directory)
         {
-            // Null or one-character input gives an empty string; otherwise a copy is returned.
+            // Null or one-character input gives an empty string; otherwise a copy is returned, a
+            // drive root without its trailing backslash.
             if (_directory == null)
             {
                 return string.Empty;
@@ -614,7 +615,7 @@ namespace ZenraVo
 
             if (':' == s[s.Length - 2])
             {
-                s.TrimEnd("\\".ToCharArray());
+                s = s.TrimEnd("\\".ToCharArray());
             }
 
             return s;
@@ -622,11 +623,12 @@ namespace ZenraVo
 
         int callPasscodeWindow()
         {
-            PasscodeWindow passcodeWindow = new PasscodeWindow();
-
-            if (passcodeWindow.ShowDialog() == DialogResult.OK)
+            using (PasscodeWindow passcodeWindow = new PasscodeWindow())
             {
-                return passcodeWindow.getPasscode();
+                if (passcodeWindow.ShowDialog() == DialogResult.OK)
+                {
+                    return passcodeWindow.getPasscode();
+                }
             }
 
             // -2 is the cancel value that DecodeFile checks for.

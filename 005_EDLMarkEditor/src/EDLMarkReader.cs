@@ -89,6 +89,8 @@ namespace EDLMarkEditor
             if(fs == null) return null;
             // The reader is not disposed because that would close fs, which Close owns.
             BinaryReader br = new BinaryReader(fs);
+            // Each Read starts from the first record.
+            fs.Position = 0;
             // The same list instance is returned each time, so the next Read clears what callers
             // hold.
             mark.Clear();
