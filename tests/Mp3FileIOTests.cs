@@ -34,6 +34,16 @@ public class Mp3FileIOTests
             Assert.Equal(17, frames);
             Assert.Equal(new FileInfo(TestFiles.Data("tone_cbr_id3.mp3")).Length, r.GetLastFrameEndPos());
         }
+
+        // An Info frame count whose low byte is 0x80 or more (200 frames) is read as it stands.
+        byte[] bytes = File.ReadAllBytes(TestFiles.Data("tone_cbr_id3.mp3"));
+        bytes[102 + 4 + 17 + 11] = 200;                         // after the header, side info, "Info", flags
+        string path = Path.GetTempFileName();
+        File.WriteAllBytes(path, bytes);
+        try {
+            using (var r = new Mp3FileReader(path))
+                Assert.Equal(200, r.GetFrameCount());
+        } finally { File.Delete(path); }
     }
 
     [Fact]

@@ -35,8 +35,6 @@ namespace Graphic {
         private double oldTime;		/* 前回の更新時の時刻[ms] */
 
         public PeakLevelMeterBitmapGen( int _width ,int _height) {
-            Init( _width, _height );
-
             dBmin = -48.0;
             threshold = 0.80;
 
@@ -51,6 +49,9 @@ namespace Graphic {
             peakHoldCounter = 0.0;
 
             oldTime = Environment.TickCount;
+
+            // Drawn once the thresholds are set.
+            Init( _width, _height );
         }
 
         private void Destroy() {
@@ -116,12 +117,13 @@ namespace Graphic {
 
         public bool DrawBitmap() {
             bool result = false;
+            Graphics g = null;
             try {
                 // Decay runs first, so the level drawn reflects the time elapsed since the last
                 // frame.
                 this.internalEnvelopePractice();
 
-                Graphics g = Graphics.FromImage( bitmap );
+                g = Graphics.FromImage( bitmap );
                 {
                     // 背景
                     {
@@ -147,6 +149,7 @@ namespace Graphic {
                             linearBrush2.Dispose();
                             linearBrush2 = null;
                         } else {
+                            g.Dispose();
                             return false;
                         }
                     }
@@ -182,6 +185,7 @@ namespace Graphic {
 
                 result = true;
             } catch ( Exception ) {
+                if ( g != null ) g.Dispose();
                 result = false;
             }
             return result;
@@ -204,8 +208,10 @@ namespace Graphic {
             try {
                 double dif;
                 double time = Environment.TickCount;
-                // Seconds since the last call; TickCount is in milliseconds.
-                double t = ( time - oldTime ) / 1000;
+                // Seconds since the last call; TickCount is in milliseconds and the int difference
+                // stays right when it wraps. SetValue raises the levels under the same lock.
+                double t = (double)unchecked( (int)time - (int)oldTime ) / 1000;
+                Monitor.Enter( syncObj );
                 holdCounter += t;
                 // The fall starts only after the hold time and is linear. With decay 1.0 s, full
                 // scale reaches 0 in one second, so a 50 ms frame lowers value by 0.05. The peak
@@ -222,6 +228,7 @@ namespace Graphic {
                     double pV = peakValue - dif;
                     peakValue = pV > 0.0 ? pV : 0.0;
                 }
+                Monitor.Exit( syncObj );
 
                 oldTime = time;
                 result = true;

@@ -264,7 +264,7 @@ namespace Graphic {
             // Draws a min/max outline. Each pixel column gets two points, top and bottom, and
             // DrawLines zig-zags between them, so dense data reads as a filled band. Views whose
             // flag is missing from _type are neither cleared nor redrawn, and they keep their
-            // previous image.
+            // previous image. A view with fewer than two points in the range gets no line.
             bool result = false;
             try {
                 List<Point>[] point = new List<Point>[type.Count];
@@ -424,7 +424,7 @@ namespace Graphic {
                 for ( int iFig = 0; iFig < type.Count; iFig++ ) {
                     switch ( type[iFig] ) {
                         case WaveDataBitmapType.LEFT:
-                            if ( ( _type & (int)WaveDataBitmapType.LEFT ) != 0 ) {
+                            if ( ( _type & (int)WaveDataBitmapType.LEFT ) != 0 && point[iFig].Count >= 2 ) {
                                 Graphics g = Graphics.FromImage( bitmap[iFig] );
                                 g.DrawLines( pen, point[iFig].ToArray() );
                                 g.Dispose();
@@ -433,7 +433,7 @@ namespace Graphic {
                             break;
 
                         case WaveDataBitmapType.RIGHT:
-                            if ( ( _type & (int)WaveDataBitmapType.RIGHT ) != 0 ) {
+                            if ( ( _type & (int)WaveDataBitmapType.RIGHT ) != 0 && point[iFig].Count >= 2 ) {
                                 Graphics g = Graphics.FromImage( bitmap[iFig] );
                                 g.DrawLines( pen, point[iFig].ToArray() );
                                 g.Dispose();
@@ -442,7 +442,7 @@ namespace Graphic {
                             break;
 
                         case WaveDataBitmapType.MIXED_LR:
-                            if ( ( _type & (int)WaveDataBitmapType.MIXED_LR ) != 0 ) {
+                            if ( ( _type & (int)WaveDataBitmapType.MIXED_LR ) != 0 && point[iFig].Count >= 2 ) {
                                 Graphics g = Graphics.FromImage( bitmap[iFig] );
                                 g.DrawLines( pen, point[iFig].ToArray() );
                                 g.Dispose();
