@@ -114,6 +114,20 @@ public class Form1Tests : IDisposable
 	}
 
 	[Fact]
+	public void AJobsFinishRefreshesTheFileListAlsoWhenTheUserHasClosedItsDialog()
+	{
+		f.Call("Open", TestFiles.WriteWave(Path.Combine(dir, "a.wav"), 44100, 1, 1000, 0));
+		TestFiles.WriteWave(Path.Combine(dir, "a_001.wav"), 44100, 1, 500, 0);
+		var dialog = new DDJProgressDlg.ProgressDlg("Divide", null);
+		dialog.Dispose();
+		typeof(Form1).GetField("prgrsDlg", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(f.Form, dialog);
+		typeof(Form1).GetField("progressCallbackOperationType", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(f.Form, 0);
+
+		f.Call("ProgressCallbackProc", 100, true);
+		Assert.Equal(2, f.Field<System.Data.DataView>("dataViewFileList").Count);
+	}
+
+	[Fact]
 	public void DivideByMarksCutsAtTheInnerMarksAndGivesEachPieceItsMarksFromItsStart()
 	{
 		f.Call("Open", TestFiles.WriteWave(Path.Combine(dir, "rec.wav"), 44100, 1, 3000, 0));

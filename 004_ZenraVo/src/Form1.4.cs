@@ -547,7 +547,7 @@ namespace ZenraVo
                     // Values outside the dialog's range are not forwarded, so -1 only closes the
                     // dialog and shows the message below.
                     if (_percentage >= importPrgrsDlg.ProgressMin &&
-                        _percentage <= importPrgrsDlg.ProgressMax)
+                        _percentage <= importPrgrsDlg.ProgressMax && importPrgrsDlg.IsHandleCreated)
                     {
                         Form1.SetProgressNowValue d = new Form1.SetProgressNowValue(this.SetImportProgressNowValueProc);
                         // The callback can run off the UI thread, so dialog updates go through
@@ -558,7 +558,7 @@ namespace ZenraVo
                     if (_isFinish)
                     {
                         CloseProgress d = new CloseProgress(this.CloseImportProgressProc);
-                        importPrgrsDlg.Invoke(d);
+                        if (importPrgrsDlg.IsHandleCreated) importPrgrsDlg.Invoke(d);
 
                         // 起動時にファイル(.wav)を開いた場合、タグなしで
                         // カレントのファイルリストのみタグ付きで保存しようとすると

@@ -40,14 +40,14 @@ namespace ZenraVo
                             {
                                 text,
                             };
-                        prgrsDlg.Invoke( setProgressNewText, objs );
+                        if ( prgrsDlg.IsHandleCreated ) prgrsDlg.Invoke( setProgressNewText, objs );
                     }
 
                     {
                         // Anything outside ProgressMin..ProgressMax, including the negative codes,
-                        // leaves the bar where it is.
+                        // leaves the bar where it is, and so does a dialog the user has closed.
                         if ( ( _percentage >= prgrsDlg.ProgressMin ) &&
-                             ( _percentage <= prgrsDlg.ProgressMax ) ) {
+                             ( _percentage <= prgrsDlg.ProgressMax ) && prgrsDlg.IsHandleCreated ) {
                             SetProgressNowValue setProgressNowValue =
                                 new SetProgressNowValue(
                                     SetProgressNowValueProc );
@@ -74,7 +74,7 @@ namespace ZenraVo
                         // operation succeeded or not.
                         CloseProgress closeProgress =
                             new CloseProgress( CloseProgressProc );
-                        prgrsDlg.Invoke( closeProgress );
+                        if ( prgrsDlg.IsHandleCreated ) prgrsDlg.Invoke( closeProgress );
 
                         // A negative value on finish is a failure code. Only -4, -3, -2 and -1
                         // show a message; other negative codes close silently. The flags are
