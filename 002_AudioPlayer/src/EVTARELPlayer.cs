@@ -704,10 +704,10 @@ namespace AudioPlayer
 			cbAbort = true;
 			if (createBitmapProc != null) {
 				if (createBitmapProc.IsAlive) {
-					// A suspended job is resumed, so that it sees the abort flag and ends.
-					if ((createBitmapProc.ThreadState & (ThreadState.Suspended | ThreadState.SuspendRequested)) != 0)
-						createBitmapProc.Resume();
 					do {
+						// A suspended job is resumed, so that it sees the abort flag and ends.
+						if ((createBitmapProc.ThreadState & (ThreadState.Suspended | ThreadState.SuspendRequested)) != 0)
+							createBitmapProc.Resume();
 						Thread.Sleep(1);
 					} while (createBitmapProc.IsAlive);
 				}
@@ -752,9 +752,9 @@ namespace AudioPlayer
 			dbAbort = true;
 			if (drawBitmapProc != null) {
 				if (drawBitmapProc.IsAlive) {
-					if ((drawBitmapProc.ThreadState & (ThreadState.Suspended | ThreadState.SuspendRequested)) != 0)
-						drawBitmapProc.Resume();
 					do {
+						if ((drawBitmapProc.ThreadState & (ThreadState.Suspended | ThreadState.SuspendRequested)) != 0)
+							drawBitmapProc.Resume();
 						Thread.Sleep(1);
 					} while (drawBitmapProc.IsAlive);
 				}
