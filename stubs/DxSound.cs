@@ -1,4 +1,4 @@
-// Stand-in for the native DirectSound output of 001_AudioDeviceIO: the C++ class CDxSound and the module
+// Stand-in for the native DirectSound output of AudioDeviceIO: the C++ class CDxSound and the module
 // functions new/delete (operator new/delete) and dj/di/dm/dl/dk (CDxSound constructor, destructor, Open, Close,
 // IsOpened) that AudioDeviceWriter calls. No sound is played: while a device is open, a thread asks the player's
 // callback for stereo buffers of the opened length at the real-time pace of the opened sample rate and discards them.
