@@ -19,7 +19,7 @@ namespace AudioDeviceIO
             CDxSound* cdxsoundPtr2;
             try {
                 if ((IntPtr) cdxsoundPtr1 != IntPtr.Zero) {
-                    cdxsoundPtr2 = Module1.dj(cdxsoundPtr1);
+                    cdxsoundPtr2 = Module1.CDxSoundConstruct(cdxsoundPtr1);
                     flag = true;
                 } else {
                     cdxsoundPtr2 = (CDxSound*) 0;
@@ -44,7 +44,7 @@ namespace AudioDeviceIO
             if ((IntPtr) cdxsoundPtr == IntPtr.Zero)
                 return;
             CDxSound* pThat = cdxsoundPtr;
-            Module1.di(pThat);
+            Module1.CDxSoundDestruct(pThat);
             Module1.delete((void*) pThat);
             // Zeroing the field makes later release or Dispose calls return early instead of
             // freeing the same memory twice.
@@ -58,7 +58,7 @@ namespace AudioDeviceIO
         public unsafe bool Open(int _msec, int _hWnd, uint _samplesPerSec){
             // A zero pointer, after a failed allocation or after disposal, makes this return false
             // without any native call.
-            return (IntPtr) this.dxSound != IntPtr.Zero && Module1.dm(this.dxSound, 0, _msec, _hWnd, _samplesPerSec);
+            return (IntPtr) this.dxSound != IntPtr.Zero && Module1.CDxSoundOpen(this.dxSound, 0, _msec, _hWnd, _samplesPerSec);
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace AudioDeviceIO
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool Close(){
-            return (IntPtr) this.dxSound != IntPtr.Zero && Module1.dl(this.dxSound);
+            return (IntPtr) this.dxSound != IntPtr.Zero && Module1.CDxSoundClose(this.dxSound);
         }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace AudioDeviceIO
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool IsOpened(){
-            return (IntPtr) this.dxSound != IntPtr.Zero && Module1.dk(this.dxSound);
+            return (IntPtr) this.dxSound != IntPtr.Zero && Module1.CDxSoundIsOpened(this.dxSound);
         }
 
         protected unsafe virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing){
@@ -84,7 +84,7 @@ namespace AudioDeviceIO
                 if ((IntPtr) cdxsoundPtr == IntPtr.Zero)
                     return;
                 CDxSound* pThat = cdxsoundPtr;
-                Module1.di(pThat);
+                Module1.CDxSoundDestruct(pThat);
                 Module1.delete((void*) pThat);
                 this.dxSound = (CDxSound*)0;
             }

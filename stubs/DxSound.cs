@@ -1,7 +1,8 @@
 // Stand-in for the native DirectSound output of AudioDeviceIO: the C++ class CDxSound and the module
-// functions new/delete (operator new/delete) and dj/di/dm/dl/dk (CDxSound constructor, destructor, Open, Close,
-// IsOpened) that AudioDeviceWriter calls. No sound is played: while a device is open, a thread asks the player's
-// callback for stereo buffers of the opened length at the real-time pace of the opened sample rate and discards them.
+// functions new/delete (operator new/delete) and CDxSoundConstruct, CDxSoundDestruct, CDxSoundOpen, CDxSoundClose
+// and CDxSoundIsOpened (CDxSound constructor, destructor, Open, Close, IsOpened) that AudioDeviceWriter calls. No
+// sound is played: while a device is open, a thread asks the player's callback for stereo buffers of the opened
+// length at the real-time pace of the opened sample rate and discards them.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -98,7 +99,7 @@ internal static class Module1
 	}
 
 	// CDxSound::CDxSound
-	public static unsafe CDxSound* dj( CDxSound* _p ) {
+	public static unsafe CDxSound* CDxSoundConstruct( CDxSound* _p ) {
 		lock ( CDxSound.devices ) {
 			_p->id = ++CDxSound.lastId;
 			CDxSound.devices[ _p->id ] = new DxSoundDevice( CDxSound.callbackProc );
@@ -107,7 +108,7 @@ internal static class Module1
 	}
 
 	// CDxSound::~CDxSound
-	public static unsafe void di( CDxSound* _p ) {
+	public static unsafe void CDxSoundDestruct( CDxSound* _p ) {
 		DxSoundDevice device = Device( _p );
 		device.Close();
 		lock ( CDxSound.devices ) {
@@ -116,17 +117,17 @@ internal static class Module1
 	}
 
 	// CDxSound::Open
-	public static unsafe bool dm( CDxSound* _p, int _unused, int _msec, int _hWnd, uint _samplesPerSec ) {
+	public static unsafe bool CDxSoundOpen( CDxSound* _p, int _unused, int _msec, int _hWnd, uint _samplesPerSec ) {
 		return Device( _p ).Open( _msec, _samplesPerSec );
 	}
 
 	// CDxSound::Close
-	public static unsafe bool dl( CDxSound* _p ) {
+	public static unsafe bool CDxSoundClose( CDxSound* _p ) {
 		return Device( _p ).Close();
 	}
 
 	// CDxSound::IsOpened
-	public static unsafe bool dk( CDxSound* _p ) {
+	public static unsafe bool CDxSoundIsOpened( CDxSound* _p ) {
 		return Device( _p ).IsOpened();
 	}
 
