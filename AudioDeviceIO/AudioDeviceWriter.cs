@@ -14,26 +14,26 @@ namespace AudioDeviceIO
         /// </summary>
         public unsafe AudioDeviceWriter() {
             this.dxSound = (CDxSound*)0;
-            CDxSound* cdxsoundPtr1 = (CDxSound*) Module1.@new(4U);
-            bool flag = false;
-            CDxSound* cdxsoundPtr2;
+            CDxSound* memory = (CDxSound*) Module1.@new(4U);
+            bool completed = false;
+            CDxSound* constructed;
             try {
-                if ((IntPtr) cdxsoundPtr1 != IntPtr.Zero) {
-                    cdxsoundPtr2 = Module1.CDxSoundConstruct(cdxsoundPtr1);
-                    flag = true;
+                if ((IntPtr) memory != IntPtr.Zero) {
+                    constructed = Module1.CDxSoundConstruct(memory);
+                    completed = true;
                 } else {
-                    cdxsoundPtr2 = (CDxSound*) 0;
-                    flag = true;
+                    constructed = (CDxSound*) 0;
+                    completed = true;
                 }
             } finally {
-                // If the call above throws, flag stays false and the raw allocation is freed here
+                // If the call above throws, completed stays false and the raw allocation is freed here
                 // before the exception leaves the constructor.
-                if (!flag)
-                    Module1.delete((void*) cdxsoundPtr1);
+                if (!completed)
+                    Module1.delete((void*) memory);
             }
             // Stays zero when the allocation returned null, so every public method then returns
             // false.
-            this.dxSound = cdxsoundPtr2;
+            this.dxSound = constructed;
         }
 
         /// <summary>
