@@ -43,9 +43,8 @@ namespace AudioDeviceIO
             CDxSound* cdxsoundPtr = this.dxSound;
             if ((IntPtr) cdxsoundPtr == IntPtr.Zero)
                 return;
-            CDxSound* pThat = cdxsoundPtr;
-            Module1.CDxSoundDestruct(pThat);
-            Module1.delete((void*) pThat);
+            Module1.CDxSoundDestruct(cdxsoundPtr);
+            Module1.delete((void*) cdxsoundPtr);
             // Zeroing the field makes later release or Dispose calls return early instead of
             // freeing the same memory twice.
             this.dxSound = (CDxSound*)0;
@@ -83,9 +82,8 @@ namespace AudioDeviceIO
                 CDxSound* cdxsoundPtr = this.dxSound;
                 if ((IntPtr) cdxsoundPtr == IntPtr.Zero)
                     return;
-                CDxSound* pThat = cdxsoundPtr;
-                Module1.CDxSoundDestruct(pThat);
-                Module1.delete((void*) pThat);
+                Module1.CDxSoundDestruct(cdxsoundPtr);
+                Module1.delete((void*) cdxsoundPtr);
                 this.dxSound = (CDxSound*)0;
             }
         }
@@ -93,7 +91,7 @@ namespace AudioDeviceIO
 
         public void Dispose(){
             this.Dispose(true);
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
     }
 }

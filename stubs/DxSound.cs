@@ -109,8 +109,7 @@ internal static class Module1
 
 	// CDxSound::~CDxSound
 	public static unsafe void CDxSoundDestruct( CDxSound* _p ) {
-		DxSoundDevice device = Device( _p );
-		device.Close();
+		Device( _p ).Close();
 		lock ( CDxSound.devices ) {
 			CDxSound.devices.Remove( _p->id );
 		}
