@@ -46,7 +46,7 @@ namespace AudioPlayer
         /// Frees any filled slot, then the table itself, then closes the file; nulling makes a
         /// second call harmless.
         /// </summary>
-        private unsafe void dt()
+        private unsafe void FreeBuffersAndClose()
         {
             if (doubleSpeedBuffer != null)
             {
@@ -199,14 +199,14 @@ namespace AudioPlayer
         /// </summary>
         public long ToSamplePosNearestFrameBoundary(long _pos)
         {
-            long f = (long)(GetSamplesPerSec()) * _pos / 1000;
-            long d = f % 1152;
-            f -= d;
-            if (d > 1152 / 2)
+            long samples = (long)(GetSamplesPerSec()) * _pos / 1000;
+            long remainder = samples % 1152;
+            samples -= remainder;
+            if (remainder > 1152 / 2)
             {
-                f += 1152;
+                samples += 1152;
             }
-            return f;
+            return samples;
         }
         public double GetSamplesPerFrame()
         {
@@ -221,7 +221,7 @@ namespace AudioPlayer
                 {
                     // The return still runs the finally, so the base is disposed exactly once with
                     // true.
-                    dt();
+                    FreeBuffersAndClose();
                     return;
                 }
                 finally

@@ -340,8 +340,8 @@ namespace AudioPlayer
 			return device.Close();
 		}
 
-		protected virtual void Dispose( [MarshalAs(UnmanagedType.U1)] bool t ) {
-			if ( t ) {
+		protected virtual void Dispose( [MarshalAs(UnmanagedType.U1)] bool disposing ) {
+			if ( disposing ) {
 				Destruct();
 			}
 		}
