@@ -694,7 +694,7 @@ namespace AudioPlayer
 		/// </summary>
 		public float GetDecibelIndex()
 		{
-			double index = (float)GetDecibelRealIndex();
+			double index = GetDecibelRealIndex();
 			return (float)(index/(decibel.Count - 1));
 		}
 

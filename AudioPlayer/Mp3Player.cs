@@ -131,7 +131,7 @@ namespace AudioPlayer
         }
         public override uint GetSamplesPerSec()
         {
-            return (uint)((reader != null) ? reader.GetSamplesPerSec() : 0);
+            return (reader != null) ? reader.GetSamplesPerSec() : 0;
         }
         public override uint GetBitRate()
         {
@@ -147,7 +147,7 @@ namespace AudioPlayer
             // and reports 0 without one.
             if (!reader.IsVbr())
             {
-                return (uint)reader.GetBitRate();
+                return reader.GetBitRate();
             }
             else
             {
@@ -155,7 +155,7 @@ namespace AudioPlayer
                 {
                     return 0;
                 }
-                return (uint)decoder.GetBitrate();
+                return decoder.GetBitrate();
             }
         }
         public override ushort GetBitsPerSample()
@@ -199,7 +199,7 @@ namespace AudioPlayer
         /// </summary>
         public long ToSamplePosNearestFrameBoundary(long _pos)
         {
-            long samples = (long)(GetSamplesPerSec()) * _pos / 1000;
+            long samples = GetSamplesPerSec() * _pos / 1000;
             long remainder = samples % 1152;
             samples -= remainder;
             if (remainder > 1152 / 2)

@@ -265,7 +265,7 @@ namespace AudioPlayer
 			if ( meterGen == null ) return;
 			for ( int i = 0; i < meterGen.Length; i++ ) {
 				if ( meterGen[ i ] != null ) {
-					( (IDisposable)meterGen[ i ] ).Dispose();
+					meterGen[ i ].Dispose();
 					meterGen[ i ] = null;
 				}
 			}
