@@ -20,8 +20,8 @@ namespace AudioPlayer
 		private long			saveCallback;
 		private long			combineCallback;
 		private long			splitCallback;
-		private long			cbCallback;
-		private long			dbCallback;
+		private long			createBitmapCallback;
+		private long			drawBitmapCallback;
 
 		private const int		BUFSIZE = 1048576;
 		private const int		BITMAP_M = 1024;	// Form1 の最大拡大率
@@ -138,8 +138,8 @@ namespace AudioPlayer
 			if (channels == 2)
 				bitmapType |= (int)WaveDataBitmapType.RIGHT;
 			gen = new WaveDataBitmapGen(totalSamples, BITMAP_M, _width, _height, bitmapType);
-			cbCallback = ToHandle(_callback);
-			cbAbort = false;
+			createBitmapCallback = ToHandle(_callback);
+			createBitmapAbort = false;
 
 			createBitmapProc = StartJob(CreateBitmapProc);
 			return true;
@@ -155,11 +155,11 @@ namespace AudioPlayer
 
 			AbortDrawBitmap();
 
-			dbStartSample = _startPos * samplesPerSec / 1000;
-			dbEndSample = _endPos * samplesPerSec / 1000;
-			dbM = _m;
-			dbCallback = ToHandle(_callback);
-			dbAbort = false;
+			drawBitmapStartSample = _startPos * samplesPerSec / 1000;
+			drawBitmapEndSample = _endPos * samplesPerSec / 1000;
+			drawBitmapM = _m;
+			drawBitmapCallback = ToHandle(_callback);
+			drawBitmapAbort = false;
 
 			drawBitmapProc = StartJob(DrawBitmapProc);
 			return true;
@@ -345,7 +345,7 @@ namespace AudioPlayer
 
 		private unsafe void CreateBitmapProc()
 		{
-			PlayerBitmapCallback callback = (PlayerBitmapCallback)GCHandle.FromIntPtr(new IntPtr(cbCallback)).Target;
+			PlayerBitmapCallback callback = (PlayerBitmapCallback)GCHandle.FromIntPtr(new IntPtr(createBitmapCallback)).Target;
 			const int NUM_SAMPLES = 65536;
 			float[] left = new float[NUM_SAMPLES];
 			float[] right = new float[NUM_SAMPLES];
@@ -363,7 +363,7 @@ namespace AudioPlayer
 				fixed (float* l = left, r = right) {
 					buf[0] = l;
 					buf[1] = r;
-					while (cbAbort == false) {
+					while (createBitmapAbort == false) {
 						int count;
 						if (waveReader != null) {
 							byte[] data = waveReader.Read(NUM_SAMPLES * waveReader.GetBlockAlign());
@@ -394,25 +394,25 @@ namespace AudioPlayer
 				waveReader.Dispose();
 			if (decoder != null)
 				decoder.Dispose();
-			FreeHandle(ref cbCallback);
+			FreeHandle(ref createBitmapCallback);
 			// An aborted job does not call back: its generator is disposed by AbortCreateBitmap.
-			if (cbAbort == false)
+			if (createBitmapAbort == false)
 				callback(gen, true);
 		}
 
 		private void DrawBitmapProc()
 		{
-			PlayerBitmapCallback callback = (PlayerBitmapCallback)GCHandle.FromIntPtr(new IntPtr(dbCallback)).Target;
+			PlayerBitmapCallback callback = (PlayerBitmapCallback)GCHandle.FromIntPtr(new IntPtr(drawBitmapCallback)).Target;
 			bool result = false;
 			try {
 				lock (gen) {
-					result = gen.DrawBitmap(dbStartSample, dbEndSample, dbM, (int)(WaveDataBitmapType.LEFT | WaveDataBitmapType.RIGHT));
+					result = gen.DrawBitmap(drawBitmapStartSample, drawBitmapEndSample, drawBitmapM, (int)(WaveDataBitmapType.LEFT | WaveDataBitmapType.RIGHT));
 				}
 			} catch (Exception ex) {
 				lastError = ex.Message;
 			}
-			FreeHandle(ref dbCallback);
-			if (dbAbort == false && result)
+			FreeHandle(ref drawBitmapCallback);
+			if (drawBitmapAbort == false && result)
 				callback(gen, true);
 		}
 

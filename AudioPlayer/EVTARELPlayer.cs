@@ -63,13 +63,13 @@ namespace AudioPlayer
 
 		private Thread			createBitmapProc;
 		private WaveDataBitmapGen gen;
-		private bool			cbAbort;
+		private bool			createBitmapAbort;
 
 		private Thread			drawBitmapProc;
-		private long			dbStartSample;
-		private long			dbEndSample;
-		private int				dbM;
-		private bool			dbAbort;
+		private long			drawBitmapStartSample;
+		private long			drawBitmapEndSample;
+		private int				drawBitmapM;
+		private bool			drawBitmapAbort;
 
 		private string			lastError;
 
@@ -138,15 +138,15 @@ namespace AudioPlayer
 
 			createBitmapProc = null;
 			gen = null;
-			cbCallback = 0;
-			cbAbort = false;
+			createBitmapCallback = 0;
+			createBitmapAbort = false;
 
 			drawBitmapProc = null;
-			dbStartSample = 0;
-			dbEndSample = 0;
-			dbM = 0;
-			dbCallback = 0;
-			dbAbort = false;
+			drawBitmapStartSample = 0;
+			drawBitmapEndSample = 0;
+			drawBitmapM = 0;
+			drawBitmapCallback = 0;
+			drawBitmapAbort = false;
 
 			lastError = "";
 
@@ -701,7 +701,7 @@ namespace AudioPlayer
 		public bool AbortCreateBitmap()
 		{
 			AbortDrawBitmap();
-			cbAbort = true;
+			createBitmapAbort = true;
 			if (createBitmapProc != null) {
 				if (createBitmapProc.IsAlive) {
 					do {
@@ -717,7 +717,7 @@ namespace AudioPlayer
 				gen.Dispose();
 				gen = null;
 			}
-			cbCallback = 0;
+			createBitmapCallback = 0;
 
 			return true;
 		}
@@ -749,7 +749,7 @@ namespace AudioPlayer
 
 		public bool AbortDrawBitmap()
 		{
-			dbAbort = true;
+			drawBitmapAbort = true;
 			if (drawBitmapProc != null) {
 				if (drawBitmapProc.IsAlive) {
 					do {
@@ -761,7 +761,7 @@ namespace AudioPlayer
 				drawBitmapProc = null;
 			}
 
-			dbCallback = 0;
+			drawBitmapCallback = 0;
 
 			return true;
 		}
