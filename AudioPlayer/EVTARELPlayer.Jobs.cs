@@ -319,9 +319,9 @@ namespace AudioPlayer
 					List<long> marks = new List<long>(ToSubFrames(combineMarkPoint, 0, 0));
 					DDJContents.Content content = new DDJContents.Content();
 					if (content.LoadByFullPath(_otherFile)) {
-						double spsf = (type == MediaType.MP3) ? mp3sSamplesPerSubFrame : wavesSamplesPerSubFrame;
+						double samplesPerSubFrame = (type == MediaType.MP3) ? mp3sSamplesPerSubFrame : wavesSamplesPerSubFrame;
 						for (int i = 0; i < content.GetMarkNum(); i++)
-							marks.Add((long)((openSamples + content[i] * spsf) / spsf + 0.5));
+							marks.Add((long)((openSamples + content[i] * samplesPerSubFrame) / samplesPerSubFrame + 0.5));
 					}
 					if (WriteMarks(combineTmpFile, marks.ToArray()) && WriteResult(combineTmpFile, combineDstFile, callback, 90))
 						result = 100;
@@ -443,10 +443,10 @@ namespace AudioPlayer
 		/// </summary>
 		private long[] ToSubFrames(long[] _markPoint, long _startMs, long _startSample)
 		{
-			double spsf = (type == MediaType.MP3) ? mp3sSamplesPerSubFrame : wavesSamplesPerSubFrame;
+			double samplesPerSubFrame = (type == MediaType.MP3) ? mp3sSamplesPerSubFrame : wavesSamplesPerSubFrame;
 			long[] marks = new long[_markPoint.Length];
 			for (int i = 0; i < marks.Length; i++)
-				marks[i] = Math.Max(0, (long)(((_markPoint[i] + _startMs) * (double)samplesPerSec / 1000.0 - _startSample) / spsf + 0.5));
+				marks[i] = Math.Max(0, (long)(((_markPoint[i] + _startMs) * (double)samplesPerSec / 1000.0 - _startSample) / samplesPerSubFrame + 0.5));
 			return marks;
 		}
 

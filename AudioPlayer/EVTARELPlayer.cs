@@ -572,25 +572,25 @@ namespace AudioPlayer
 				return duration;
 			}
 
-			double spsf;
+			double samplesPerSubFrame;
 			if (type == MediaType.WAVE) {
-				spsf = wavesSamplesPerSubFrame;
+				samplesPerSubFrame = wavesSamplesPerSubFrame;
 			} else if (type == MediaType.MP3) {
-				spsf = mp3sSamplesPerSubFrame;
+				samplesPerSubFrame = mp3sSamplesPerSubFrame;
 			} else {
 				return 0;
 			}
 			double sps = samplesPerSec;
  
-			double wsAll = _pos * sps / 1000.0;
-			double wsSur = wsAll - (long)(wsAll / spsf) * spsf;
-			wsAll = wsAll - wsSur;
+			double samples = _pos * sps / 1000.0;
+			double surplus = samples - (long)(samples / samplesPerSubFrame) * samplesPerSubFrame;
+			samples = samples - surplus;
 			// A remainder of exactly half a sub-frame rounds down.
-			if (wsSur > spsf * 0.5) {
-				wsAll += spsf;
+			if (surplus > samplesPerSubFrame * 0.5) {
+				samples += samplesPerSubFrame;
 			}
 
-			return (long)(wsAll * 1000.0 / sps + 0.5);
+			return (long)(samples * 1000.0 / sps + 0.5);
 		}
 
 		/// <summary>
@@ -671,11 +671,11 @@ namespace AudioPlayer
 			if (db < -60) {
 				return 0;
 			}
-			int num = decibel.Count - 1;
+			int lastIndex = decibel.Count - 1;
 			int index = 0;
 			// Starts at 1 because entry 0 is the silence sentinel. A dB value above the last entry
 			// matches no pair and returns 0.
-			for (int i = 1; i < num; i++) {
+			for (int i = 1; i < lastIndex; i++) {
 				int j = i + 1;
 				if (db >= decibel[i] && db <= decibel[i + 1]) {
 					if (Math.Abs(db - decibel[i]) <= Math.Abs(db - decibel[j])) {
