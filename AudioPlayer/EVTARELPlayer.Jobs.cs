@@ -476,7 +476,8 @@ namespace AudioPlayer
 		/// <summary>
 		/// Copies _src to _dst, reporting _from.._to %, false if aborted. _protect writes the
 		/// protected form of EncAndProgWindow: even bytes XOR the passcode's high byte, odd bytes
-		/// its low byte (the scheme is its own inverse; 004 holds it and 002 cannot reference 004).
+		/// its low byte (the scheme is its own inverse; ZenraVo holds it and AudioPlayer cannot
+		/// reference ZenraVo).
 		/// </summary>
 		private bool CopyFile(string _src, string _dst, bool _protect, Func<bool> _isAbort, PlayerProgressCallback _callback, int _from, int _to)
 		{
