@@ -11,7 +11,7 @@ namespace DDJContents {
         private static extern uint GetShortPathName(string lpszLongPath, StringBuilder lpszShortPath, uint cchBuffer);
 
         private void WriteErrorLog(Exception ex, string msg) {
-            Module1.dn(ex, msg);
+            Module1.WriteErrorLog(ex, msg);
         }
 
         /// <summary>

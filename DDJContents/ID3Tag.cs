@@ -518,7 +518,7 @@ namespace DDJContents
 			}
 			catch (Exception ex)
 			{
-				Module1.dn(ex, string.Concat("DDJContets.dll", " [ID3Tag::AnalysisID3TagV1]"));
+				Module1.WriteErrorLog(ex, string.Concat("DDJContets.dll", " [ID3Tag::AnalysisID3TagV1]"));
 			}
 			return false;
 		}
@@ -568,7 +568,7 @@ namespace DDJContents
 			}
 			catch (Exception ex)
 			{
-				Module1.dn(ex, string.Concat("DDJContets.dll", " [ID3Tag::AnalysisID3Tag]"));
+				Module1.WriteErrorLog(ex, string.Concat("DDJContets.dll", " [ID3Tag::AnalysisID3Tag]"));
 			}
 			finally
 			{
@@ -651,7 +651,7 @@ namespace DDJContents
 			}
 			catch (Exception ex)
 			{
-				Module1.dn(ex, string.Concat("DDJContets.dll", " [ID3Tag::LoadV1]"));
+				Module1.WriteErrorLog(ex, string.Concat("DDJContets.dll", " [ID3Tag::LoadV1]"));
 			}
 			finally
 			{
@@ -751,7 +751,7 @@ namespace DDJContents
 				text = string.Concat("DDJContets.dll", " [ID3Tag::LoadV2]\n");
 				text = string.Concat(text, "FileName = ");
 				text = string.Concat(text, filePath);
-				Module1.dn(ex, text);
+				Module1.WriteErrorLog(ex, text);
 			}
 			finally
 			{
@@ -923,7 +923,7 @@ namespace DDJContents
 				text = string.Concat(text, errCode.ToString());
 				text = string.Concat(text, " : DataSize = ");
 				text = string.Concat(text, dataSize.ToString());
-				Module1.dn(ex, text);
+				Module1.WriteErrorLog(ex, text);
 				// Any failure between setting code 12 and setting code 13 (sizing or copying a
 				// frame's data) reaches the caller with the zero-size message. All other failures
 				// are rethrown unchanged.
@@ -1034,7 +1034,7 @@ namespace DDJContents
 			}
 			catch (Exception ex)
 			{
-				Module1.dn(ex, string.Concat("DDJContets.dll", " [ID3Tag::WriteTagV2]"));
+				Module1.WriteErrorLog(ex, string.Concat("DDJContets.dll", " [ID3Tag::WriteTagV2]"));
 			}
 		}
 
