@@ -94,7 +94,7 @@ namespace DDJContents
             this.tagValue = TagValue.TAG_NONE;
         }
 
-        private void dv()
+        private void Destruct()
         {
         }
 

@@ -32,7 +32,7 @@ namespace DDJContents
 			this.revision = 0;
 		}
 		
-		private void dw()
+		private void Destruct()
 		{
 		}
 		
