@@ -137,25 +137,25 @@ namespace DDJContents
             if (0 == length)
                 return null;
 
-            int num2;
-            int length1 = this.data.Length;
+            int copyLength;
+            int dataLength = this.data.Length;
             // The copy is clipped to the end of data. For example, with 10 bytes, start 6 and
             // length 8, the result holds 4 bytes. start must not exceed data.Length.
-            if (length1 < (start + length))
+            if (dataLength < (start + length))
             {
-                num2 = length1 - start;
+                copyLength = dataLength - start;
             }
             else
             {
-                num2 = length;
+                copyLength = length;
             }
-            byte[] dstArray = new byte[num2];
+            byte[] dstArray = new byte[copyLength];
             Array.Copy(
                 this.data,
                 start,
                 dstArray,
                 0,
-                num2);
+                copyLength);
             return dstArray;
         }
 
@@ -171,10 +171,10 @@ namespace DDJContents
         {
             if (fi != null)
             {
-                byte[] dd = fi.data;
+                byte[] data = fi.data;
                 // When fi is null or its data is empty, Encoding.Default is returned whatever
                 // charCode holds.
-                if (dd != null && 0 < dd.Length)
+                if (data != null && 0 < data.Length)
                 {
                     switch (fi.charCode)
                     {
@@ -242,8 +242,8 @@ namespace DDJContents
         {
             if (a != null && b != null)
             {
-                int length1 = a.Length;
-                if (length1 >= (0x0 + length) && b.Length >= (0x0 + length))
+                int aLength = a.Length;
+                if (aLength >= (0x0 + length) && b.Length >= (0x0 + length))
                 {
                     int start = 0x0;
                     int end = length;
@@ -390,7 +390,7 @@ namespace DDJContents
             byte[] subTag = fi.subTag;
             // This table is compared over its full length, so a subTag of any other length never
             // matches it.
-            byte[] vanilla = new byte[]{
+            byte[] verInfoSubTag = new byte[]{
                 (byte)0x44,
                 (byte)0x44,
 
@@ -403,7 +403,7 @@ namespace DDJContents
 
                 (byte)0x00
             };
-            if (ID3FrameItem.BytesComp(subTag, vanilla))
+            if (ID3FrameItem.BytesComp(subTag, verInfoSubTag))
             {
                 return TagValue.TAG_VERINFO;
             }
@@ -473,7 +473,7 @@ namespace DDJContents
             return Encoding.Default;
         }
 
-        protected virtual void Dispose(bool a)
+        protected virtual void Dispose(bool disposing)
         {
             return;
         }
