@@ -246,20 +246,20 @@ namespace DDJContents
 						return;
 					}
 				}
-				byte[] bytes = id3FrameList.TagToFrameID(tagValue);
-				if (bytes != null)
+				byte[] frameID = id3FrameList.TagToFrameID(tagValue);
+				if (frameID != null)
 				{
-					ID3FrameItem frameItem = new ID3FrameItem(tagValue, bytes, value.GetByteString());
+					ID3FrameItem frameItem = new ID3FrameItem(tagValue, frameID, value.GetByteString());
 					frameItem.frameIndex = (uint)id3FrameList.Count;
 					id3FrameList.Add(frameItem);
 				}
-				byte[] bytes2 = id3FrameList.TagToSubTag(tagValue);
-				if (bytes2 != null)
+				byte[] subTag = id3FrameList.TagToSubTag(tagValue);
+				if (subTag != null)
 				{
-					ID3FrameItem frameItem2 = new ID3FrameItem(tagValue, id3FrameList.TagToFrameID(TagValue.TAG_EXTEND), value.GetByteString());
-					frameItem2.frameIndex = (uint)id3FrameList.Count;
-					frameItem2.subTag = bytes2;
-					id3FrameList.Add(frameItem2);
+					ID3FrameItem extendItem = new ID3FrameItem(tagValue, id3FrameList.TagToFrameID(TagValue.TAG_EXTEND), value.GetByteString());
+					extendItem.frameIndex = (uint)id3FrameList.Count;
+					extendItem.subTag = subTag;
+					id3FrameList.Add(extendItem);
 				}
 			}
 		}
@@ -276,22 +276,22 @@ namespace DDJContents
 						return;
 					}
 				}
-				byte[] bytes = id3FrameList.TagToFrameID(tagValue);
-				if (bytes != null)
+				byte[] frameID = id3FrameList.TagToFrameID(tagValue);
+				if (frameID != null)
 				{
-					ID3FrameItem frameItem = new ID3FrameItem(tagValue, bytes, value.GetByteString());
+					ID3FrameItem frameItem = new ID3FrameItem(tagValue, frameID, value.GetByteString());
 					frameItem.frameIndex = (uint)id3FrameList.Count;
 					frameItem.serialCount = serial;
 					id3FrameList.Add(frameItem);
 				}
-				byte[] bytes2 = id3FrameList.TagToSubTag(tagValue, serial);
-				if (bytes2 != null)
+				byte[] subTag = id3FrameList.TagToSubTag(tagValue, serial);
+				if (subTag != null)
 				{
-					ID3FrameItem frameItem2 = new ID3FrameItem(tagValue, id3FrameList.TagToFrameID(TagValue.TAG_EXTEND), value.GetByteString());
-					frameItem2.frameIndex = (uint)id3FrameList.Count;
-					frameItem2.serialCount = serial;
-					frameItem2.subTag = bytes2;
-					id3FrameList.Add(frameItem2);
+					ID3FrameItem extendItem = new ID3FrameItem(tagValue, id3FrameList.TagToFrameID(TagValue.TAG_EXTEND), value.GetByteString());
+					extendItem.frameIndex = (uint)id3FrameList.Count;
+					extendItem.serialCount = serial;
+					extendItem.subTag = subTag;
+					id3FrameList.Add(extendItem);
 				}
 			}
 		}
@@ -319,22 +319,22 @@ namespace DDJContents
 						return;
 					}
 				}
-				byte[] bytes = id3FrameList.TagToFrameID(tagValue);
-				if (bytes != null)
+				byte[] frameID = id3FrameList.TagToFrameID(tagValue);
+				if (frameID != null)
 				{
-					ID3FrameItem frameItem2 = new ID3FrameItem(tagValue, bytes, value);
-					frameItem2.frameIndex = (uint)id3FrameList.Count;
-					id3FrameList.Add(frameItem2);
+					ID3FrameItem frameItem = new ID3FrameItem(tagValue, frameID, value);
+					frameItem.frameIndex = (uint)id3FrameList.Count;
+					id3FrameList.Add(frameItem);
 				}
 				else
 				{
-					byte[] bytes2 = id3FrameList.TagToSubTag(tagValue);
-					if (bytes2 != null)
+					byte[] subTag = id3FrameList.TagToSubTag(tagValue);
+					if (subTag != null)
 					{
-						ID3FrameItem frameItem3 = new ID3FrameItem(tagValue, id3FrameList.TagToFrameID(TagValue.TAG_EXTEND), value);
-						frameItem3.frameIndex = (uint)id3FrameList.Count;
-						frameItem3.subTag = bytes2;
-						id3FrameList.Add(frameItem3);
+						ID3FrameItem extendItem = new ID3FrameItem(tagValue, id3FrameList.TagToFrameID(TagValue.TAG_EXTEND), value);
+						extendItem.frameIndex = (uint)id3FrameList.Count;
+						extendItem.subTag = subTag;
+						id3FrameList.Add(extendItem);
 					}
 				}
 			}
