@@ -399,10 +399,10 @@ namespace DDJContents
 				if (itemBuffer != null)
 				{
 					int currentLength = buffer.Length;
-					byte[] array = new byte[itemBuffer.Length + currentLength];
-					Array.Copy(buffer, 0, array, 0, currentLength);
-					Array.Copy(itemBuffer, 0, array, buffer.Length, itemBuffer.Length);
-					buffer = array;
+					byte[] joined = new byte[itemBuffer.Length + currentLength];
+					Array.Copy(buffer, 0, joined, 0, currentLength);
+					Array.Copy(itemBuffer, 0, joined, buffer.Length, itemBuffer.Length);
+					buffer = joined;
 				}
 			}
 			// The synchsafe size excludes the 10 header bytes. For example, 300 bytes of frames
@@ -598,12 +598,12 @@ namespace DDJContents
 				SetTagV1(Encoding.ASCII.GetBytes("ARTIST"), TagValue.TAG_ARTIST, artist);
 				SetTagV1(Encoding.ASCII.GetBytes("ALBUM"), TagValue.TAG_ALBUM, album);
 				SetTagV1(Encoding.ASCII.GetBytes("YEAR"), TagValue.TAG_YEAR, year);
-				byte[] array = new byte[28];
-				Array.Copy(comment, 0, array, 0, 28);
-				SetTagV1(Encoding.ASCII.GetBytes("COMMENT"), TagValue.TAG_COMMENT, array);
-				byte[] array2 = new byte[1];
-				Array.Copy(comment, 29, array2, 0, 1);
-				SetTagV1(Encoding.ASCII.GetBytes("TRACK"), TagValue.TAG_TRACK, array2);
+				byte[] shortComment = new byte[28];
+				Array.Copy(comment, 0, shortComment, 0, 28);
+				SetTagV1(Encoding.ASCII.GetBytes("COMMENT"), TagValue.TAG_COMMENT, shortComment);
+				byte[] track = new byte[1];
+				Array.Copy(comment, 29, track, 0, 1);
+				SetTagV1(Encoding.ASCII.GetBytes("TRACK"), TagValue.TAG_TRACK, track);
 				SetTagV1(Encoding.ASCII.GetBytes("GENRE"), TagValue.TAG_GENRE, br.ReadBytes(1));
 			}
 			else
@@ -677,9 +677,9 @@ namespace DDJContents
 				frameItem.encryption = 0;
 				frameItem.grouping = 0;
 				frameItem.charCode = 0;
-				byte[] array = new byte[frameData.Length + 1];
-				frameItem.data = array;
-				Array.Copy(frameData, 0, array, 0, frameData.Length);
+				byte[] paddedData = new byte[frameData.Length + 1];
+				frameItem.data = paddedData;
+				Array.Copy(frameData, 0, paddedData, 0, frameData.Length);
 				byte[] itemData = frameItem.data;
 				itemData[itemData.Length - 1] = 0;
 				frameItem.size = UInt32ToSynchsafe4((uint)(frameItem.data.Length + 1));
@@ -729,7 +729,7 @@ namespace DDJContents
 
 		private bool LoadV2(string filePath)
 		{
-			string text;
+			string logMessage;
 			FileStream fileStream = File.OpenRead(filePath);
 			BinaryReader binaryReader = new BinaryReader(fileStream);
 			try
@@ -748,10 +748,10 @@ namespace DDJContents
 			}
 			catch (Exception ex)
 			{
-				text = string.Concat("DDJContets.dll", " [ID3Tag::LoadV2]\n");
-				text = string.Concat(text, "FileName = ");
-				text = string.Concat(text, filePath);
-				Module1.WriteErrorLog(ex, text);
+				logMessage = string.Concat("DDJContets.dll", " [ID3Tag::LoadV2]\n");
+				logMessage = string.Concat(logMessage, "FileName = ");
+				logMessage = string.Concat(logMessage, filePath);
+				Module1.WriteErrorLog(ex, logMessage);
 			}
 			finally
 			{
@@ -769,7 +769,7 @@ namespace DDJContents
 			fieldLengths[2] = 3u;
 			fieldLengths[3] = 4u;
 			fieldLengths[4] = 4u;
-			string text;
+			string logMessage;
 			string[] extendFrameIds = new string[5];
 			extendFrameIds[0] = "TXX";
 			extendFrameIds[1] = "";
@@ -918,12 +918,12 @@ namespace DDJContents
 			}
 			catch (Exception ex)
 			{
-				text = string.Concat("DDJContets.dll", " [ID3Tag::SetTagV2]\n");
-				text = string.Concat(text, "  ErrCode = ");
-				text = string.Concat(text, errCode.ToString());
-				text = string.Concat(text, " : DataSize = ");
-				text = string.Concat(text, dataSize.ToString());
-				Module1.WriteErrorLog(ex, text);
+				logMessage = string.Concat("DDJContets.dll", " [ID3Tag::SetTagV2]\n");
+				logMessage = string.Concat(logMessage, "  ErrCode = ");
+				logMessage = string.Concat(logMessage, errCode.ToString());
+				logMessage = string.Concat(logMessage, " : DataSize = ");
+				logMessage = string.Concat(logMessage, dataSize.ToString());
+				Module1.WriteErrorLog(ex, logMessage);
 				// Any failure between setting code 12 and setting code 13 (sizing or copying a
 				// frame's data) reaches the caller with the zero-size message. All other failures
 				// are rethrown unchanged.
