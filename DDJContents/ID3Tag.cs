@@ -709,7 +709,7 @@ namespace DDJContents
 			{
 				version = 4;
 			}
-			id3FrameList = new ID3FrameList(2, (int)version, (int)revisionByte);
+			id3FrameList = new ID3FrameList(2, version, revisionByte);
 			flag = br.ReadByte();
 			uint tagSize = Synchsafe4ToUInt32(br.ReadBytes(4));
 			long remaining = br.BaseStream.Length - br.BaseStream.Position;
