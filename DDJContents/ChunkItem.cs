@@ -27,21 +27,21 @@ namespace DDJContents {
         /// </summary>
         /// <param name="br">バイナリリーダー</param>
         public void ReadChunk(BinaryReader br) {
-            uint cid;
+            uint chunkSize;
 
             if(br != null) {
                 if(br.BaseStream.Length - br.BaseStream.Position >= 8) {
                     chunkID = br.ReadBytes(4);
 
                     uint dataSize;
-                    byte[] data = br.ReadBytes(4);
-                    dataSize = (uint)((((data[0] << 8) + data[1]) << 8) + data[2]) << 8;
-                    dataSize += data[3];
+                    byte[] sizeBytes = br.ReadBytes(4);
+                    dataSize = (uint)((((sizeBytes[0] << 8) + sizeBytes[1]) << 8) + sizeBytes[2]) << 8;
+                    dataSize += sizeBytes[3];
 
-                    cid = DDJUtility.Endian.Convert((uint)dataSize);
-                    size = cid;
+                    chunkSize = DDJUtility.Endian.Convert(dataSize);
+                    size = chunkSize;
 
-                    if(cid >= 4) {
+                    if(chunkSize >= 4) {
                         type = br.ReadBytes(4);
 
                         // FormタイプはチャンクデータのＩＤ＋サイズ＋Formタイプで
