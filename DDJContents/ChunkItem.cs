@@ -76,8 +76,6 @@ namespace DDJContents {
         /// </summary>
         /// <param name="bw">バイナリライター</param>
         public void WriteChunk(BinaryWriter bw) {
-            byte[] chunkID;
-            chunkID = this.chunkID;
             if(chunkID != null) {
                 bw.Write(chunkID);
                 uint dataLength;
@@ -94,9 +92,6 @@ namespace DDJContents {
 
                 bw.Write(dataLength);
                 if(size != 0) {
-                    byte[] data;
-                    data = this.data;
-
                     if(data != null) {
                         bw.Write(data);
                     }

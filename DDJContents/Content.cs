@@ -584,14 +584,12 @@ namespace DDJContents {
         /// ID3V2オブジェクトからパラメーターを取得する
         /// </summary>
         private void ReadParamsID3ByFullPath(string fullPath) {
-            ID3Tag id3_;
             bool loadFromV1;
 
             ushort wrUShort;
 
-            id3_ = id3Tag;
-            if(id3_ != null) {
-                loadFromV1 = id3_.GetMajorVer() == 1;
+            if(id3Tag != null) {
+                loadFromV1 = id3Tag.GetMajorVer() == 1;
                 GetMusicName(loadFromV1);
                 GetArtist(loadFromV1);
                 GetAlbum(loadFromV1);
@@ -648,11 +646,8 @@ namespace DDJContents {
         private void ReadParamsRIFF() {
             bool loadFromV1;
 
-            RiffTag wrTag;
-
-            wrTag = riffTag;
-            if(wrTag.id3Tag != null) {
-                loadFromV1 = wrTag.id3Tag.GetMajorVer() == 1;
+            if(riffTag.id3Tag != null) {
+                loadFromV1 = riffTag.id3Tag.GetMajorVer() == 1;
                 GetMusicName(loadFromV1);
                 GetArtist(loadFromV1);
                 GetAlbum(loadFromV1);
@@ -709,10 +704,8 @@ namespace DDJContents {
         /// </summary>
         private void WriteParamsRIFF() {
             if(riffTag.id3Tag == null) {
-                RiffTag tmpRiffTag = riffTag;
-                tmpRiffTag.id3Tag = new ID3Tag();
-                RiffTag tmpRiffTag2 = riffTag;
-                tmpRiffTag2.id3Tag.CreateTag(2, 3, 0);
+                riffTag.id3Tag = new ID3Tag();
+                riffTag.id3Tag.CreateTag(2, 3, 0);
 
                 tagType = DDJUtility.TagType.TRIFF;
             }
