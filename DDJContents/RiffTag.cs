@@ -46,7 +46,7 @@ namespace DDJContents {
         /// <param name="br">バイナリリーダー</param>
         /// <returns>読み込み成功の判定値：成功－ｔｒｕｅ　失敗－ｆａｌｓｅ</returns>
         public bool Load(BinaryReader br) {
-            byte[] wk;
+            byte[] sizeBytes;
 
             if(br == null) return false;
             if(br.BaseStream.Length < 12) return false;
@@ -72,16 +72,16 @@ namespace DDJContents {
                 do {
                     // チャンクIDの判別(4byte)
                     if(br.BaseStream.Length - br.BaseStream.Position >= 8) {
-                        byte[] iDarray = br.ReadBytes(4);
+                        byte[] chunkID = br.ReadBytes(4);
 
                         //チャンクチャンクデータサイズ(4byte)
-                        wk = br.ReadBytes(4);
+                        sizeBytes = br.ReadBytes(4);
 
-                        uint dataSize = (uint)((((wk[0] << 8) + wk[1]) << 8) + wk[2]) << 8;
-                        dataSize += wk[3];
+                        uint dataSize = (uint)((((sizeBytes[0] << 8) + sizeBytes[1]) << 8) + sizeBytes[2]) << 8;
+                        dataSize += sizeBytes[3];
                         dataSize = DDJUtility.Endian.Convert(dataSize);
 
-                        if(iDarray[0] == 'I' && iDarray[1] == 'D' && iDarray[2] == '3' && iDarray[3] == '2') {
+                        if(chunkID[0] == 'I' && chunkID[1] == 'D' && chunkID[2] == '3' && chunkID[3] == '2') {
                             ReadID3Tag(br);
                             return true;
                         }
