@@ -550,9 +550,9 @@ namespace DDJContents {
         /// </summary>
         /// <returns>ｔｒｕｅ－成功　ｆａｌｓｅ－失敗</returns>
         private bool LoadRIFF(BinaryReader br) {
-            RiffTag riffCopy = new RiffTag();
-            this.riffTag = riffCopy;
-            return riffCopy.Load(br);
+            RiffTag riff_ = new RiffTag();
+            this.riffTag = riff_;
+            return riff_.Load(br);
         }
 
         /// <summary>
@@ -586,7 +586,7 @@ namespace DDJContents {
         private void ReadParamsID3ByFullPath(string fullPath) {
             bool loadFromV1;
 
-            ushort wrUShort;
+            ushort genreIndex;
 
             if(id3Tag != null) {
                 loadFromV1 = id3Tag.GetMajorVer() == 1;
@@ -621,11 +621,11 @@ namespace DDJContents {
                                     GetAlbum(true);
                                 }
                                 if(musicGenre.IsNullOrEmpty() && !id3V1.GetData(TagValue.TAG_GENRE).IsNullOrEmpty()) {
-                                    wrUShort = id3V1.GetData(TagValue.TAG_GENRE).GetByteString()[0];
-                                    if(wrUShort < DDJUtility.GenreTable.Max + 1) {
+                                    genreIndex = id3V1.GetData(TagValue.TAG_GENRE).GetByteString()[0];
+                                    if(genreIndex < DDJUtility.GenreTable.Max + 1) {
                                         DDJString.ByteString bwk = id3V1.GetData(TagValue.TAG_GENRE);
                                         musicGenre.Encoding = bwk.Encoding;
-                                        musicGenre.SetString(DDJUtility.GenreTable.names[wrUShort]);
+                                        musicGenre.SetString(DDJUtility.GenreTable.names[genreIndex]);
                                     }
                                 }
                                 if((recYear.IsNullOrEmpty() && recYearN == -1) && !id3V1.GetData(TagValue.TAG_YEAR).IsNullOrEmpty()) {
