@@ -674,9 +674,8 @@ namespace DDJContents {
         /// </summary>
         private void WriteParamsID3() {
             if(id3Tag == null) {
-                ID3Tag tmpID3_2 = new ID3Tag();
-                id3Tag = tmpID3_2;
-                tmpID3_2.CreateTag(2, 3, 0);
+                id3Tag = new ID3Tag();
+                id3Tag.CreateTag(2, 3, 0);
 
                 tagType = DDJUtility.TagType.TID3_V2;
             }
