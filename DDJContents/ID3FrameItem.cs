@@ -391,17 +391,17 @@ namespace DDJContents
             // This table is compared over its full length, so a subTag of any other length never
             // matches it.
             byte[] verInfoSubTag = new byte[]{
-                (byte)0x44,
-                (byte)0x44,
+                0x44,
+                0x44,
 
-                (byte)0x4A,
-                (byte)0x2F,
+                0x4A,
+                0x2F,
 
-                (byte)0x56,
-                (byte)0x45,
-                (byte)0x52,
+                0x56,
+                0x45,
+                0x52,
 
-                (byte)0x00
+                0x00
             };
             if (ID3FrameItem.BytesComp(subTag, verInfoSubTag))
             {
