@@ -62,8 +62,8 @@ namespace DDJContents
 			if (br.BaseStream.Length > 128L)
 			{
 				br.BaseStream.Position = br.BaseStream.Length - 128L;
-				byte[] buffer2 = br.ReadBytes(3);
-				if (buffer2[0] == 84 && buffer2[1] == 65 && buffer2[2] == 71)
+				byte[] tailMarker = br.ReadBytes(3);
+				if (tailMarker[0] == 84 && tailMarker[1] == 65 && tailMarker[2] == 71)
 				{
 					LoadV1(br);
 					return true;
@@ -305,7 +305,7 @@ namespace DDJContents
 					ID3FrameItem item = id3FrameList[index];
 					if (item.tagValue == tagValue)
 					{
-						Encoding charEncByCharCode = ID3FrameItem.GetCharEncByCharCode(item);
+						Encoding encoding = ID3FrameItem.GetCharEncByCharCode(item);
 						// An empty string stores null data rather than an empty array, and an
 						// existing frame keeps its own character encoding.
 						if (value == "")
@@ -314,7 +314,7 @@ namespace DDJContents
 						}
 						else
 						{
-							item.data = charEncByCharCode.GetBytes(value);
+							item.data = encoding.GetBytes(value);
 						}
 						return;
 					}
@@ -1015,11 +1015,11 @@ namespace DDJContents
 					}
 					else
 					{
-						byte[] sizeBytes2 = new byte[fieldLengths[currentVersion]];
-						sizeBytes2[0] = (byte)(itemSize >> 16);
-						sizeBytes2[1] = (byte)(itemSize >> 8);
-						sizeBytes2[2] = (byte)itemSize;
-						bw.Write(sizeBytes2);
+						byte[] sizeBytes = new byte[fieldLengths[currentVersion]];
+						sizeBytes[0] = (byte)(itemSize >> 16);
+						sizeBytes[1] = (byte)(itemSize >> 8);
+						sizeBytes[2] = (byte)itemSize;
+						bw.Write(sizeBytes);
 						bw.Write(framItem.charCode);
 						if (framItem.subTag != null)
 						{
