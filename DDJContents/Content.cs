@@ -115,7 +115,7 @@ namespace DDJContents {
             comment = new DDJString.ByteString();
             trackNo = new DDJString.ByteString();
             musicGenre = new DDJString.ByteString();
-            bpm = -1;
+            bpm = (int)BPMEnum.BPM_INVALID;
             recYearN = -1;
             verInfo = ((byte)'0'<<24) | ((byte)'1'<<16) | ((byte)'0'<<8) | ((byte)'0');
             duration = 0;
@@ -343,7 +343,7 @@ namespace DDJContents {
                     recYearN = -1;
                 }
                 else {
-                    recYearN = (value >= 1901 && value <= 2100) ? value : (short)-1;
+                    recYearN = (value >= (int)RecYearEnum.RY_MIN && value <= (int)RecYearEnum.RY_MAX) ? value : (short)-1;
                 }
             }
         }
