@@ -7,7 +7,7 @@ using Microsoft.VisualBasic;
 
 
 /**
- * @file Form1.cs
+ * @file Form1.Commands.cs
  *
  * Implementation of user interface class
  */
