@@ -521,7 +521,7 @@ namespace ZenraVo
             bool b = player.SetDecibelRealIndex(player.GetDecibelRealIndex() + _step);
             if (b)
             {
-                double width = (float)seekBar_volume.GetWidth();
+                double width = seekBar_volume.GetWidth();
                 seekBar_volume.Seek((int)(player.GetDecibelIndex() * width));
                 seekBar_volume.Invalidate();
             }

@@ -40,18 +40,18 @@ namespace ZenraVo
 
             if (e.Button == MouseButtons.Left)
             {
-                ((Utility.SeekBar)seekBar_volume).OnMouseDown(sender, e);
+                seekBar_volume.OnMouseDown(sender, e);
                 // The click column divided by the bar width gives a volume fraction from 0 at the
                 // left edge to 1 at the right.
-                player.SetDecibelIndex((float)e.Location.X / (float)((Utility.SeekBar)seekBar_volume).GetWidth());
+                player.SetDecibelIndex((float)e.Location.X / (float)seekBar_volume.GetWidth());
             }
         }
         private void label_volume_MouseMove(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Left)
             {
-                ((Utility.SeekBar)seekBar_volume).OnMouseMove(sender, e);
-                player.SetDecibelIndex((float)e.Location.X / (float)((Utility.SeekBar)seekBar_volume).GetWidth());
+                seekBar_volume.OnMouseMove(sender, e);
+                player.SetDecibelIndex((float)e.Location.X / (float)seekBar_volume.GetWidth());
             }
         }
         private void pictureBox_mixedLR_Paint(object sender, PaintEventArgs e)
@@ -86,7 +86,7 @@ namespace ZenraVo
                 else
                 {
                     SetState(Status.MOVING_CURSOR_MIXEDLR);
-                    ((Utility.SeekBar)seekBar_mixedLR).OnMouseDown(sender, e);
+                    seekBar_mixedLR.OnMouseDown(sender, e);
                 }
             }
         }
@@ -99,7 +99,7 @@ namespace ZenraVo
                 if (!player.IsVbr())
                 {
                     SetState(Status.MOVING_CURSOR_MIXEDLR);
-                    ((Utility.SeekBar)seekBar_mixedLR).OnMouseMove(sender, e);
+                    seekBar_mixedLR.OnMouseMove(sender, e);
                 }
             }
         }
@@ -118,8 +118,8 @@ namespace ZenraVo
                     x = e.Location.X;
 
                     if (x < 0) x = 0;
-                    else if (x >= ((Utility.SeekBar)seekBar_mixedLR).GetWidth())
-                        x = ((Utility.SeekBar)seekBar_mixedLR).GetWidth();
+                    else if (x >= seekBar_mixedLR.GetWidth())
+                        x = seekBar_mixedLR.GetWidth();
 
                     // Done in double so duration times pixel column cannot overflow before the
                     // division.
@@ -128,7 +128,7 @@ namespace ZenraVo
                     // The whole-file bar maps pixels straight onto the full duration with no start
                     // offset; adding 0.5 before the cast rounds to the nearest unit instead of
                     // truncating.
-                    player.SetPos(player.ToMarkPointPos((long)(width / ((Utility.SeekBar)seekBar_mixedLR).GetWidth() + 0.5)));
+                    player.SetPos(player.ToMarkPointPos((long)(width / seekBar_mixedLR.GetWidth() + 0.5)));
 
                     setPosPx = player.GetPos();
                     DrawCurrentTimeText(setPosPx);
@@ -141,15 +141,15 @@ namespace ZenraVo
         }
         private void pictureBox_mixedLR_SizeChanged(object sender, EventArgs e)
         {
-            ((Utility.CursorSeekBar)seekBar_mixedLR).Seek(player.GetPos());
-            ((Utility.SeekBar)seekBar_mixedLR).Invalidate();
+            seekBar_mixedLR.Seek(player.GetPos());
+            seekBar_mixedLR.Invalidate();
         }
         private void label_expandingRange_Paint(object sender, PaintEventArgs e)
         {
             // The whole-file bar draws the zoom window as an overlay, so it must repaint whenever
             // this bar does.
             seekBar_expandingRange.OnPaint(sender, e);
-            ((Utility.SeekBar)seekBar_mixedLR).Invalidate();
+            seekBar_mixedLR.Invalidate();
         }
         private void label_expandingRange_MouseDown(object sender, MouseEventArgs e)
         {
@@ -159,7 +159,7 @@ namespace ZenraVo
 
             if (e.Button == MouseButtons.Left)
             {
-                ((Utility.SeekBar)seekBar_expandingRange).OnMouseDown(sender, e);
+                seekBar_expandingRange.OnMouseDown(sender, e);
             }
         }
         private void label_expandingRange_MouseMove(object sender, MouseEventArgs e)
@@ -168,7 +168,7 @@ namespace ZenraVo
 
             if (e.Button == MouseButtons.Left)
             {
-                ((Utility.SeekBar)seekBar_expandingRange).OnMouseMove(sender, e);
+                seekBar_expandingRange.OnMouseMove(sender, e);
             }
         }
         private void label_expandingRange_MouseUp(object sender, MouseEventArgs e)
@@ -183,7 +183,7 @@ namespace ZenraVo
                 // very end; the division would not reach the full duration there, so it is set
                 // directly.
                 if (((int)seekBar_expandingRange.GetCursorWidth()) < 1 &&
-                    ((Utility.SeekBar)seekBar_expandingRange).GetWidth() - seekBar_expandingRange.GetCursorLeftEdgePos() == 1
+                    seekBar_expandingRange.GetWidth() - seekBar_expandingRange.GetCursorLeftEdgePos() == 1
                     )
                 {
                     cursorPosInLabel = player.GetDuration();
@@ -191,9 +191,8 @@ namespace ZenraVo
                 else
                 {
                     long pos = seekBar_expandingRange.GetCursorLeftEdgePos();
-                    // Cast to long before multiplying so duration times pixel position does not
-                    // overflow.
-                    cursorPosInLabel = (long)player.GetDuration() * pos / ((Utility.SeekBar)seekBar_expandingRange).GetWidth();
+                    // Both factors are long, so duration times pixel position does not overflow.
+                    cursorPosInLabel = player.GetDuration() * pos / seekBar_expandingRange.GetWidth();
                 }
 
                 // At x1 the whole file is already shown, so there is no window to scroll.
@@ -215,7 +214,7 @@ namespace ZenraVo
             else
                 seekBar_expandingRange.Seek(seekBar_L_duration/2 + seekPos);
 
-            ((Utility.SeekBar)seekBar_expandingRange).Invalidate();
+            seekBar_expandingRange.Invalidate();
         }
         private void pictureBox_L_Paint(object sender, PaintEventArgs e)
         {
@@ -238,7 +237,7 @@ namespace ZenraVo
                     SetState(Status.MOVING_CURSOR_L);
                     ((PictureBox)sender).ContextMenuStrip = null;
                     seekBar_L.SetDrawCursor(true);
-                    ((Utility.SeekBar)seekBar_L).OnMouseDown(sender, e);
+                    seekBar_L.OnMouseDown(sender, e);
                 }
             }
             else if (e.Button == MouseButtons.Right)
@@ -253,12 +252,12 @@ namespace ZenraVo
                     // against them in MouseMove.
                     pictureBox_L_mouseDownPoint = System.Windows.Forms.Control.MousePosition;
 
-                    Point pt = ((Utility.SeekBar)seekBar_L).PointToClient(pictureBox_L_mouseDownPoint);
+                    Point pt = seekBar_L.PointToClient(pictureBox_L_mouseDownPoint);
 
                     baseXPos = (double)pt.X * (double)seekBar_L_duration;
                     // Time under the pointer when the right button went down, kept as the anchor
                     // that right-drag zooming centers on.
-                    pictureBox_L_baseTime = (long)(baseXPos / ((Utility.SeekBar)seekBar_L).GetWidth() + 0.5) + seekBar_L_startPos;
+                    pictureBox_L_baseTime = (long)(baseXPos / seekBar_L.GetWidth() + 0.5) + seekBar_L_startPos;
 
                     ((PictureBox)sender).ContextMenuStrip = contextMenuStrip_L;
                 }
@@ -273,7 +272,7 @@ namespace ZenraVo
                 if (!player.IsVbr())
                 {
                     SetState(Status.MOVING_CURSOR_L);
-                    ((Utility.SeekBar)seekBar_L).OnMouseMove(sender, e);
+                    seekBar_L.OnMouseMove(sender, e);
                 }
             }
             else if (e.Button == MouseButtons.Right)
@@ -309,7 +308,7 @@ namespace ZenraVo
                                     // does nothing.
                                     if (workMag >= 1024) break;
 
-                                    magnification = (int)workMag * 2;
+                                    magnification = workMag * 2;
                                 }
                             }
                             else
@@ -319,7 +318,7 @@ namespace ZenraVo
                                     workMag = magnification;
                                     if (workMag <= 1) break;
 
-                                    magnification = (int)workMag / 2;
+                                    magnification = workMag / 2;
                                 }
                             }
 
@@ -377,8 +376,8 @@ namespace ZenraVo
                     // Releases outside the control still seek; x is clamped to [0, width], so
                     // dragging past the right edge lands on the end of the visible window.
                     if (x < 0) x = 0;
-                    else if (x >= ((Utility.SeekBar)seekBar_L).GetWidth())
-                        x = ((Utility.SeekBar)seekBar_L).GetWidth();
+                    else if (x >= seekBar_L.GetWidth())
+                        x = seekBar_L.GetWidth();
 
                     // The product is taken in double so a long window duration times the pixel
                     // column cannot overflow an int.
@@ -388,7 +387,7 @@ namespace ZenraVo
                     // window: with a 400 px bar, a 1000-unit window starting at 5000 and x = 100,
                     // the target is 100 * 1000 / 400 + 0.5 = 250, plus 5000 gives 5250 before
                     // snapping to a mark position.
-                    player.SetPos(player.ToMarkPointPos((long)(width / ((Utility.SeekBar)seekBar_L).GetWidth() + 0.5) + seekBar_L_startPos));
+                    player.SetPos(player.ToMarkPointPos((long)(width / seekBar_L.GetWidth() + 0.5) + seekBar_L_startPos));
 
                     setPosPx = player.GetPos();
                     DrawCurrentTimeText(setPosPx);
@@ -413,7 +412,7 @@ namespace ZenraVo
                 seekBar_L.SetDrawCursor(false);
             }
 
-            ((Utility.SeekBar)seekBar_L).Invalidate();
+            seekBar_L.Invalidate();
 
             // Marker labels are positioned in pixels, so they must be recomputed whenever the
             // control width changes.
@@ -440,7 +439,7 @@ namespace ZenraVo
                     SetState(Status.MOVING_CURSOR_R);
                     ((PictureBox)sender).ContextMenuStrip = null;
                     seekBar_R.SetDrawCursor(true);
-                    ((Utility.SeekBar)seekBar_R).OnMouseDown(sender, e);
+                    seekBar_R.OnMouseDown(sender, e);
                 }
             }
             else if (e.Button == MouseButtons.Right)
@@ -451,14 +450,14 @@ namespace ZenraVo
 
                     pictureBox_R_mouseDownPoint = System.Windows.Forms.Control.MousePosition;
 
-                    Point pt = ((Utility.SeekBar)seekBar_R).PointToClient(pictureBox_R_mouseDownPoint);
+                    Point pt = seekBar_R.PointToClient(pictureBox_R_mouseDownPoint);
 
                     // Uses the left channel's window, because both channel views always show the
                     // same time range.
                     baseXPos = (double)pt.X * (double)seekBar_L_duration;
                     // Stores the time under the pointer as the zoom anchor; later right-drag zoom
                     // steps center the redrawn bitmap on this time.
-                    pictureBox_R_baseTime = (long)(baseXPos / ((Utility.SeekBar)seekBar_R).GetWidth() + 0.5) + seekBar_L_startPos;
+                    pictureBox_R_baseTime = (long)(baseXPos / seekBar_R.GetWidth() + 0.5) + seekBar_L_startPos;
 
                     ((PictureBox)sender).ContextMenuStrip = contextMenuStrip_L;
                 }
@@ -473,7 +472,7 @@ namespace ZenraVo
                 if (!player.IsVbr())
                 {
                     SetState(Status.MOVING_CURSOR_R);
-                    ((Utility.SeekBar)seekBar_R).OnMouseMove(sender, e);
+                    seekBar_R.OnMouseMove(sender, e);
                 }
             }
             else if (e.Button == MouseButtons.Right)
@@ -502,7 +501,7 @@ namespace ZenraVo
                                     workMag = magnification;
                                     if (workMag >= 1024) break;
 
-                                    magnification = (int)workMag * 2;
+                                    magnification = workMag * 2;
                                 }
                             }
                             else
@@ -512,7 +511,7 @@ namespace ZenraVo
                                     workMag = magnification;
                                     if (workMag <= 1) break;
 
-                                    magnification = (int)workMag / 2;
+                                    magnification = workMag / 2;
                                 }
                             }
 
@@ -564,14 +563,14 @@ namespace ZenraVo
                     x = e.Location.X;
 
                     if (x < 0) x = 0;
-                    else if (x >= ((Utility.SeekBar)seekBar_R).GetWidth())
-                        x = ((Utility.SeekBar)seekBar_R).GetWidth();
+                    else if (x >= seekBar_R.GetWidth())
+                        x = seekBar_R.GetWidth();
 
                     width = seekBar_L_duration * x;
 
                     // The right channel shares the left channel's window start and duration, so
                     // both waveforms stay aligned on the same time span.
-                    player.SetPos(player.ToMarkPointPos((long)(width / ((Utility.SeekBar)seekBar_R).GetWidth() + 0.5) + seekBar_L_startPos));
+                    player.SetPos(player.ToMarkPointPos((long)(width / seekBar_R.GetWidth() + 0.5) + seekBar_L_startPos));
 
                     setPosPx = player.GetPos();
                     DrawCurrentTimeText(setPosPx);
@@ -594,7 +593,7 @@ namespace ZenraVo
                 seekBar_R.SetDrawCursor(false);
             }
 
-            ((Utility.SeekBar)seekBar_R).Invalidate();
+            seekBar_R.Invalidate();
 
             UpdateMarker();
         }
@@ -630,13 +629,13 @@ namespace ZenraVo
             // otherwise the freed slot is reused.
             removedMarkIdx = GetRemovedMarkPointIdx();
 
-            Point pt = ((Utility.SeekBar)seekBar_L).PointToClient(contextMenuStrip_L_openedPoint);
+            Point pt = seekBar_L.PointToClient(contextMenuStrip_L_openedPoint);
 
             double cursorM;
             // The context menu's opening point, not the current pointer, decides the mark time,
             // because the pointer has moved to the menu item by now.
             cursorM = pt.X * (double)seekBar_L_duration;
-            long addMarker = player.ToMarkPointPos((long)(cursorM / ((Utility.SeekBar)seekBar_L).GetWidth() + 0.5) + seekBar_L_startPos);
+            long addMarker = player.ToMarkPointPos((long)(cursorM / seekBar_L.GetWidth() + 0.5) + seekBar_L_startPos);
 
             #region Select backup
             //////////////////////////////////////////////////////////////////
@@ -669,14 +668,14 @@ namespace ZenraVo
                 // Guards against division by zero when no window is set; the label then goes to
                 // the left edge.
                 if (seekBar_L_duration > 0)
-                    lblPosX = (int)(((Utility.SeekBar)seekBar_L).GetWidth() * (addMarker - seekBar_L_startPos) / seekBar_L_duration);
+                    lblPosX = (int)(seekBar_L.GetWidth() * (addMarker - seekBar_L_startPos) / seekBar_L_duration);
                 else
                     lblPosX = 0;
 
                 lblPt1 = new Point(lblPosX, 0);
                 // The label lives on the panel, so the bar-relative column is converted through
                 // screen coordinates into panel coordinates.
-                lblPt2 = ((Utility.SeekBar)seekBar_L).PointToScreen(lblPt1);
+                lblPt2 = seekBar_L.PointToScreen(lblPt1);
                 lblPt1 = splitContainer3.Panel2.PointToClient(lblPt2);
 
                 AddMarkPoint(addMarker);
@@ -1039,13 +1038,13 @@ namespace ZenraVo
 
             labelButton_mute.SetStatus((isMute = (byte)((labelButton_mute.GetStatus()) ? 0 : 1)) != 0);
 
-            ((Utility.SeekBar)seekBar_volume).SetEnabled((isMute = (byte)((((Utility.SeekBar)seekBar_volume).GetEnabled()) ? 0 : 1)) != 0);
+            seekBar_volume.SetEnabled((isMute = (byte)((seekBar_volume.GetEnabled()) ? 0 : 1)) != 0);
 
-            ((Utility.SeekBar)seekBar_volume).Invalidate();
+            seekBar_volume.Invalidate();
 
             // Unmuting restores the level saved at mute time; muting saves the current level and
             // sets 0.
-            if (((Utility.SeekBar)seekBar_volume).GetEnabled())
+            if (seekBar_volume.GetEnabled())
             {
                 player.SetDecibelIndex(oldVolume);
             }

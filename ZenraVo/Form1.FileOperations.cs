@@ -601,7 +601,7 @@ namespace ZenraVo
                 data.SplitterDistance3 = lastSplitterDistance3;
                 data.DirectoryName = textBox_directoryName.Text;
                 // ミュート中はミュート前の音量を残す
-                data.Volume = ((Utility.SeekBar)seekBar_volume).GetEnabled() ? player.GetDecibelIndex() : oldVolume;
+                data.Volume = seekBar_volume.GetEnabled() ? player.GetDecibelIndex() : oldVolume;
                 data.MarkPointWidth0 = dataGridView_markPoint.Columns["ID"].Width;
                 data.MarkPointWidth1 = dataGridView_markPoint.Columns["Time(H:M:S.F)"].Width;
                 data.FileListWidth0 = dataGridView_fileList.Columns["FileName"].Width;

@@ -563,7 +563,7 @@ namespace ZenraVo
 		private string GetSampleRateString( uint _sampleRate )
 		{
 			char[] trimChars = new char[1] { '0' };
-			double sampleRate = (double)_sampleRate / 1000.0;
+			double sampleRate = _sampleRate / 1000.0;
 
 			return ( sampleRate.ToString().TrimEnd( trimChars ) );
 		}

@@ -212,7 +212,7 @@ namespace ZenraVo
             Brush _brsh;
 
             Point _seekBar_L_pos = seekBar_L.PointToScreen(new Point(0, 0));
-            Point _seekBar_R_pos = seekBar_R.PointToScreen(new Point(0, ((SeekBar)seekBar_R).GetHeight()));
+            Point _seekBar_R_pos = seekBar_R.PointToScreen(new Point(0, seekBar_R.GetHeight()));
             // _h spans from the left bar's top to the right bar's bottom in screen coordinates,
             // plus 1. The control height adds the 17-pixel tag underneath.
             int _h = (1 - _seekBar_L_pos.Y) + _seekBar_R_pos.Y;

@@ -114,7 +114,7 @@ namespace ZenraVo
 				float dist = c.SplitterDistance;
 				// Stored as a fraction of the container height rather than pixels, so it scales
 				// with the window. For example, a distance of 150 in a height of 300 gives 0.5.
-				lastSplitterDistance3 = (dist / (float)c.Height);
+				lastSplitterDistance3 = (dist / c.Height);
 			}
 		}
 		/// <summary>

@@ -1090,7 +1090,7 @@ namespace ZenraVo
                         // Example: a width of 800, start 10000, duration 5000 and mark 12500 give
                         // 400, and 392 after centring.
                         tempX =
-                            ( int )( ( ( ( SeekBar )seekBar_L ).GetWidth() *
+                            ( int )( ( seekBar_L.GetWidth() *
                                      tempPos ) /
                                      seekBar_L_duration );
                     } else {
@@ -1102,7 +1102,7 @@ namespace ZenraVo
                     // The point goes through screen coordinates to convert from seekBar_L space
                     // into Panel2 space, where the marker is positioned.
                     Point tempPoint2 =
-                        ( ( SeekBar )seekBar_L ).PointToScreen( tempPoint1 );
+                        seekBar_L.PointToScreen( tempPoint1 );
 
                     Point point =
                         splitContainer3.Panel2.PointToClient( tempPoint2 );
