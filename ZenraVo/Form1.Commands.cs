@@ -260,14 +260,13 @@ namespace ZenraVo
 
                         }
 
-                        long current_pos = pos;
                         long diff;
                         long maximum = Int64.MinValue;
                         for (int i = 0; i < markPoint.Count; i++)
                         {
                             if (markPoint[i] >= 0)
                             {
-                                diff = markPoint[i] - current_pos;
+                                diff = markPoint[i] - pos;
 
                                 if (diff < 0)
                                 {

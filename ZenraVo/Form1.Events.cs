@@ -618,9 +618,8 @@ namespace ZenraVo
 
         private void contextMenuStrip_L_Opened(object sender, EventArgs e)
         {
-            Point pt = System.Windows.Forms.Control.MousePosition;
             // Saved for the add-mark menu item, which needs the point where the menu opened.
-            contextMenuStrip_L_openedPoint = pt;
+            contextMenuStrip_L_openedPoint = System.Windows.Forms.Control.MousePosition;
         }
         private void addMarkerToolStripMenuItem_Click(object sender, EventArgs e)
         {
@@ -685,14 +684,12 @@ namespace ZenraVo
             }
             else // use removed mark point
             {
-                Byte isEnabled;
                 UpdateMarkPoint(addMarker, removedMarkIdx);
                 AddDataViewMarkPoint(addMarker, removedMarkIdx);
                 UpdateMarker(removedMarkIdx);
 
                 // Adding stays enabled while a freed slot remains or fewer than 30 markers exist.
-                isEnabled = GetRemovedMarkPointIdx() >= 0 || marker.Count < 30 ? (byte)1 : (byte)0;
-                SetControlEnabled(ControlType.AddMarker, isEnabled != 0);
+                SetControlEnabled(ControlType.AddMarker, GetRemovedMarkPointIdx() >= 0 || marker.Count < 30);
 
                 SetControlEnabled(ControlType.DivideOnMarkPoint, true);
 
@@ -748,11 +745,8 @@ namespace ZenraVo
             UpdateMarkerSelected(false, removedMarkerIdx);
 
             {
-                Byte isEnabled;
-                isEnabled = GetRemovedMarkPointIdx() >= 0 ? (byte)1 : (byte)0;
-                SetControlEnabled(ControlType.AddMarker, isEnabled != 0);
-                isEnabled = GetAvailableMarkPointCount() > 0 ? (byte)1 : (byte)0;
-                SetControlEnabled(ControlType.DivideOnMarkPoint, isEnabled != 0);
+                SetControlEnabled(ControlType.AddMarker, GetRemovedMarkPointIdx() >= 0);
+                SetControlEnabled(ControlType.DivideOnMarkPoint, GetAvailableMarkPointCount() > 0);
             }
         }
 
@@ -793,11 +787,8 @@ namespace ZenraVo
                                 UpdateMarkerSelected(false, removeMarkerIdx[i]);
 
                                 {
-                                    Byte isEnabled;
-                                    isEnabled = GetRemovedMarkPointIdx() >= 0 ? (byte)1 : (byte)0;
-                                    SetControlEnabled(ControlType.AddMarker, isEnabled != 0);
-                                    isEnabled = GetAvailableMarkPointCount() > 0 ? (byte)1 : (byte)0;
-                                    SetControlEnabled(ControlType.DivideOnMarkPoint, isEnabled != 0);
+                                    SetControlEnabled(ControlType.AddMarker, GetRemovedMarkPointIdx() >= 0);
+                                    SetControlEnabled(ControlType.DivideOnMarkPoint, GetAvailableMarkPointCount() > 0);
                                 }
                             }
                         }
@@ -1034,11 +1025,9 @@ namespace ZenraVo
         {
             SetDummyFocus();
             
-            Byte isMute;
+            labelButton_mute.SetStatus(!labelButton_mute.GetStatus());
 
-            labelButton_mute.SetStatus((isMute = (byte)((labelButton_mute.GetStatus()) ? 0 : 1)) != 0);
-
-            seekBar_volume.SetEnabled((isMute = (byte)((seekBar_volume.GetEnabled()) ? 0 : 1)) != 0);
+            seekBar_volume.SetEnabled(!seekBar_volume.GetEnabled());
 
             seekBar_volume.Invalidate();
 
@@ -1068,9 +1057,7 @@ namespace ZenraVo
 
             UpdateMarker();
 
-            int tmp = magnification;
-
-            label_magnification.Text = "x" + tmp;
+            label_magnification.Text = "x" + magnification;
 
             if (magnification == 1)
                 label_reduce.Enabled = false;
@@ -1088,9 +1075,7 @@ namespace ZenraVo
             
             UpdateMarker();
 
-            int tmp = magnification;
-
-            label_magnification.Text = "x" + tmp;
+            label_magnification.Text = "x" + magnification;
 
             if (magnification == 1024)
                 label_enlarge.Enabled = false;

@@ -675,11 +675,9 @@ namespace ZenraVo
             UpdateMarkerSelected(false, idx);
 
             // Disable or enable the adding marker function if needed
-            bool b = (GetRemovedMarkPointIdx() < 0) ? false : true;
-            SetControlEnabled(ControlType.AddMarker, b);
+            SetControlEnabled(ControlType.AddMarker, (GetRemovedMarkPointIdx() < 0) ? false : true);
 
-            b = (GetAvailableMarkPointCount() > 0) ? true : false;
-            SetControlEnabled(ControlType.DivideOnMarkPoint, b);
+            SetControlEnabled(ControlType.DivideOnMarkPoint, (GetAvailableMarkPointCount() > 0) ? true : false);
         }
 
         /// <summary>

@@ -258,15 +258,13 @@ namespace ZenraVo
 				if (e.Button == MouseButtons.Left)
 				{
 					PlayerStatus ps = player.GetStatus();
-					// prev always equals ps here.
-					PlayerStatus prev = ps;
 					// Any other status leaves previousStatusOnRewind unchanged and does not move.
 					switch (ps)
 					{
 						case PlayerStatus.STOPPED:
 						case PlayerStatus.PAUSED:
 						case PlayerStatus.RUNNING:
-							previousStatusOnRewind = prev;
+							previousStatusOnRewind = ps;
 							Forward();
 							break;
 					}
