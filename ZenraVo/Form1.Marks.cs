@@ -913,14 +913,14 @@ namespace ZenraVo
                 int _operation = f1.progressCallbackOperationType;
                 // Bit 0x1 reopens through Open(). Bit 0x2 opens autoOpenFilename. If both are set,
                 // bit 0x1 wins.
-                if ((_operation & 0x00000001) != 0x00000000) {
+                if ((_operation & (int)ProgressCallbackOperationType.OPEN) != 0x00000000) {
                     OpenDelegate new_proc = new OpenDelegate(f1.Open);
                     // Open runs on the UI thread through Invoke, which blocks this worker until it
                     // returns.
                     f1.Invoke(new_proc);
 
                 }
-                else if ((_operation & 0x00000002) != 0x00000000) {
+                else if ((_operation & (int)ProgressCallbackOperationType.OPENAS) != 0x00000000) {
                     OpenAsDelegate new_proc = new OpenAsDelegate(f1.Open);
                     f1.Invoke(new_proc, new object[] { f1.autoOpenFilename });
 

@@ -31,7 +31,7 @@ namespace ZenraVo
                 try {
                     // A value of -6 only swaps the dialog text. It still reaches the range check
                     // below, so it moves the bar only if it lies inside the dialog's range.
-                    if ( _percentage == -6 ) {
+                    if ( _percentage == (int)EVTARELPlayerSpOperationType.CHANGE_MSG ) {
                         SetProgressNewText setProgressNewText =
                             new SetProgressNewText(
                                 SetProgressNewTextProc );
@@ -61,10 +61,10 @@ namespace ZenraVo
                     if ( _isFinish == true ) {
                         // The file list is refreshed only when no follow-up step (bits 1, 2, 4 or
                         // 64) is pending. Those steps run after the dialog closes below.
-                        if ( ( progressCallbackOperationType & 1 ) == 0 &&
-                             ( progressCallbackOperationType & 2 ) == 0 &&
-                             ( progressCallbackOperationType & 4 ) == 0 &&
-                             ( progressCallbackOperationType & 64 ) == 0 ) {
+                        if ( ( progressCallbackOperationType & (int)ProgressCallbackOperationType.OPEN ) == 0 &&
+                             ( progressCallbackOperationType & (int)ProgressCallbackOperationType.OPENAS ) == 0 &&
+                             ( progressCallbackOperationType & (int)ProgressCallbackOperationType.CLOSE ) == 0 &&
+                             ( progressCallbackOperationType & (int)ProgressCallbackOperationType.EXIT ) == 0 ) {
                             UpdateDataViewFileList(
                                 textBox_directoryName.Text,
                                 SearcherCallbackOperationType.NORMAL);
@@ -82,7 +82,7 @@ namespace ZenraVo
                         if ( _percentage < 0 ) {
 
                             switch ( _percentage ) {
-                            case -4:
+                            case (int)EVTARELPlayerSpOperationType.SPLIT_FAILED:
                                 MessageBox.Show(
                                     null,
                                     "Unable to save the divided file.",
@@ -90,7 +90,7 @@ namespace ZenraVo
                                     MessageBoxButtons.OK,
                                     MessageBoxIcon.Exclamation);
                                 break;
-                            case -3:
+                            case (int)EVTARELPlayerSpOperationType.COMBINE_FAILED:
                                 MessageBox.Show(
                                     null,
                                     "Unable to save the combined file.\nThe file may already be open.",
@@ -98,8 +98,8 @@ namespace ZenraVo
                                     MessageBoxButtons.OK,
                                     MessageBoxIcon.Exclamation);
                                 break;
-                            case -2:
-                            case -1:
+                            case (int)EVTARELPlayerSpOperationType.SAVEAS_FAILED:
+                            case (int)EVTARELPlayerSpOperationType.SAVE_FAILED:
                                 MessageBox.Show(
                                     null,
                                     "Unable to save the file.\nThe file may already be open.",
@@ -115,7 +115,7 @@ namespace ZenraVo
                             // Bit 8 snapshots the current marks as the new baseline. Negative
                             // entries are left out.
                             if ( ( progressCallbackOperationType &
-                                   8 ) !=
+                                   (int)ProgressCallbackOperationType.SAVE ) !=
                                  0 ) {
                                 List<long> tempMarkPoint =
                                     new List<long>();
@@ -144,12 +144,12 @@ namespace ZenraVo
                             // Only one follow-up runs, in priority order: open (1 or 2), then
                             // close (4), then exit (64). These branches leave the flags as they
                             // are; only the last branch clears them.
-                            if ( ( progressCallbackOperationType & 1 ) != 0 ||
-                                 ( progressCallbackOperationType & 2 ) != 0 ) {
+                            if ( ( progressCallbackOperationType & (int)ProgressCallbackOperationType.OPEN ) != 0 ||
+                                 ( progressCallbackOperationType & (int)ProgressCallbackOperationType.OPENAS ) != 0 ) {
                                 AutoOpen();
-                            } else if ( ( progressCallbackOperationType & 4 ) != 0 ) {
+                            } else if ( ( progressCallbackOperationType & (int)ProgressCallbackOperationType.CLOSE ) != 0 ) {
                                 AutoClose();
-                            } else if ( ( progressCallbackOperationType & 64 ) != 0 ) {
+                            } else if ( ( progressCallbackOperationType & (int)ProgressCallbackOperationType.EXIT ) != 0 ) {
                                 AutoExit();
                             } else {
                                 progressCallbackOperationType = 0;
