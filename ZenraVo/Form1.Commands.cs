@@ -397,10 +397,10 @@ namespace ZenraVo
         // DeleteのUIの有効化/無効化(メニューバーが別スレッドからアクセスされていもたまに発生する例外対応)
         void UpdateDeleteUIEnabledOnOtherThread()
         {
-            UpdateDeleteUIEnabledDelegate settext = new UpdateDeleteUIEnabledDelegate(UpdateDeleteUIEnabled);
+            UpdateDeleteUIEnabledDelegate updateDeleteUIEnabled = new UpdateDeleteUIEnabledDelegate(UpdateDeleteUIEnabled);
             // Invoke runs the update on the menu strip's thread and blocks the caller until it
             // finishes. It needs the menu strip's handle to exist.
-            menuStrip.Invoke(settext);
+            menuStrip.Invoke(updateDeleteUIEnabled);
         }
 
         // 早送り
@@ -439,19 +439,19 @@ namespace ZenraVo
         // 指定位置に移動
         bool Jump(long _distance)
         {
-            bool b = false;
+            bool jumped = false;
 
             // Returns false without moving if no file is open, the file is VBR, fast forward or
             // rewind is active, or a negative jump is asked for while stopped.
             if (!player.IsOpened())
             {
-                return b;
+                return jumped;
             }
 
             // Vbr再生不可のため
             if (player.IsVbr())
             {
-                return b;
+                return jumped;
             }
 
             switch (player.GetStatus())
@@ -460,14 +460,14 @@ namespace ZenraVo
                     // ストップの場合スキップは前しか無かろう(0未満に移動させない)
                     if (_distance < 0)
                     {
-                        return b;
+                        return jumped;
                     }
                     Pause();
                     break;
                 case AudioPlayer.PlayerStatus.FORWARD:
                 case AudioPlayer.PlayerStatus.REWIND:
                     // 早送り、早送り戻し中は移動しない
-                    return b;
+                    return jumped;
 
                 case AudioPlayer.PlayerStatus.RUNNING:
                     // 再生状態ならば500ミリ秒分進めても再生から抜けない場合は一時停止、抜けるならばフレームを指定
@@ -495,15 +495,15 @@ namespace ZenraVo
 
 
 
-            b = player.Jump(_distance);
+            jumped = player.Jump(_distance);
 
-            if (b)
+            if (jumped)
             {
                 // カーソルの位置を変更
                 UpdateCursorUI(player.GetPos());
             }
 
-            return b;
+            return jumped;
         }
 
         // ボリュームを上げる
@@ -517,15 +517,15 @@ namespace ZenraVo
             // A negative step lowers the volume. The knob is only moved if the player accepts the
             // new index. Its position is the decibel index times the bar width: 0.5 on a 120-pixel
             // bar gives 60.
-            bool b = player.SetDecibelRealIndex(player.GetDecibelRealIndex() + _step);
-            if (b)
+            bool changed = player.SetDecibelRealIndex(player.GetDecibelRealIndex() + _step);
+            if (changed)
             {
                 double width = seekBar_volume.GetWidth();
                 seekBar_volume.Seek((int)(player.GetDecibelIndex() * width));
                 seekBar_volume.Invalidate();
             }
 
-            return b;
+            return changed;
         }
 
         // カーソルの位置を変更
@@ -548,16 +548,16 @@ namespace ZenraVo
                     if (_percentage >= importPrgrsDlg.ProgressMin &&
                         _percentage <= importPrgrsDlg.ProgressMax && importPrgrsDlg.IsHandleCreated)
                     {
-                        Form1.SetProgressNowValue d = new Form1.SetProgressNowValue(this.SetImportProgressNowValueProc);
+                        Form1.SetProgressNowValue setProgressNowValue = new Form1.SetProgressNowValue(this.SetImportProgressNowValueProc);
                         // The callback can run off the UI thread, so dialog updates go through
                         // Invoke.
-                        importPrgrsDlg.Invoke(d, new object[] { _percentage });
+                        importPrgrsDlg.Invoke(setProgressNowValue, new object[] { _percentage });
                     }
 
                     if (_isFinish)
                     {
-                        CloseProgress d = new CloseProgress(this.CloseImportProgressProc);
-                        if (importPrgrsDlg.IsHandleCreated) importPrgrsDlg.Invoke(d);
+                        CloseProgress closeProgress = new CloseProgress(this.CloseImportProgressProc);
+                        if (importPrgrsDlg.IsHandleCreated) importPrgrsDlg.Invoke(closeProgress);
 
                         // 起動時にファイル(.wav)を開いた場合、タグなしで
                         // カレントのファイルリストのみタグ付きで保存しようとすると
@@ -610,14 +610,14 @@ namespace ZenraVo
                 return string.Empty;
             }
 
-            string s = string.Copy(_directory);
+            string directory = string.Copy(_directory);
 
-            if (':' == s[s.Length - 2])
+            if (':' == directory[directory.Length - 2])
             {
-                s = s.TrimEnd("\\".ToCharArray());
+                directory = directory.TrimEnd("\\".ToCharArray());
             }
 
-            return s;
+            return directory;
         }
 
         int callPasscodeWindow()

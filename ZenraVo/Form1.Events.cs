@@ -112,8 +112,8 @@ namespace ZenraVo
                 if (!player.IsVbr())
                 {
                     int x;
-                    long setPosPx;
-                    double width;
+                    long newPos;
+                    double durationTimesX;
 
                     x = e.Location.X;
 
@@ -123,16 +123,16 @@ namespace ZenraVo
 
                     // Done in double so duration times pixel column cannot overflow before the
                     // division.
-                    width = player.GetDuration() * x;
+                    durationTimesX = player.GetDuration() * x;
 
                     // The whole-file bar maps pixels straight onto the full duration with no start
                     // offset; adding 0.5 before the cast rounds to the nearest unit instead of
                     // truncating.
-                    player.SetPos(player.ToMarkPointPos((long)(width / seekBar_mixedLR.GetWidth() + 0.5)));
+                    player.SetPos(player.ToMarkPointPos((long)(durationTimesX / seekBar_mixedLR.GetWidth() + 0.5)));
 
-                    setPosPx = player.GetPos();
-                    DrawCurrentTimeText(setPosPx);
-                    UpdatePictureBox(setPosPx);
+                    newPos = player.GetPos();
+                    DrawCurrentTimeText(newPos);
+                    UpdatePictureBox(newPos);
 
                     // Returns to the idle state only after the seek and redraw are done.
                     SetState(Status.NONE);
@@ -288,7 +288,7 @@ namespace ZenraVo
                         bool isZoomIn = diffY < 0 ? true : false;
 
                         int operationCount;
-                        int magLog;
+                        int step;
                         int workMag;
 
                         // Every 20 pixels of vertical drag is one zoom step; dragging up zooms in,
@@ -300,7 +300,7 @@ namespace ZenraVo
 
                             if (isZoomIn)
                             {
-                                for (magLog = 0; magLog < operationCount; magLog++)
+                                for (step = 0; step < operationCount; step++)
                                 {
                                     workMag = magnification;
                                     // Magnification stays a power of two in [1, 1024]; the loop
@@ -313,7 +313,7 @@ namespace ZenraVo
                             }
                             else
                             {
-                                for (magLog = 0; magLog < operationCount; magLog++)
+                                for (step = 0; step < operationCount; step++)
                                 {
                                     workMag = magnification;
                                     if (workMag <= 1) break;
@@ -368,8 +368,8 @@ namespace ZenraVo
                 if (!player.IsVbr())
                 {
                     int x;
-                    long setPosPx;
-                    double width;
+                    long newPos;
+                    double durationTimesX;
 
                     x = e.Location.X;
 
@@ -381,17 +381,17 @@ namespace ZenraVo
 
                     // The product is taken in double so a long window duration times the pixel
                     // column cannot overflow an int.
-                    width = seekBar_L_duration * x;
+                    durationTimesX = seekBar_L_duration * x;
 
                     // Converts the clamped click column to a time inside the visible zoomed
                     // window: with a 400 px bar, a 1000-unit window starting at 5000 and x = 100,
                     // the target is 100 * 1000 / 400 + 0.5 = 250, plus 5000 gives 5250 before
                     // snapping to a mark position.
-                    player.SetPos(player.ToMarkPointPos((long)(width / seekBar_L.GetWidth() + 0.5) + seekBar_L_startPos));
+                    player.SetPos(player.ToMarkPointPos((long)(durationTimesX / seekBar_L.GetWidth() + 0.5) + seekBar_L_startPos));
 
-                    setPosPx = player.GetPos();
-                    DrawCurrentTimeText(setPosPx);
-                    UpdatePictureBox(setPosPx);
+                    newPos = player.GetPos();
+                    DrawCurrentTimeText(newPos);
+                    UpdatePictureBox(newPos);
 
                     SetState(Status.NONE);
                 }
@@ -401,11 +401,11 @@ namespace ZenraVo
         {
             // The playback position relative to the window start; the cursor is drawn only when it
             // falls inside [0, window duration], otherwise it is hidden.
-            long cursorMarker = player.GetPos() - seekBar_L_startPos;
-            if (cursorMarker >= 0L && cursorMarker <= seekBar_L_duration)
+            long seekPos = player.GetPos() - seekBar_L_startPos;
+            if (seekPos >= 0L && seekPos <= seekBar_L_duration)
             {
                 seekBar_L.SetDrawCursor(true);
-                seekBar_L.Seek(cursorMarker);
+                seekBar_L.Seek(seekPos);
             }
             else
             {
@@ -486,7 +486,7 @@ namespace ZenraVo
                         bool isZoomIn = diffY < 0 ? true : false;
 
                         int operationCount;
-                        int magLog;
+                        int step;
                         int workMag;
 
                         operationCount = Math.Abs(diffY) / 20;
@@ -496,7 +496,7 @@ namespace ZenraVo
 
                             if (isZoomIn)
                             {
-                                for (magLog = 0; magLog < operationCount; magLog++)
+                                for (step = 0; step < operationCount; step++)
                                 {
                                     workMag = magnification;
                                     if (workMag >= 1024) break;
@@ -506,7 +506,7 @@ namespace ZenraVo
                             }
                             else
                             {
-                                for (magLog = 0; magLog < operationCount; magLog++)
+                                for (step = 0; step < operationCount; step++)
                                 {
                                     workMag = magnification;
                                     if (workMag <= 1) break;
@@ -557,8 +557,8 @@ namespace ZenraVo
                 if (!player.IsVbr())
                 {
                     int x;
-                    long setPosPx;
-                    double width;
+                    long newPos;
+                    double durationTimesX;
 
                     x = e.Location.X;
 
@@ -566,15 +566,15 @@ namespace ZenraVo
                     else if (x >= seekBar_R.GetWidth())
                         x = seekBar_R.GetWidth();
 
-                    width = seekBar_L_duration * x;
+                    durationTimesX = seekBar_L_duration * x;
 
                     // The right channel shares the left channel's window start and duration, so
                     // both waveforms stay aligned on the same time span.
-                    player.SetPos(player.ToMarkPointPos((long)(width / seekBar_R.GetWidth() + 0.5) + seekBar_L_startPos));
+                    player.SetPos(player.ToMarkPointPos((long)(durationTimesX / seekBar_R.GetWidth() + 0.5) + seekBar_L_startPos));
 
-                    setPosPx = player.GetPos();
-                    DrawCurrentTimeText(setPosPx);
-                    UpdatePictureBox(setPosPx);
+                    newPos = player.GetPos();
+                    DrawCurrentTimeText(newPos);
+                    UpdatePictureBox(newPos);
 
                     SetState(Status.NONE);
                 }
@@ -582,11 +582,11 @@ namespace ZenraVo
         }
         private void pictureBox_R_SizeChanged(object sender, EventArgs e)
         {
-            long cursorMarker = player.GetPos() - seekBar_L_startPos;
-            if (cursorMarker >= 0L && cursorMarker <= seekBar_L_duration)
+            long seekPos = player.GetPos() - seekBar_L_startPos;
+            if (seekPos >= 0L && seekPos <= seekBar_L_duration)
             {
                 seekBar_R.SetDrawCursor(true);
-                seekBar_R.Seek(cursorMarker);
+                seekBar_R.Seek(seekPos);
             }
             else
             {
@@ -634,7 +634,7 @@ namespace ZenraVo
             // The context menu's opening point, not the current pointer, decides the mark time,
             // because the pointer has moved to the menu item by now.
             cursorM = pt.X * (double)seekBar_L_duration;
-            long addMarker = player.ToMarkPointPos((long)(cursorM / seekBar_L.GetWidth() + 0.5) + seekBar_L_startPos);
+            long newMarkPos = player.ToMarkPointPos((long)(cursorM / seekBar_L.GetWidth() + 0.5) + seekBar_L_startPos);
 
             #region Select backup
             //////////////////////////////////////////////////////////////////
@@ -667,7 +667,7 @@ namespace ZenraVo
                 // Guards against division by zero when no window is set; the label then goes to
                 // the left edge.
                 if (seekBar_L_duration > 0)
-                    lblPosX = (int)(seekBar_L.GetWidth() * (addMarker - seekBar_L_startPos) / seekBar_L_duration);
+                    lblPosX = (int)(seekBar_L.GetWidth() * (newMarkPos - seekBar_L_startPos) / seekBar_L_duration);
                 else
                     lblPosX = 0;
 
@@ -677,15 +677,15 @@ namespace ZenraVo
                 lblPt2 = seekBar_L.PointToScreen(lblPt1);
                 lblPt1 = splitContainer3.Panel2.PointToClient(lblPt2);
 
-                AddMarkPoint(addMarker);
-                AddDataViewMarkPoint(addMarker, markPoint.Count - 1);
+                AddMarkPoint(newMarkPos);
+                AddDataViewMarkPoint(newMarkPos, markPoint.Count - 1);
                 AddMarker(splitContainer3.Panel2, lblPt1);
                 AddMarkerSelected(false);
             }
             else // use removed mark point
             {
-                UpdateMarkPoint(addMarker, removedMarkIdx);
-                AddDataViewMarkPoint(addMarker, removedMarkIdx);
+                UpdateMarkPoint(newMarkPos, removedMarkIdx);
+                AddDataViewMarkPoint(newMarkPos, removedMarkIdx);
                 UpdateMarker(removedMarkIdx);
 
                 // Adding stays enabled while a freed slot remains or fewer than 30 markers exist.

@@ -459,8 +459,8 @@ namespace ZenraVo
 		{
 			TimeSpan measureTimeSpan = TimeSpan.FromMilliseconds( _pos );
 
-			int day = measureTimeSpan.Days * 24;
-			int hour = measureTimeSpan.Hours + day;
+			int dayHours = measureTimeSpan.Days * 24;
+			int hour = measureTimeSpan.Hours + dayHours;
 			// "#000" pads to three digits; values past 999 simply grow wider.
 			label_currentTime_h.Text = hour.ToString( "#000" );
 			int min = measureTimeSpan.Minutes;
@@ -484,19 +484,19 @@ namespace ZenraVo
 		/// </summary>
 		private void AnalyzeMarkerTagBitmap()
 		{
-			List<List<Point>> sEP;
+			List<List<Point>> selectedTagEdges;
 
 			// The top-left pixel is taken as the background colour, so the tag images must leave
 			// that corner unpainted.
 			Color transColor = this.bitmap_marker.GetPixel( 0, 0 );
-			List<List<Point>> ep = AnalyzeBitmap( this.bitmap_marker, transColor );
-			this.markerTagStartPoint = ep[0].ToArray();
-			this.markerTagEndPoint = ep[1].ToArray();
+			List<List<Point>> tagEdges = AnalyzeBitmap( this.bitmap_marker, transColor );
+			this.markerTagStartPoint = tagEdges[0].ToArray();
+			this.markerTagEndPoint = tagEdges[1].ToArray();
 
 			Color selectedTransColor = this.bitmap_selectedMarker.GetPixel( 0, 0 );
-			sEP = AnalyzeBitmap( this.bitmap_selectedMarker, selectedTransColor );
-			this.selectedMarkerTagStartPoint = sEP[0].ToArray();
-			this.selectedMarkerTagEndPoint = sEP[1].ToArray();
+			selectedTagEdges = AnalyzeBitmap( this.bitmap_selectedMarker, selectedTransColor );
+			this.selectedMarkerTagStartPoint = selectedTagEdges[0].ToArray();
+			this.selectedMarkerTagEndPoint = selectedTagEdges[1].ToArray();
 		}
 
 		/// <summary>
@@ -505,8 +505,8 @@ namespace ZenraVo
 		/// </summary>
 		private List<List<Point>> AnalyzeBitmap( Bitmap _bitmap, Color _transColor )
 		{
-			List<Point> sPList = new List<Point>();
-			List<Point> ePList = new List<Point>();
+			List<Point> startPoints = new List<Point>();
+			List<Point> endPoints = new List<Point>();
 
 			for( int y = 0; y < _bitmap.Height; y++ )
 			{
@@ -532,18 +532,18 @@ namespace ZenraVo
 						break;
 					}
 				}
-				sPList.Add( start );
-				ePList.Add( end );
+				startPoints.Add( start );
+				endPoints.Add( end );
 			}
 			// リストの最後にダミーの座標を追加する
-			Point startDummyPoint = new Point( sPList[sPList.Count - 1].X, sPList[sPList.Count - 1].Y + 1 );
-			sPList.Add( startDummyPoint );
-			Point endDummyPoint = new Point( ePList[ePList.Count - 1].X, ePList[ePList.Count - 1].Y + 1 );
-			ePList.Add( endDummyPoint );
+			Point startDummyPoint = new Point( startPoints[startPoints.Count - 1].X, startPoints[startPoints.Count - 1].Y + 1 );
+			startPoints.Add( startDummyPoint );
+			Point endDummyPoint = new Point( endPoints[endPoints.Count - 1].X, endPoints[endPoints.Count - 1].Y + 1 );
+			endPoints.Add( endDummyPoint );
 
 			List<List<Point>> returnList = new List<List<Point>>();
-			returnList.Add( sPList );
-			returnList.Add( ePList );
+			returnList.Add( startPoints );
+			returnList.Add( endPoints );
 
 			return ( returnList );
 		}

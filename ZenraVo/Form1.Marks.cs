@@ -36,21 +36,21 @@ namespace ZenraVo
             // column, which is index + 1.
             if (_idx >= 0 && _idx < markPoint.Count) {
                 {
-                    int ide = 0;
+                    int rowIdx = 0;
                     if (0 < dataViewMarkPoint.Table.Rows.Count) {
                         int _id = _idx + 1;
                         do {
-                            DataRow _markPointRow = dataViewMarkPoint.Table.Rows[ide];
+                            DataRow _markPointRow = dataViewMarkPoint.Table.Rows[rowIdx];
                             // After a Remove, the next row shifts into the current position and
-                            // ide still increases, so the row following a removed one is not
+                            // rowIdx still increases, so the row following a removed one is not
                             // checked.
                             if ((int)_markPointRow["ID"] == _id) {
                                 dataViewMarkPoint.Table.Rows.Remove(_markPointRow);
                             }
 
-                            ide++;
+                            rowIdx++;
                         }
-                        while (ide < dataViewMarkPoint.Table.Rows.Count);
+                        while (rowIdx < dataViewMarkPoint.Table.Rows.Count);
                     }
                 }
                 // The grid allows a new row only while it holds fewer than 30 rows, the same mark
@@ -580,16 +580,16 @@ namespace ZenraVo
 
             {
                 int idx0;
-                int idx1 = 0;
-                List<int> _l = new List<int>();
+                int selectedPos = 0;
+                List<int> selectedRowList = new List<int>();
                 for (idx0 = 0; idx0 < dataGridView_markPoint.SelectedRows.Count; ++idx0) {
-                    _l.Add(dataGridView_markPoint.SelectedRows[idx0].Index);
+                    selectedRowList.Add(dataGridView_markPoint.SelectedRows[idx0].Index);
                 }
-                int[] selectedRows = _l.ToArray();
+                int[] selectedRows = selectedRowList.ToArray();
 
                 {
                     // List<T> does not implement IDisposable, so this block does nothing.
-                    IDisposable free = _l as IDisposable;
+                    IDisposable free = selectedRowList as IDisposable;
                     if (free != null) {
                         free.Dispose();
                     }
@@ -638,13 +638,13 @@ namespace ZenraVo
 
                 {
                     idx = 0;
-                    idx1 = 0;
+                    selectedPos = 0;
                     if (0 < dataGridView_markPoint.Rows.Count) {
                         do {
-                            if (idx1 < selectedRows.Length) {
-                                if (idx == selectedRows[idx1]) {
+                            if (selectedPos < selectedRows.Length) {
+                                if (idx == selectedRows[selectedPos]) {
                                     dataGridView_markPoint.Rows[idx].Selected = true;
-                                    ++idx1;
+                                    ++selectedPos;
                                 }
                                 else {
                                     dataGridView_markPoint.Rows[idx].Selected = false;
@@ -1000,31 +1000,31 @@ namespace ZenraVo
         /// <param name="_s">A string(H:M:S.F) representing hours, minutes, seconds and frames. </param>
         /// <returns>Returns a TimeSpan object that represents the value of the specified String object.</returns>
         private TimeSpan ImprovedTimeSpanParse(string _s) {
-            string _idf = _s;
+            string _text = _s;
             TimeSpan _time;
 
             try {
-                int _coloumIdx = _idf.IndexOf(":");
+                int _colonIdx = _text.IndexOf(":");
                 // Accepts only text with a ':' before a '.', and the '.' at index 5 or later (as
                 // in "0:00:00.00"). Anything else becomes zero.
-                int _dotIdx = _idf.IndexOf(".");
-                if (_coloumIdx >= 1 && _dotIdx >= 5 && _coloumIdx < _dotIdx) {
+                int _dotIdx = _text.IndexOf(".");
+                if (_colonIdx >= 1 && _dotIdx >= 5 && _colonIdx < _dotIdx) {
                     // More than two digits after the '.' counts as malformed and resets the value
                     // to zero instead of being truncated.
-                    if ((_idf.Length - _dotIdx - 1) > 2) {
-                        _idf = "00:00:00.00";
+                    if ((_text.Length - _dotIdx - 1) > 2) {
+                        _text = "00:00:00.00";
                     }
                     else {
                         {
                             // Frames run from 0 to 74. Frame 75 or more is out of range and resets
                             // the whole value to zero.
                             const int max = 75;
-                            int _frame = int.Parse(_idf.Substring(_dotIdx + 1, _idf.Length - _dotIdx - 1));
+                            int _frame = int.Parse(_text.Substring(_dotIdx + 1, _text.Length - _dotIdx - 1));
                             if (_frame >= max) {
-                                _idf = "00:00:00.00";
+                                _text = "00:00:00.00";
                             }
                             else {
-                                int _hour = int.Parse(_idf.Substring(0, _coloumIdx));
+                                int _hour = int.Parse(_text.Substring(0, _colonIdx));
                                 int _millisecond = (int)FrameToMillisecond(_frame);
                                 // TimeSpan.Parse rejects 24 or more in the hours field, so whole
                                 // days are moved into a leading "d." part. For example,
@@ -1033,29 +1033,29 @@ namespace ZenraVo
                                 // count.
                                 if (_hour >= 24) {
                                     int _day;
-                                    int _dayWk;
+                                    int _cappedDay;
                                     _day = _hour / 24;
-                                    _dayWk = _day;
-                                    if (_dayWk > 99) {
-                                        _dayWk = 99;
+                                    _cappedDay = _day;
+                                    if (_cappedDay > 99) {
+                                        _cappedDay = 99;
                                     }
-                                    _idf = _dayWk.ToString() + "." + (_hour - _day * 24).ToString("#00") + _idf.Substring(_coloumIdx, _dotIdx - _coloumIdx) + "." + _millisecond.ToString("#000");
+                                    _text = _cappedDay.ToString() + "." + (_hour - _day * 24).ToString("#00") + _text.Substring(_colonIdx, _dotIdx - _colonIdx) + "." + _millisecond.ToString("#000");
                                 }
                                 else {
                                     // The frame suffix is replaced by a three-digit millisecond
                                     // value, so TimeSpan.Parse reads it as a fraction of a second
                                     // and not as a frame count.
-                                    _idf = _hour.ToString("#00") + _idf.Substring(_coloumIdx, _dotIdx - _coloumIdx) + "." + _millisecond.ToString("#000");
+                                    _text = _hour.ToString("#00") + _text.Substring(_colonIdx, _dotIdx - _colonIdx) + "." + _millisecond.ToString("#000");
                                 }
                             }
                         }
                     }
                 }
                 else {
-                    _idf = "00:00:00.00";
+                    _text = "00:00:00.00";
                 }
 
-                _time = TimeSpan.Parse(_idf);
+                _time = TimeSpan.Parse(_text);
             }
             catch (Exception e) {
                 Debug.WriteLine(e.Message);

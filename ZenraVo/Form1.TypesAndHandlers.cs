@@ -285,9 +285,9 @@ namespace ZenraVo
 		{
 			System.Diagnostics.Process.Start("http://www.vendor.example/");
 		}
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool e)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (e)
+			if (disposing)
 			{
 				// base.Dispose sits in finally, so the base still disposes when ReleaseResources
 				// throws.
@@ -299,7 +299,7 @@ namespace ZenraVo
 				}
 				finally
 				{
-					base.Dispose(e);
+					base.Dispose(disposing);
 				}
 			}
 			else
