@@ -250,13 +250,13 @@ namespace ZenraVo
                         // the position has already moved past that marker, so a search for markers
                         // strictly before it would find the same one again; this way repeated
                         // Shift+Tab presses keep walking backwards.
-                        if (nowTicks - Module1.searchStartTick > 500)
+                        if (nowTicks - ReverseMarkerSearch.searchStartTick > 500)
                         {
                             pos = player.GetPos();
                         }
                         else
                         {
-                            pos = Module1.searchStartPos;
+                            pos = ReverseMarkerSearch.searchStartPos;
 
                         }
 
@@ -280,8 +280,8 @@ namespace ZenraVo
                         }
                         if (index >= 0)
                         {
-                            Module1.searchStartTick = nowTicks;
-                            Module1.searchStartPos = markPoint[index];
+                            ReverseMarkerSearch.searchStartTick = nowTicks;
+                            ReverseMarkerSearch.searchStartPos = markPoint[index];
                         }
                     }
                 }

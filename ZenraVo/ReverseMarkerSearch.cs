@@ -1,7 +1,7 @@
 /// <summary>
 /// モジュール変数（ZenraVo）：Form1.CycleTargetMarker の前回の逆方向検索の時刻と位置
 /// </summary>
-internal static class Module1
+internal static class ReverseMarkerSearch
 {
 	internal static int searchStartTick;
 	internal static long searchStartPos;
