@@ -41,7 +41,7 @@ namespace ZenraVo
 		private int m_passcode;
 		private ErrorCode m_errorCode;
 
-		private delegate void	 DisplayItDelegate(int val);
+		private delegate void	 DisplayProgressDelegate(int val);
 
 		public EncAndProgWindow()
 		{
@@ -60,7 +60,7 @@ namespace ZenraVo
 		/// <summary>
 		/// Clean up any resources being used.
 		/// </summary>
-		private void dt()
+		private void DisposeComponents()
 		{
 			if(components != null)
 				components.Dispose();
@@ -70,7 +70,7 @@ namespace ZenraVo
 		{
 			if(disposing) {
 				try {
-					dt();
+					DisposeComponents();
 				}
 				finally {
 					base.Dispose(true);
@@ -217,7 +217,7 @@ namespace ZenraVo
 				m_resultFileName = string.Empty;
 				m_errorCode = ErrorCode.FILEPROC;
 				// 失敗でもダイアログは 100 で閉じる
-				BeginInvoke(new DisplayItDelegate(this.DisplayIt), new Object[] { 100 });
+				BeginInvoke(new DisplayProgressDelegate(this.DisplayProgress), new Object[] { 100 });
 				return;
 			}
 
@@ -226,7 +226,7 @@ namespace ZenraVo
 			if(normalExt == string.Empty) {
 				m_resultFileName = string.Empty;
 				m_errorCode = ErrorCode.FILEPROC;
-				BeginInvoke(new DisplayItDelegate(this.DisplayIt), new Object[] { 100 });
+				BeginInvoke(new DisplayProgressDelegate(this.DisplayProgress), new Object[] { 100 });
 				return;
 			}
 
@@ -264,11 +264,11 @@ namespace ZenraVo
 
 						paramList = new Object[1];
 						paramList[0] = (int)Math.Min(100, (fstrInProtected.Position*100)/fposLastReadest);
-						BeginInvoke(new DisplayItDelegate(this.DisplayIt), paramList);
+						BeginInvoke(new DisplayProgressDelegate(this.DisplayProgress), paramList);
 					}
 					// 1 バイト以下のファイルはループを通らないので、ここで 100 にする
 					if(fposLastReadest < 1)
-						BeginInvoke(new DisplayItDelegate(this.DisplayIt), new Object[] { 100 });
+						BeginInvoke(new DisplayProgressDelegate(this.DisplayProgress), new Object[] { 100 });
 					fstrInProtected.Close();
 					fstrOutNormal.Close();
 				}
@@ -278,23 +278,23 @@ namespace ZenraVo
 				{
 					if (normalExt.CompareTo(".wav") == 0)
 					{
-						WaveFileReader wff = new WaveFileReader(m_resultFileName);
-						if (!wff.IsWaveFile())
+						WaveFileReader waveReader = new WaveFileReader(m_resultFileName);
+						if (!waveReader.IsWaveFile())
 						{
 							m_resultFileName = string.Empty;
 							m_errorCode = ErrorCode.WRONG_CODE;
 						}
-						wff.Dispose();
+						waveReader.Dispose();
 					}
 					else if (normalExt.CompareTo(".mp3") == 0)
 					{
-						Mp3FileReader	mff = new Mp3FileReader(m_resultFileName);
-						if (!mff.isDecodeSuccess())
+						Mp3FileReader	mp3Reader = new Mp3FileReader(m_resultFileName);
+						if (!mp3Reader.isDecodeSuccess())
 						{
 							m_resultFileName = string.Empty;
 							m_errorCode = ErrorCode.WRONG_CODE;
 						}
-						mff.Dispose();
+						mp3Reader.Dispose();
 					}
 					else
 						m_resultFileName = string.Empty;
@@ -303,13 +303,13 @@ namespace ZenraVo
 			catch(Exception e) {
 				Debug.WriteLine(e.Message);
 				m_errorCode = ErrorCode.FILEPROC;
-				BeginInvoke(new DisplayItDelegate(this.DisplayIt), new Object[] { 100 });
+				BeginInvoke(new DisplayProgressDelegate(this.DisplayProgress), new Object[] { 100 });
 				return;
 			}
 		}
 
 
-		private void DisplayIt(int val)
+		private void DisplayProgress(int val)
 		{
 			progressBar.Value = val;
 
