@@ -158,7 +158,7 @@ namespace ZenraVo
 			m_thread = thread;
 			if(ShowDialog() != DialogResult.Cancel) {
 				thread.Join();
-				if(m_errorCode == 0) {
+				if(m_errorCode == ErrorCode.NONE) {
 					return m_resultFileName;
 				}
 			}
