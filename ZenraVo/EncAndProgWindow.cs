@@ -151,8 +151,7 @@ namespace ZenraVo
 			m_errorCode = ErrorCode.NONE;
 
 			Thread thread = new Thread(new ThreadStart(this.ThreadProc));
-			IntPtr handle = Handle;
-			handle.ToInt32();
+			Handle.ToInt32();
 			thread.IsBackground = true;
 			thread.Start();
 			m_thread = thread;
@@ -195,7 +194,6 @@ namespace ZenraVo
 		private string GetNormalExtension(String protectFilename)
 		{
 			string ext = Path.GetExtension(protectFilename);
-			string normalExt = string.Empty;
 			if(string.Compare(ext, ".was", true) == 0)
 				return ".wav";
 			if(string.Compare(ext, ".mps", true) == 0)
