@@ -246,9 +246,9 @@ namespace Utility
 		{
 		}
 
-		public void SetMagnification( int _m )
+		public void SetMagnification( int _magnification )
 		{
-			magnification = _m;
+			magnification = _magnification;
 		}
 
 		public double GetCursorWidth()
@@ -260,10 +260,10 @@ namespace Utility
 		private double GetLeftEdge()
 		{
 			double width = GetWidth();
-			double cw = GetCursorWidth();
-			double left = ( duration > 0 ? (double)pos * width / duration : 0.0 ) - cw / 2;
+			double cursorWidth = GetCursorWidth();
+			double left = ( duration > 0 ? (double)pos * width / duration : 0.0 ) - cursorWidth / 2;
 
-			if( left > width - cw ) left = width - cw;
+			if( left > width - cursorWidth ) left = width - cursorWidth;
 			if( left < 0 ) left = 0;
 			return left;
 		}
