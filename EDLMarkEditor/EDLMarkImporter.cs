@@ -64,9 +64,9 @@ namespace EDLMarkEditor
             AbortImport();
         }
         public void SetImportAbort(bool _importAbort){ importAbort = _importAbort; }
-        protected virtual void Dispose(bool t)
+        protected virtual void Dispose(bool disposing)
         {
-            if(t){
+            if(disposing){
                 AbortImport();
             }
         }

@@ -115,9 +115,9 @@ namespace EDLMarkEditor
         }
 
         #region IDisposable メンバ
-        protected virtual void Dispose(bool t)
+        protected virtual void Dispose(bool disposing)
         {
-            if(t){
+            if(disposing){
                 Close();
             }
         }
