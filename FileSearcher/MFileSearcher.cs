@@ -10,9 +10,7 @@ namespace FileSearcher
 
         public MFileSearcher()
         {
-            FileSearcher_native.NFileSearcher mutablePtr
-             = new FileSearcher_native.NFileSearcher();
-            searcher = mutablePtr;
+            searcher = new FileSearcher_native.NFileSearcher();
         }
 
         private void internalDispose()
@@ -21,9 +19,7 @@ namespace FileSearcher
                 this.searcher;
             if (searcher != null)
             {
-                FileSearcher_native.NFileSearcher nfileSearcher =
-                    searcher;
-                nfileSearcher.Cleanup();
+                searcher.Cleanup();
                 this.searcher = null;
             }
         }
@@ -200,12 +196,10 @@ namespace FileSearcher
             {
                 return;
             }
-            FileSearcher_native.NFileSearcher managedPtr = this.searcher;
-            if (managedPtr != null)
+            FileSearcher_native.NFileSearcher searcher = this.searcher;
+            if (searcher != null)
             {
-                FileSearcher_native.NFileSearcher nfileSearcher =
-                    managedPtr;
-                nfileSearcher.Cleanup();
+                searcher.Cleanup();
                 // Clearing the field makes a second Dispose a no-op and sends every other member
                 // down its disposed branch.
                 this.searcher = null;
