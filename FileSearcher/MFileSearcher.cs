@@ -80,10 +80,10 @@ namespace FileSearcher
             {
                 return -1;
             }
-            char[][] array = new char[length][];
+            char[][] buffers = new char[length][];
             for (int i = 0; i < _rule.Length; i++)
             {
-                array[i] = new char[260];
+                buffers[i] = new char[260];
             }
             for (int j = 0; j < _rule.Length; j++)
             {
@@ -92,10 +92,10 @@ namespace FileSearcher
                     // At most 259 chars are copied, so the last char of the zero-filled buffer
                     // stays '\0' and the native side always sees a terminated string. A null entry
                     // leaves its buffer all zeros.
-                    _rule[j].CopyTo(0, array[j], 0, Math.Min(_rule[j].Length, 259));
+                    _rule[j].CopyTo(0, buffers[j], 0, Math.Min(_rule[j].Length, 259));
                 }
             }
-            int result = this.searcher.SetRule(array, length, _type);
+            int result = this.searcher.SetRule(buffers, length, _type);
             return result;
         }
 
@@ -154,16 +154,16 @@ namespace FileSearcher
             {
                 return null;
             }
-            List<string> vector = searcher.fileList;
-            if (vector == null)
+            List<string> files = searcher.fileList;
+            if (files == null)
             {
                 return null;
             }
             // The list is copied into a new array, so callers never hold the searcher's own list.
             List<string> list = new List<string>();
-            for (int num = 0; num < vector.Count; num++)
+            for (int i = 0; i < files.Count; i++)
             {
-                list.Add(vector[num]);
+                list.Add(files[i]);
             }
             return list.ToArray();
         }
@@ -176,15 +176,15 @@ namespace FileSearcher
             {
                 return null;
             }
-            List<string> vector = searcher.directoryList;
-            if (vector == null)
+            List<string> directories = searcher.directoryList;
+            if (directories == null)
             {
                 return null;
             }
             List<string> list = new List<string>();
-            for (int num = 0; num < vector.Count; num++)
+            for (int i = 0; i < directories.Count; i++)
             {
-                list.Add(vector[num]);
+                list.Add(directories[i]);
             }
             return list.ToArray();
         }
