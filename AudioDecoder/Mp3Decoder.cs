@@ -13,7 +13,7 @@ namespace AudioDecoder
 
 		public unsafe Mp3Decoder(string _filename, long _duration, long _totalSamples)
 		{
-			decoder = (WMAudioDecoder*)null;
+			decoder = null;
 			// Initialize runs in place on this block. If it throws, the finally frees the block,
 			// since decoder is still null and CleanUp could not reach it.
 			WMAudioDecoder* memory = (WMAudioDecoder*)Marshal.AllocHGlobal(72).ToPointer();
@@ -39,13 +39,13 @@ namespace AudioDecoder
 		{
 			if (decoder != null)
 			{
-				((WMAudioDecoder*)decoder)->Close();
+				decoder->Close();
 			}
 			WMAudioDecoder* obj = decoder;
 			if (obj != null)
 			{
-				WMAudioDecoder* ptr = (WMAudioDecoder*)obj;
-				((WMAudioDecoder*)obj)->CleanUp();
+				WMAudioDecoder* ptr = obj;
+				obj->CleanUp();
 				Marshal.FreeHGlobal((IntPtr)ptr);
 				// Clearing the pointer makes a second Dispose do nothing and keeps later calls off
 				// freed memory.
@@ -56,7 +56,7 @@ namespace AudioDecoder
 		public unsafe uint GetSamplesPerSec()
 		{
 			// The double rate is truncated, so 44100.0 gives 44100.
-			return (uint)((decoder != null) ? (((WMAudioDecoder*)decoder)->sampleRate_double) : 0);
+			return (uint)((decoder != null) ? (decoder->sampleRate_double) : 0);
 		}
 
 		public unsafe int Read(float** _buf, int _numSamples, float _volume, float* _peakLevel)
@@ -65,14 +65,14 @@ namespace AudioDecoder
 			// -1 means a null buffer or a released decoder.
 			if (_buf != null)
 			{
-				WMAudioDecoder* p = (WMAudioDecoder*)decoder;
+				WMAudioDecoder* p = decoder;
 				if (p == null)
 				{
 					result = -1;
 				}
 				else
 				{
-					result = ((WMAudioDecoder*)p)->Read(_buf, (uint)_numSamples, _volume, _peakLevel);
+					result = p->Read(_buf, (uint)_numSamples, _volume, _peakLevel);
 				}
 			}
 			else
@@ -87,14 +87,14 @@ namespace AudioDecoder
 			int result;
 			if (_buf != null)
 			{
-				WMAudioDecoder* p = (WMAudioDecoder*)decoder;
+				WMAudioDecoder* p = decoder;
 				if (p == null)
 				{
 					result = -1;
 				}
 				else
 				{
-					result = ((WMAudioDecoder*)p)->Read(_buf, (uint)_numSamples, _volume, null);
+					result = p->Read(_buf, (uint)_numSamples, _volume, null);
 				}
 			}
 			else
@@ -109,14 +109,14 @@ namespace AudioDecoder
 			int result;
 			if (_buf != null)
 			{
-				WMAudioDecoder* p = (WMAudioDecoder*)decoder;
+				WMAudioDecoder* p = decoder;
 				if (p == null)
 				{
 					result = -1;
 				}
 				else
 				{
-					result = ((WMAudioDecoder*)p)->ReverseRead(_buf, (uint)_numSamples, _volume, _peakLevel);
+					result = p->ReverseRead(_buf, (uint)_numSamples, _volume, _peakLevel);
 				}
 			}
 			else
@@ -129,33 +129,33 @@ namespace AudioDecoder
 		[return: MarshalAs(UnmanagedType.U1)]
 		public unsafe bool SetPos(long _pos)
 		{
-			WMAudioDecoder* p = (WMAudioDecoder*)decoder;
+			WMAudioDecoder* p = decoder;
 			if (p == null)
 			{
 				return false;
 			}
-			((WMAudioDecoder*)p)->SetPosition(_pos);
+			p->SetPosition(_pos);
 			return true;
 		}
 
 		public unsafe long GetPos()
 		{
-			return (decoder != null) ? ((WMAudioDecoder*)decoder)->GetPosition() : 0;
+			return (decoder != null) ? decoder->GetPosition() : 0;
 		}
 
 		public unsafe long GetDuration()
 		{
-			return (decoder != null) ? ((WMAudioDecoder*)decoder)->GetDuration() : 0;
+			return (decoder != null) ? decoder->GetDuration() : 0;
 		}
 
 		public unsafe long GetTotalSamples()
 		{
-			return (decoder != null) ? (((WMAudioDecoder*)decoder)->totalSamples) : 0;
+			return (decoder != null) ? (decoder->totalSamples) : 0;
 		}
 
 		public unsafe uint GetBitrate()
 		{
-			return (decoder != null) ? ((WMAudioDecoder*)decoder)->GetWmBitrate() : 0;
+			return (decoder != null) ? decoder->GetWmBitrate() : 0;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -172,7 +172,7 @@ namespace AudioDecoder
 				IntPtr intPtr = Marshal.StringToHGlobalUni(_filename);
 				// The duration is multiplied by 10000 before the native call, so 250 becomes
 				// 2,500,000.
-				bool result = ((WMAudioDecoder*)decoder)->Open((char*)intPtr.ToPointer(), _duration * 10000, _totalSamples);
+				bool result = decoder->Open((char*)intPtr.ToPointer(), _duration * 10000, _totalSamples);
 				Marshal.FreeHGlobal(intPtr);
 				return result;
 			}
@@ -182,12 +182,12 @@ namespace AudioDecoder
 		[return: MarshalAs(UnmanagedType.U1)]
 		private unsafe bool Close()
 		{
-			WMAudioDecoder* p = (WMAudioDecoder*)decoder;
+			WMAudioDecoder* p = decoder;
 			if (p == null)
 			{
 				return false;
 			}
-			((WMAudioDecoder*)p)->Close();
+			p->Close();
 			return true;
 		}
 
