@@ -41,12 +41,11 @@ namespace AudioDecoder
 			{
 				decoder->Close();
 			}
-			WMAudioDecoder* obj = decoder;
-			if (obj != null)
+			WMAudioDecoder* p = decoder;
+			if (p != null)
 			{
-				WMAudioDecoder* ptr = obj;
-				obj->CleanUp();
-				Marshal.FreeHGlobal((IntPtr)ptr);
+				p->CleanUp();
+				Marshal.FreeHGlobal((IntPtr)p);
 				// Clearing the pointer makes a second Dispose do nothing and keeps later calls off
 				// freed memory.
 				decoder = null;
