@@ -168,11 +168,11 @@ namespace AudioDecoder
 				}
 				// The native call takes a null-terminated UTF-16 copy of the name, which is freed
 				// once Open returns.
-				IntPtr intPtr = Marshal.StringToHGlobalUni(_filename);
+				IntPtr nativeFilename = Marshal.StringToHGlobalUni(_filename);
 				// The duration is multiplied by 10000 before the native call, so 250 becomes
 				// 2,500,000.
-				bool result = decoder->Open((char*)intPtr.ToPointer(), _duration * 10000, _totalSamples);
-				Marshal.FreeHGlobal(intPtr);
+				bool result = decoder->Open((char*)nativeFilename.ToPointer(), _duration * 10000, _totalSamples);
+				Marshal.FreeHGlobal(nativeFilename);
 				return result;
 			}
 			return false;

@@ -102,7 +102,7 @@ internal unsafe struct WMAudioDecoder
 		if ( source == IntPtr.Zero ) return -1;
 		MpegSource src = Source();
 		int channels = src.channels;
-		int spf = src.samplesPerFrame;
+		int samplesPerFrame = src.samplesPerFrame;
 		if ( _peakLevel != null ) {
 			for ( int ch = 0; ch < channels; ch++ ) _peakLevel[ ch ] = 0;
 		}
@@ -110,9 +110,9 @@ internal unsafe struct WMAudioDecoder
 		while ( done < _numSamples ) {
 			long p = _direction > 0 ? position : position - 1;
 			if ( p < 0 || p >= src.GetSamples() ) break;
-			float[] pcm = src.GetFrame( (int)( p / spf ) );
-			int offset = (int)( p % spf );
-			int count = Math.Min( _numSamples - done, _direction > 0 ? spf - offset : offset + 1 );
+			float[] pcm = src.GetFrame( (int)( p / samplesPerFrame ) );
+			int offset = (int)( p % samplesPerFrame );
+			int count = Math.Min( _numSamples - done, _direction > 0 ? samplesPerFrame - offset : offset + 1 );
 			for ( int ch = 0; ch < channels; ch++ ) {
 				for ( int i = 0; i < count; i++ ) {
 					float v = pcm[ ( offset + i * _direction ) * channels + ch ] * _volume;
@@ -310,9 +310,9 @@ internal class MpegSource : IMpegFrame
 	/// ヘッダーからフレームの長さを求める。MPEG1 Layer III のヘッダーでなければ 0。
 	/// </summary>
 	private static int LengthOf( int _h ) {
-		int bri = ( _h >> 12 ) & 15, sri = ( _h >> 10 ) & 3;
-		if ( ( _h & 0xFFFE0000 ) != 0xFFFA0000 || bri == 0 || bri == 15 || sri == 3 ) return 0;
-		return 144 * BITRATES[ bri - 1 ] * 1000 / SAMPLERATES[ sri ] + ( ( _h >> 9 ) & 1 );
+		int bitRateIndex = ( _h >> 12 ) & 15, sampleRateIndex = ( _h >> 10 ) & 3;
+		if ( ( _h & 0xFFFE0000 ) != 0xFFFA0000 || bitRateIndex == 0 || bitRateIndex == 15 || sampleRateIndex == 3 ) return 0;
+		return 144 * BITRATES[ bitRateIndex - 1 ] * 1000 / SAMPLERATES[ sampleRateIndex ] + ( ( _h >> 9 ) & 1 );
 	}
 
 	// IMpegFrame
