@@ -110,7 +110,7 @@ namespace EDLMarkEditor
             if(!content.LoadByFullPath(_filename)) return false;
             content.ClearMark();
             foreach(EDLMark mk in _mark){
-                content.AddMark((long)((double)mk.elapsedTime * _samplesPerSec / (_samplesPerSubFrame * 1000) + 0.5));
+                content.AddMark((long)(mk.elapsedTime * _samplesPerSec / (_samplesPerSubFrame * 1000) + 0.5));
             }
             if(!content.SaveByFullPath(_filename)) return false;
             callback(_percentage, false);
