@@ -30,7 +30,7 @@ namespace EDLMarkEditor
                     return false;
                 }
                 try {
-                    type = reader.GetType();
+                    type = reader.GetEDLType();
                     // Read は読み手の持つリストを返すのでコピーしておく
                     mark = new List<EDLMark>(reader.Read());
                     edlDirectory = Path.GetDirectoryName(reader.GetFileName());

@@ -79,7 +79,7 @@ namespace EDLMarkEditor
             if(fs == null) return null;
             return fs.Name;
         }
-        public EDLType GetType()
+        public EDLType GetEDLType()
         {
             return type;
         }
