@@ -101,7 +101,7 @@ namespace Graphic {
             // Input is halved, then mapped from dB. 1.0 gives -6.02 dB and (48 - 6.02) / 48 ≈
             // 0.875; 2.0 gives 1.0; 0 gives negative infinity, clamped to 0. Sign is ignored, and
             // inputs above 2.0 give more than 1.
-            double new_value = internalGetDecibel( (double)_value / MAX_VALUE );
+            double new_value = internalAmplitudeToLevel( (double)_value / MAX_VALUE );
             // The level only rises here. A rise restarts the hold, so the fall waits hold seconds.
             if ( value < new_value ) {
                 value = new_value;
@@ -121,7 +121,7 @@ namespace Graphic {
             try {
                 // Decay runs first, so the level drawn reflects the time elapsed since the last
                 // frame.
-                this.internalEnvelopePractice();
+                this.internalApplyDecay();
 
                 g = Graphics.FromImage( bitmap );
                 {
@@ -129,14 +129,14 @@ namespace Graphic {
                     {
                         // With threshold 0.8 on height 100, the green-to-yellow band runs from y
                         // 20 to the bottom and the yellow-to-red band fills the top 20 rows.
-                        int bitMapHeight = (int)( bitmap.Height * threshold );
+                        int lowerBandHeight = (int)( bitmap.Height * threshold );
                         int restHeight = (int)( bitmap.Height * ( 1.0 - threshold ) );
                         Rectangle rect1;
                         Rectangle rect2;
                         // LinearGradientBrush rejects an empty rectangle, so a band that rounds to
                         // 0 rows stops the draw with false. For example, height 4 gives a 0-row
                         // red band.
-                        if ( ( bitmap.Width != 0 && restHeight != 0 ) && ( bitmap.Width != 0 && bitMapHeight != 0 ) ) {
+                        if ( ( bitmap.Width != 0 && restHeight != 0 ) && ( bitmap.Width != 0 && lowerBandHeight != 0 ) ) {
                             rect1 = new Rectangle( 0, (int)( bitmap.Height * ( 1.0 - threshold ) ), bitmap.Width, (int)( bitmap.Height * ( threshold ) ) );
                             rect2 = new Rectangle( 0, 0, bitmap.Width, (int)( bitmap.Height * ( 1.0 - threshold ) ) );
 
@@ -203,7 +203,7 @@ namespace Graphic {
         
         DrawBitmap()の描画の直前に呼ばれる。
         ***********************************************************************/
-        private bool internalEnvelopePractice() {
+        private bool internalApplyDecay() {
             bool result = false;
             try {
                 double dif;
@@ -238,10 +238,10 @@ namespace Graphic {
             return result;
         }
 
-        private double internalGetDecibel( double destValue ) {
+        private double internalAmplitudeToLevel( double amplitude ) {
             // The second Log10 term is 0, so the reference level is 1.0. With dBmin -48, anything
             // at -48 dB or below maps to 0 and 0 dB maps to 1.
-            double dB = ( Math.Log10( Math.Abs( destValue ) ) - Math.Log10( Math.Abs( 1.0 ) ) ) * 20.0;
+            double dB = ( Math.Log10( Math.Abs( amplitude ) ) - Math.Log10( Math.Abs( 1.0 ) ) ) * 20.0;
             double t = Math.Abs( dBmin );
             double result = ( t + dB ) / t;
             return result < 0.0 ? 0.0 : result;

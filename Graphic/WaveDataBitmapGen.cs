@@ -309,12 +309,12 @@ namespace Graphic {
                 }
                 // List entries per pixel column, by integer division. m 10 and _m 2 give 5. When
                 // _m exceeds m this is 0, the division below throws, and the method returns false.
-                int sbps2 = m / _m;			/* sample_pre_bitmap_size */
+                int entriesPerColumn = m / _m;			/* sample_pre_bitmap_size */
 
                 // -1 matches no column, so the first entry always starts a new pair.
-                int[] counter = new int[type.Count];
+                int[] lastColumn = new int[type.Count];
                 for ( int iFig = 0; iFig < type.Count; iFig++ ) {
-                    counter[iFig] = -1;
+                    lastColumn[iFig] = -1;
                 }
                 // _end is inclusive and is clamped to the length of the left list. The right lists
                 // are indexed with the same i.
@@ -323,9 +323,9 @@ namespace Graphic {
                         int index;
                         if ( _fromLeftEdge ) {
                             // Relative to _start, so the first drawn entry lands at x 0.
-                            index = ( i - _start ) / sbps2;
+                            index = ( i - _start ) / entriesPerColumn;
                         } else {
-                            index = i / sbps2;
+                            index = i / entriesPerColumn;
                         }
                         switch ( type[iFig] ) {
                             case WaveDataBitmapType.LEFT:
@@ -333,7 +333,7 @@ namespace Graphic {
                                     // If this entry is in the same column as the previous one, the
                                     // existing pair is widened instead of adding a new one. The
                                     // pair is always the last two points.
-                                    if ( index == counter[iFig] && point[iFig].Count >= 2 ) {
+                                    if ( index == lastColumn[iFig] && point[iFig].Count >= 2 ) {
                                         // Y = halfHeight - v * halfHeight. With halfHeight 50, v 1
                                         // gives 0, v 0.5 gives 25, v 0 gives 50 and v -1 gives
                                         // 100. The cast truncates toward zero.
@@ -360,14 +360,14 @@ namespace Graphic {
                                         s = (double)halfHeight - left[1][i] * (double)halfHeight;
                                         height = (int)s;
                                         point[iFig].Add( new Point( index, height ) );
-                                        counter[iFig] = index;	/*一致を合わせる*/
+                                        lastColumn[iFig] = index;	/*一致を合わせる*/
                                     }
                                 }
                                 break;
 
                             case WaveDataBitmapType.RIGHT:
                                 if ( ( _type & (int)WaveDataBitmapType.RIGHT ) != 0 ) {
-                                    if ( index == counter[iFig] && point[iFig].Count >= 2 ) {
+                                    if ( index == lastColumn[iFig] && point[iFig].Count >= 2 ) {
                                         double s = (double)halfHeight - right[0][i] * (double)halfHeight;
                                         int height = (int)s;
                                         int last = point[iFig].Count - 2;
@@ -387,14 +387,14 @@ namespace Graphic {
                                         s = (double)halfHeight - right[1][i] * (double)halfHeight;
                                         height = (int)s;
                                         point[iFig].Add( new Point( index, height ) );
-                                        counter[iFig] = index;	/*一致を合わせる*/
+                                        lastColumn[iFig] = index;	/*一致を合わせる*/
                                     }
                                 }
                                 break;
 
                             case WaveDataBitmapType.MIXED_LR:
                                 if ( ( _type & (int)WaveDataBitmapType.MIXED_LR ) != 0 ) {
-                                    if ( index == counter[iFig] && point[iFig].Count >= 2 ) {
+                                    if ( index == lastColumn[iFig] && point[iFig].Count >= 2 ) {
                                         double s = (double)halfHeight - Max( left[0][i], right[0][i] ) * (double)halfHeight;
                                         int height = (int)s;
                                         int last = point[iFig].Count - 2;
@@ -414,7 +414,7 @@ namespace Graphic {
                                         s = (double)halfHeight - Min( left[1][i], right[1][i] ) * (double)halfHeight;
                                         height = (int)s;
                                         point[iFig].Add( new Point( index, height ) );
-                                        counter[iFig] = index;	/*一致を合わせる*/
+                                        lastColumn[iFig] = index;	/*一致を合わせる*/
                                     }
                                 }
                                 break;
