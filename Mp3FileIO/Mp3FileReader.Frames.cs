@@ -104,15 +104,15 @@ namespace Mp3FileIO
 				{
 					isXingTag = (Encoding.ASCII.GetString(_frame, pos, 4) == "Xing");
 					xing = new XingHeaderInfo();
-					xing.flag = BigEndianCharsToLong((sbyte*)frame + pos + 4);
+					xing.flag = BigEndianCharsToInt((sbyte*)frame + pos + 4);
 					if ((xing.flag & XingHeaderInfo.FRAMES_FLAG) != 0 && _frame.Length >= pos + 12)
-						xing.frames = (uint)BigEndianCharsToLong((sbyte*)frame + pos + 8);
+						xing.frames = (uint)BigEndianCharsToInt((sbyte*)frame + pos + 8);
 					return true;
 				}
 				if (_frame.Length >= 54 && Encoding.ASCII.GetString(_frame, 36, 4) == "VBRI")
 				{
 					vbri = new VbriHeaderInfo();
-					vbri.streamFrames = (uint)BigEndianCharsToLong((sbyte*)frame + 50);
+					vbri.streamFrames = (uint)BigEndianCharsToInt((sbyte*)frame + 50);
 					return true;
 				}
 			}
@@ -137,7 +137,7 @@ namespace Mp3FileIO
 				{
 					for (int i = 0; i + 4 <= buf.Length && pos + i < _endPos; i++)
 					{
-						if (IsSync(CharsToLong((sbyte*)(p + i))) && IsMpegAudioHeader(new byte[] { buf[i], buf[i + 1], buf[i + 2], buf[i + 3] }))
+						if (IsSync(CharsToInt((sbyte*)(p + i))) && IsMpegAudioHeader(new byte[] { buf[i], buf[i + 1], buf[i + 2], buf[i + 3] }))
 						{
 							fs.Position = pos + i;
 							return true;
@@ -160,7 +160,7 @@ namespace Mp3FileIO
 				return false;
 			fixed (byte* p = header)
 			{
-				if (!IsSync(CharsToLong((sbyte*)p)) || !IsMpegAudioHeader(header))
+				if (!IsSync(CharsToInt((sbyte*)p)) || !IsMpegAudioHeader(header))
 					return false;
 			}
 			return sampleRateTable[(header[2] >> 2) & 3] == headerInfo.samplesPerSec;

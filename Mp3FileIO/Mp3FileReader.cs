@@ -177,8 +177,8 @@ namespace Mp3FileIO
 		{
 
 			fs.Position = firstFramePos;
-			int oldBitRate = 0;
-			int nextFrameCount = (int)(((uint)(((uint)samplesPerSec * 10) / 1152)));
+			int checkedFrames = 0;
+			int framesToCheck = (int)(((uint)(((uint)samplesPerSec * 10) / 1152)));
 			if (SeekToNextFrame())
 			{
 				for (;;)
@@ -186,8 +186,7 @@ namespace Mp3FileIO
 					ReadFrame();
 					if (headerInfo.bitRate != (int)bitRate)
 						return true;
-					// oldBitRate only counts the frames checked.
-					if (++oldBitRate >= nextFrameCount)
+					if (++checkedFrames >= framesToCheck)
 						break;
 					if (!SeekToNextFrame())
 						break;
@@ -202,14 +201,14 @@ namespace Mp3FileIO
 		/// <summary>
 		/// Reads four bytes in machine byte order.
 		/// </summary>
-		unsafe private int CharsToLong(sbyte* _chars)
+		unsafe private int CharsToInt(sbyte* _chars)
 		{
 			return (int)(*(Int32*)(_chars));
 		}
 		/// <summary>
 		/// The first byte is the most significant.
 		/// </summary>
-		unsafe private int BigEndianCharsToLong(sbyte* _chars)
+		unsafe private int BigEndianCharsToInt(sbyte* _chars)
 		{
 			int result = (byte)_chars[0];
 			result = (result << 8) | (byte)_chars[1];
