@@ -86,7 +86,7 @@ public class WaveFile : IDisposable
 
 	// IDisposable
 
-	protected virtual void Dispose	( bool disposeing )
+	protected virtual void Dispose	( bool disposing )
 	{
 	}
 
