@@ -158,7 +158,7 @@ namespace Graphic {
                     {
                         // Darkens everything above the lit part. Height 100 and value 0.875 give
                         // target 87, so the top 13 rows are covered.
-                        Brush brush = new SolidBrush( Color.FromArgb( (int)unchecked( RGB_BACKCOLOR ) ) );
+                        Brush brush = new SolidBrush( Color.FromArgb( RGB_BACKCOLOR ) );
                         Monitor.Enter( syncObj );
                         int target = (int)( bitmap.Height * value );
                         Monitor.Exit( syncObj );

@@ -165,7 +165,7 @@ namespace Mp3FileIO
 		/// </summary>
 		public double GetSamplesPerSubFrame()
 		{
-			return ((double)samplesPerFrame / 12.0);
+			return (samplesPerFrame / 12.0);
 		}
 
 		/// <summary>
@@ -178,7 +178,7 @@ namespace Mp3FileIO
 
 			fs.Position = firstFramePos;
 			int checkedFrames = 0;
-			int framesToCheck = (int)(((uint)(((uint)samplesPerSec * 10) / 1152)));
+			int framesToCheck = (int)(samplesPerSec * 10 / 1152);
 			if (SeekToNextFrame())
 			{
 				for (;;)
@@ -203,7 +203,7 @@ namespace Mp3FileIO
 		/// </summary>
 		unsafe private int CharsToInt(sbyte* _chars)
 		{
-			return (int)(*(Int32*)(_chars));
+			return *(Int32*)(_chars);
 		}
 		/// <summary>
 		/// The first byte is the most significant.

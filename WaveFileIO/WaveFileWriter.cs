@@ -42,7 +42,7 @@ public partial class WaveFileWriter : WaveFile
 			channels			= _channels;
 			samplesPerSec		= _samplesPerSec;
 			blockAlign			= (UInt16)((uint)_channels * (uint)_bitsPerSample / 8);
-			bytesPerSec			= (uint)blockAlign * (uint)_samplesPerSec;
+			bytesPerSec			= (uint)blockAlign * _samplesPerSec;
 			bitsPerSample		= _bitsPerSample;
 			fmtExData			= _fmtExData;
 			unusedData			= _unusedData;
@@ -70,7 +70,7 @@ public partial class WaveFileWriter : WaveFile
 	{
 		fileLength	= headerLength + dataLength - 8;		// must  subtract 8 bytes -- "RIFF" + length
 
-		fileLength	= ((long)fileLength + id32DataLength < UInt32.MaxValue - 8) ? ((uint)id32DataLength + fileLength) : (uint)(UInt32.MaxValue - 8);
+		fileLength	= ((long)fileLength + id32DataLength < UInt32.MaxValue - 8) ? ((uint)id32DataLength + fileLength) : (UInt32.MaxValue - 8);
 
 		WriteHeader();
 
