@@ -103,8 +103,7 @@ namespace Graphic {
                     bitmap[i] = new Bitmap( _width, _height );
                 }
 
-                System.Drawing.Color c = Color.FromArgb( RGB_PEN );
-                pen = new Pen( c );
+                pen = new Pen( Color.FromArgb( RGB_PEN ) );
 
                 // Integer division: heights 100 and 101 both give 50.
                 halfHeight = _height / 2;
@@ -278,8 +277,7 @@ namespace Graphic {
                             case WaveDataBitmapType.LEFT:
                                 if ( ( _type & (int)WaveDataBitmapType.LEFT ) != 0 ) {
                                     Graphics g = Graphics.FromImage( bitmap[iFig] );
-                                    Color c = Color.Transparent;
-                                    g.Clear( c );
+                                    g.Clear( Color.Transparent );
                                     g.Dispose();
                                     g = null;
                                 }
@@ -288,8 +286,7 @@ namespace Graphic {
                             case WaveDataBitmapType.RIGHT:
                                 if ( ( _type & (int)WaveDataBitmapType.RIGHT ) != 0 ) {
                                     Graphics g = Graphics.FromImage( bitmap[iFig] );
-                                    Color c = Color.Transparent;
-                                    g.Clear( c );
+                                    g.Clear( Color.Transparent );
                                     g.Dispose();
                                     g = null;
                                 }
@@ -298,8 +295,7 @@ namespace Graphic {
                             case WaveDataBitmapType.MIXED_LR:
                                 if ( ( _type & (int)WaveDataBitmapType.MIXED_LR ) != 0 ) {
                                     Graphics g = Graphics.FromImage( bitmap[iFig] );
-                                    Color c = Color.Transparent;
-                                    g.Clear( c );
+                                    g.Clear( Color.Transparent );
                                     g.Dispose();
                                     g = null;
                                 }

@@ -53,10 +53,8 @@ namespace Mp3FileIO
 			lastFrameEndPos = 0;
 			numFrames = 0;
 			isMp3File = false;
-			System.IO.FileStream f;
-			f = new System.IO.FileStream(_filename, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-			fs = f;
-			br = new System.IO.BinaryReader(f);
+			fs = new System.IO.FileStream(_filename, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+			br = new System.IO.BinaryReader(fs);
 			headerInfo = new MpegAudioFrameHeaderInfo();
 			Init();
 

@@ -16,18 +16,16 @@ namespace Mp3FileIO
 		{
 			bw = null;
 			fs = null;
-			System.IO.BinaryWriter bf = new System.IO.BinaryWriter(_fs);
-			bw = bf;
-			fs = (System.IO.FileStream)bf.BaseStream;
+			bw = new System.IO.BinaryWriter(_fs);
+			fs = (System.IO.FileStream)bw.BaseStream;
 		}
 		public Mp3FileWriter(string _filename)
 		{
 			bw = null;
 			fs = null;
 			// FileMode.Create truncates an existing file.
-			System.IO.BinaryWriter bf = new System.IO.BinaryWriter(System.IO.File.Open(_filename, System.IO.FileMode.Create, System.IO.FileAccess.Write));
-			bw = bf;
-			fs = (System.IO.FileStream)bf.BaseStream;
+			bw = new System.IO.BinaryWriter(System.IO.File.Open(_filename, System.IO.FileMode.Create, System.IO.FileAccess.Write));
+			fs = (System.IO.FileStream)bw.BaseStream;
 		}
 		/// <summary>
 		/// Appends the bytes (frames from Mp3FileReader.ReadFrame, tags) at the end.
