@@ -269,7 +269,7 @@ namespace AudioPlayer
 			saveAbort = _saveAbort;
 		}
 		
-		public MediaType GetType()
+		public MediaType GetMediaType()
 		{
 			return type;
 		}

@@ -307,7 +307,7 @@ namespace ZenraVo
             string extension = Path.GetExtension(source);
 
             OpenFileDialog dialog = new OpenFileDialog();
-            if (player.GetType() == MediaType.MP3)
+            if (player.GetMediaType() == MediaType.MP3)
             {
                 dialog.Filter = "MP3 files (*.mp3;*.mps)|*.mp3;*.mps";
             }

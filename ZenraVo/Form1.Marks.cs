@@ -695,7 +695,7 @@ namespace ZenraVo
             int numOfMark = contents.GetMarkNum();
             if (numOfMark != 0) {
                 long posNew = 0;
-                AudioPlayer.MediaType playerType = player.GetType();
+                AudioPlayer.MediaType playerType = player.GetMediaType();
 
                 {
                     int idx = 0;

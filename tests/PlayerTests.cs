@@ -26,13 +26,13 @@ public class PlayerTests : IDisposable
     [Fact]
     public void OpensWaveAndMp3WithTheirFormatAndDurationInMs() {
         Assert.True(player.Open(wav));
-        Assert.Equal(MediaType.WAVE, player.GetType());
+        Assert.Equal(MediaType.WAVE, player.GetMediaType());
         Assert.Equal(new object[] { (ushort)2, 22050u, 22050u * 32, (ushort)16, 2000L, 44100L },
             new object[] { player.GetChannels(), player.GetSamplesPerSec(), player.GetBitRate(), player.GetBitsPerSample(), player.GetDuration(), player.GetTotalSamples() });
         Assert.Equal(22050 / 75.0 / 12, player.GetWavesSamplesPerSubFrame());
 
         Assert.True(player.Open(mp3));
-        Assert.Equal(MediaType.MP3, player.GetType());
+        Assert.Equal(MediaType.MP3, player.GetMediaType());
         Assert.Equal(new object[] { (ushort)1, 44100u, 64000u, 17 * 1152L * 1000 / 44100, 17 * 1152L },
             new object[] { player.GetChannels(), player.GetSamplesPerSec(), player.GetBitRate(), player.GetDuration(), player.GetTotalSamples() });
         Assert.Equal(96.0, player.GetMp3sSamplesPerSubFrame());
