@@ -285,7 +285,7 @@ namespace ZenraVo
                     {
                         var now = System.Windows.Forms.Control.MousePosition;
                         int diffY = now.Y - pictureBox_L_mouseDownPoint.Y;
-                        bool isZoomIn = diffY < 0 ? true : false;
+                        bool isZoomIn = diffY < 0;
 
                         int operationCount;
                         int step;
@@ -483,7 +483,7 @@ namespace ZenraVo
                     {
                         var now = System.Windows.Forms.Control.MousePosition;
                         int diffY = now.Y - pictureBox_R_mouseDownPoint.Y;
-                        bool isZoomIn = diffY < 0 ? true : false;
+                        bool isZoomIn = diffY < 0;
 
                         int operationCount;
                         int step;

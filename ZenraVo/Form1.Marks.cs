@@ -55,7 +55,7 @@ namespace ZenraVo
                 }
                 // The grid allows a new row only while it holds fewer than 30 rows, the same mark
                 // limit used for the menus.
-                dataGridView_markPoint.AllowUserToAddRows = dataViewMarkPoint.Table.Rows.Count < 30 ? true : false;
+                dataGridView_markPoint.AllowUserToAddRows = dataViewMarkPoint.Table.Rows.Count < 30;
                 return false;
             }
 
@@ -81,10 +81,10 @@ namespace ZenraVo
                 marker.RemoveAt(_idx);
 
                 // Disable or enable the adding marker function if needed
-                SetControlEnabled(ControlType.AddMarker, marker.Count < 30 ? true : false);
+                SetControlEnabled(ControlType.AddMarker, marker.Count < 30);
 
                 // Disable or enable the dividing function on the marker if needed
-                SetControlEnabled(ControlType.DivideOnMarkPoint, marker.Count > 0 ? true : false);
+                SetControlEnabled(ControlType.DivideOnMarkPoint, marker.Count > 0);
 
                 return true;
             }
@@ -628,7 +628,7 @@ namespace ZenraVo
                     UpdateMarker(removedMarkPointIdx);
 
                     // Disable or enable the adding marker function if needed
-                    SetControlEnabled(ControlType.AddMarker, (GetRemovedMarkPointIdx() < 0 && marker.Count >= 30) ? false : true);
+                    SetControlEnabled(ControlType.AddMarker, GetRemovedMarkPointIdx() >= 0 || marker.Count < 30);
                     SetControlEnabled(ControlType.DivideOnMarkPoint, true);
 
                     UpdateMarkerSelected(false, removedMarkPointIdx);
@@ -675,9 +675,9 @@ namespace ZenraVo
             UpdateMarkerSelected(false, idx);
 
             // Disable or enable the adding marker function if needed
-            SetControlEnabled(ControlType.AddMarker, (GetRemovedMarkPointIdx() < 0) ? false : true);
+            SetControlEnabled(ControlType.AddMarker, GetRemovedMarkPointIdx() >= 0);
 
-            SetControlEnabled(ControlType.DivideOnMarkPoint, (GetAvailableMarkPointCount() > 0) ? true : false);
+            SetControlEnabled(ControlType.DivideOnMarkPoint, GetAvailableMarkPointCount() > 0);
         }
 
         /// <summary>
@@ -743,7 +743,7 @@ namespace ZenraVo
                                     UpdateMarker(removedMarkPointIdx);
 
                                     // Disable or enable the adding marker function if needed
-                                    SetControlEnabled(ControlType.AddMarker, (GetRemovedMarkPointIdx() < 0 && marker.Count >= 30) ? false : true);
+                                    SetControlEnabled(ControlType.AddMarker, GetRemovedMarkPointIdx() >= 0 || marker.Count < 30);
                                     SetControlEnabled(ControlType.DivideOnMarkPoint, true);
 
                                     UpdateMarkerSelected(false, removedMarkPointIdx);

@@ -130,7 +130,6 @@ namespace ZenraVo
                                 }
                                 if ( oldMarkPoint != null ) {
                                     oldMarkPoint = null;
-                                    oldMarkPoint = null;
                                 }
                                 long [] tempArray =
                                     tempMarkPoint.ToArray();
